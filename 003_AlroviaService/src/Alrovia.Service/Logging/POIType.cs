@@ -1,0 +1,12 @@
+namespace Alrovia.Service.Logging
+{
+    public enum POIType
+    {
+        Sponsored = 1,
+        Normal = 2,
+        NormalWithAds = 3,
+        Upsell = 4,
+        VBB = 5,
+        Other = 6,
+    };
+}

@@ -1,0 +1,8 @@
+namespace Alrovia.Service.Logging
+{
+    public enum ReviewType
+    {
+        Yelp = 0,
+        TripAdvisor = 1,
+    };
+}

@@ -1,0 +1,10 @@
+namespace Alrovia.Service.Logging
+{
+    public enum ShortcutInfo
+    {
+		Default = 0,
+        PinMyNav = 1, 
+        PinMyMap = 2, 
+        PinMyPlaces = 3,
+    };
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Alrovia.Service.Navigation
+{
+    public enum VoiceGuidanceType
+    {
+        Default = 0,
+        Info = 1,
+        Prepare = 2,
+        Action = 3,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Alrovia.Service.Search
+{
+    public enum POIReviewProvider
+    {
+        Yelp = 0,
+        TripAdvisor = 1,
+    };
+}

@@ -1,0 +1,8 @@
+namespace Alrovia.Service.Search
+{
+    public enum SearchAlongOption
+    {
+        Ahead = 0,
+        AroundDestination = 1, 
+    }
+}

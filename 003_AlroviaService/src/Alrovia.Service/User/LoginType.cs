@@ -1,0 +1,10 @@
+namespace Alrovia.Service.User
+{
+    public enum LoginType
+    {
+        None = 0,
+        LoginWithEmail,
+        LoginWithPtn,
+        LoginWithDeviceId,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Alrovia.Service.User
+{
+    public enum MapStyle
+    {
+        MapStyle2D = 1, 
+        MapStyle3D = 2,
+    }
+}

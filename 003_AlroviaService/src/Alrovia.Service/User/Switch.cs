@@ -1,0 +1,8 @@
+namespace Alrovia.Service.User
+{
+    public enum Switch
+    {
+        ON = 0, 
+        OFF = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Alrovia.Service.Commute
+{
+    public enum CommuteType
+    {
+        HomeToWork,
+        WorkToHome
+    }
+}

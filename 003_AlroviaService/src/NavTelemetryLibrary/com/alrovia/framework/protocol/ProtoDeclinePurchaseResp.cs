@@ -1,0 +1,33 @@
+using ProtoBuf;
+using System.ComponentModel;
+
+namespace com.alrovia.framework.protocol
+{
+	[global::ProtoBuf.ProtoContract(Name="ProtoDeclinePurchaseResp")]
+  public class ProtoDeclinePurchaseResp : global::ProtoBuf.IExtensible
+  {
+    private int _status;
+    private string _errorMessage = "";
+
+  	[global::ProtoBuf.ProtoMember(1, IsRequired = false, Name=@"status", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+    [global::System.ComponentModel.DefaultValueAttribute(default(int))]
+    public int status
+    {
+      get { return _status; }
+      set { _status = value; }
+    }
+
+    [global::ProtoBuf.ProtoMember(2, IsRequired = false, Name=@"errorMessage", DataFormat = global::ProtoBuf.DataFormat.Default)]
+    [global::System.ComponentModel.DefaultValueAttribute("")]
+    public string errorMessage
+    {
+      get { return _errorMessage; }
+      set { _errorMessage = value; }
+    }
+
+    private global::ProtoBuf.IExtension extensionObject;
+    global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+      { return global::ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+  }
+
+}

@@ -1,0 +1,11 @@
+using Delay;
+
+namespace Alrovia.UI.Application
+{
+    public class AlroviaApplicationFrame : HybridOrientationChangesFrame
+    {
+        public AlroviaApplicationFrame()
+        {
+        }
+    }
+}

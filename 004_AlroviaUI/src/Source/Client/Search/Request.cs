@@ -1,0 +1,10 @@
+using System;
+
+namespace Alrovia.UI.Share
+{
+	public class ShareWayItem
+	{
+		public Uri ImageSource { get; set; }
+		public string DisplayText { get; set; }
+	}
+}
