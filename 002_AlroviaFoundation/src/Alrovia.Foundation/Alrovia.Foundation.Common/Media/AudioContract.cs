@@ -28,7 +28,8 @@ namespace Alrovia.Foundation.Media
     public enum AudioPlayerStatus
     {
         Standby = 0,       // Ready to play or play has been completed.
-        Playing = 1       // in-progress playing.
+        Playing = 1,      // in-progress playing.
+        PlayFinished = 2  // the last audio has been played.
     };
 
     /// <summary>
@@ -37,6 +38,14 @@ namespace Alrovia.Foundation.Media
     public enum AudioPlayOption
     {
         ClearPlaylist = 0,     // Clear playing list before adding audio to playing list.
-        AddToPlaylist = 1      // Add the audio to playing list.
+        AddToPlaylist = 1,     // Add the audio to playing list.
+        File = 2,              // Audio the navigation engine asks to play.
+        UvPrompt = 3,          // Speech recognition prompt.
+        NowAndReset = 4,       // Play now, after what is playing.
+        Single = 5,            // A single audio, alone.
+        Overlap = 6,           // Play over what is playing.
+        UserPlay = 7,          // Audio the user asked for.
+        FlushAndPlayActiveAudio = 8, // Flush the playlist and play this audio.
+        Asynchronous = 9       // Play without waiting.
     };
 }

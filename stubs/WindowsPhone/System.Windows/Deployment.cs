@@ -1,0 +1,17 @@
+// Stand-in for System.Windows.Deployment: the running application's deployment, holding the UI
+// thread's dispatcher.
+using System.Windows.Threading;
+
+namespace System.Windows
+{
+    public class Deployment
+    {
+        private static readonly Deployment _current = new Deployment();
+
+        public static Deployment Current { get { return _current; } }
+
+        private readonly Dispatcher _dispatcher = new Dispatcher();
+
+        public Dispatcher Dispatcher { get { return _dispatcher; } }
+    }
+}

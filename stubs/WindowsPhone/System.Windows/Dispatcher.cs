@@ -1,0 +1,99 @@
+// Stand-in for System.Windows.Threading.Dispatcher: the phone's one UI thread. Work handed to
+// BeginInvoke, and the continuations of awaits started on that thread, run on it in order.
+using System.Collections.Concurrent;
+using System.Threading;
+
+namespace System.Windows.Threading
+{
+    public class DispatcherOperation
+    {
+        internal readonly ManualResetEventSlim Done = new ManualResetEventSlim(false);
+    }
+
+    public class Dispatcher
+    {
+        private readonly BlockingCollection<(Delegate Work, object[] Args, DispatcherOperation Operation)> _queue =
+            new BlockingCollection<(Delegate, object[], DispatcherOperation)>();
+        private readonly Thread _thread;
+        private int _pending;
+
+        internal Dispatcher()
+        {
+            _thread = new Thread(Run) { IsBackground = true, Name = "UI thread" };
+            _thread.Start();
+        }
+
+        /// <summary>Raised on the UI thread when the work it ran threw.</summary>
+        internal static event Action<Exception> UnhandledException;
+
+        public bool CheckAccess()
+        {
+            return Thread.CurrentThread == _thread;
+        }
+
+        public DispatcherOperation BeginInvoke(Action a)
+        {
+            return BeginInvoke((Delegate)a);
+        }
+
+        public DispatcherOperation BeginInvoke(Delegate d, params object[] args)
+        {
+            var operation = new DispatcherOperation();
+            Interlocked.Increment(ref _pending);
+            _queue.Add((d, args, operation));
+            return operation;
+        }
+
+        /// <summary>True while no work waits or runs on the UI thread.</summary>
+        internal bool IsIdle { get { return Volatile.Read(ref _pending) == 0; } }
+
+        private void Run()
+        {
+            SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext(this));
+            foreach (var item in _queue.GetConsumingEnumerable())
+            {
+                try
+                {
+                    item.Work.DynamicInvoke(item.Args);
+                }
+                catch (Exception e)
+                {
+                    var inner = e is Reflection.TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                    var handler = UnhandledException;
+                    if (handler != null) handler(inner); else Console.Error.WriteLine("UI thread: " + inner);
+                }
+                finally
+                {
+                    item.Operation.Done.Set();
+                    Interlocked.Decrement(ref _pending);
+                }
+            }
+        }
+    }
+
+    public class DispatcherSynchronizationContext : SynchronizationContext
+    {
+        private readonly Dispatcher _dispatcher;
+
+        public DispatcherSynchronizationContext(Dispatcher dispatcher)
+        {
+            _dispatcher = dispatcher;
+        }
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            _dispatcher.BeginInvoke(new Action(() => d(state)));
+        }
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (_dispatcher.CheckAccess()) d(state);
+            else _dispatcher.BeginInvoke(new Action(() => d(state))).Done.Wait();
+        }
+
+        public override SynchronizationContext CreateCopy()
+        {
+            return this;
+        }
+    }
+}
