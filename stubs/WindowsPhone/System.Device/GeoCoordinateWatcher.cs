@@ -1,0 +1,129 @@
+// Stand-in for System.Device.Location's position source (GeoCoordinateWatcher and its event and
+// position types). This machine has no GPS: the position is the one in the environment setting
+// ALROVIA_GPS ("lat,lon"); without it there is no position and the status is NoData.
+using System.Globalization;
+using System.Threading;
+
+namespace System.Device.Location
+{
+    public enum GeoPositionStatus { Ready, Initializing, NoData, Disabled }
+    public enum GeoPositionAccuracy { Default, High }
+
+    public class GeoPosition<T>
+    {
+        public GeoPosition() : this(DateTimeOffset.MinValue, default(T)) { }
+
+        public GeoPosition(DateTimeOffset timestamp, T position)
+        {
+            Timestamp = timestamp;
+            Location = position;
+        }
+
+        public T Location { get; set; }
+        public DateTimeOffset Timestamp { get; set; }
+    }
+
+    public class GeoPositionChangedEventArgs<T> : EventArgs
+    {
+        public GeoPositionChangedEventArgs(GeoPosition<T> position) { Position = position; }
+
+        public GeoPosition<T> Position { get; private set; }
+    }
+
+    public class GeoPositionStatusChangedEventArgs : EventArgs
+    {
+        public GeoPositionStatusChangedEventArgs(GeoPositionStatus status) { Status = status; }
+
+        public GeoPositionStatus Status { get; private set; }
+    }
+
+    /// <summary>
+    /// Reports ALROVIA_GPS when started. Events are raised through the synchronization context the
+    /// watcher was made on (the UI thread's, as on the phone), or at once where there is none.
+    /// </summary>
+    public class GeoCoordinateWatcher : IDisposable
+    {
+        private const string EnvironmentSetting = "ALROVIA_GPS";
+
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
+
+        public GeoCoordinateWatcher() : this(GeoPositionAccuracy.Default) { }
+
+        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy)
+        {
+            DesiredAccuracy = desiredAccuracy;
+            Status = GeoPositionStatus.Disabled;
+            Position = new GeoPosition<GeoCoordinate>(DateTimeOffset.MinValue, new GeoCoordinate());
+        }
+
+        public event EventHandler<GeoPositionChangedEventArgs<GeoCoordinate>> PositionChanged;
+        public event EventHandler<GeoPositionStatusChangedEventArgs> StatusChanged;
+
+        public GeoPositionAccuracy DesiredAccuracy { get; private set; }
+        public double MovementThreshold { get; set; }
+        public GeoPosition<GeoCoordinate> Position { get; private set; }
+        public GeoPositionStatus Status { get; private set; }
+
+        public void Start() { Start(false); }
+
+        public void Start(bool suppressPermissionPrompt)
+        {
+            GeoCoordinate fix = ReadFix();
+            if (fix == null)
+            {
+                SetStatus(GeoPositionStatus.NoData);
+                return;
+            }
+            SetStatus(GeoPositionStatus.Ready);
+            Position = new GeoPosition<GeoCoordinate>(DateTimeOffset.Now, fix);
+            var position = Position;
+            Raise(() =>
+            {
+                var handler = PositionChanged;
+                if (handler != null) handler(this, new GeoPositionChangedEventArgs<GeoCoordinate>(position));
+            });
+        }
+
+        public void Stop()
+        {
+            SetStatus(GeoPositionStatus.Disabled);
+        }
+
+        public void Dispose()
+        {
+            Status = GeoPositionStatus.Disabled;
+            PositionChanged = null;
+            StatusChanged = null;
+        }
+
+        /// <summary>ALROVIA_GPS as a coordinate, or null when it is unset or not "lat,lon".</summary>
+        private static GeoCoordinate ReadFix()
+        {
+            string text = Environment.GetEnvironmentVariable(EnvironmentSetting);
+            if (string.IsNullOrWhiteSpace(text)) return null;
+            string[] parts = text.Split(',');
+            double latitude, longitude;
+            if (parts.Length != 2
+                || !double.TryParse(parts[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out latitude)
+                || !double.TryParse(parts[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out longitude))
+                return null;
+            return new GeoCoordinate(latitude, longitude);
+        }
+
+        private void SetStatus(GeoPositionStatus status)
+        {
+            Status = status;
+            Raise(() =>
+            {
+                var handler = StatusChanged;
+                if (handler != null) handler(this, new GeoPositionStatusChangedEventArgs(status));
+            });
+        }
+
+        private void Raise(Action raise)
+        {
+            if (_context != null) _context.Post(_ => raise(), null);
+            else raise();
+        }
+    }
+}
