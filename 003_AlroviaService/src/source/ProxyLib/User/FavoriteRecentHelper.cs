@@ -7,7 +7,6 @@ using Alrovia.Foundation.Primitives;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using ProtoTypes;
 using StatusCode = com.alrovia.framework.protocol.ProtoStatusCode;
 using com.alrovia.framework.protocol;
 using System.Linq;

@@ -9,28 +9,28 @@ namespace com.alrovia.framework.protocol
 		[global::ProtoBuf.ProtoContract(Name="ProtoParseType")]
     public enum ProtoParseType
     {
-            [global::ProtoBuf.ProtoEnum(Name="TYPE_POI_QUERY", Value=1)]
+            [global::ProtoBuf.ProtoEnum(Name="TYPE_POI_QUERY")]
       TYPE_POI_QUERY = 1,
             
-            [global::ProtoBuf.ProtoEnum(Name="TYPE_POI_RESULTS", Value=2)]
+            [global::ProtoBuf.ProtoEnum(Name="TYPE_POI_RESULTS")]
       TYPE_POI_RESULTS = 2,
             
-            [global::ProtoBuf.ProtoEnum(Name="TYPE_ADDRESS", Value=3)]
+            [global::ProtoBuf.ProtoEnum(Name="TYPE_ADDRESS")]
       TYPE_ADDRESS = 3,
             
-            [global::ProtoBuf.ProtoEnum(Name="TYPE_TRAFFIC", Value=4)]
+            [global::ProtoBuf.ProtoEnum(Name="TYPE_TRAFFIC")]
       TYPE_TRAFFIC = 4,
             
-            [global::ProtoBuf.ProtoEnum(Name="TYPE_AIRPORT", Value=5)]
+            [global::ProtoBuf.ProtoEnum(Name="TYPE_AIRPORT")]
       TYPE_AIRPORT = 5,
             
-            [global::ProtoBuf.ProtoEnum(Name="TYPE_PERSONALIZED", Value=6)]
+            [global::ProtoBuf.ProtoEnum(Name="TYPE_PERSONALIZED")]
       TYPE_PERSONALIZED = 6,
             
-            [global::ProtoBuf.ProtoEnum(Name="TYPE_COMMAND", Value=7)]
+            [global::ProtoBuf.ProtoEnum(Name="TYPE_COMMAND")]
       TYPE_COMMAND = 7,
             
-            [global::ProtoBuf.ProtoEnum(Name="TYPE_LIST_NUMBER", Value=8)]
+            [global::ProtoBuf.ProtoEnum(Name="TYPE_LIST_NUMBER")]
       TYPE_LIST_NUMBER = 8
     }
   

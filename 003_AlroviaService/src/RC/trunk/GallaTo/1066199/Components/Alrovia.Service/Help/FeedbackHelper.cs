@@ -232,7 +232,7 @@ namespace Alrovia.Service.Help
                             if (buff != null && buff.Length > 0)
                             {
                                 MemoryStream localInputStream = new MemoryStream(buff);
-                                ProtoFeedbackSaveResp resp = Serializer.Deserialize<ProtoFeedbackSaveResp>(localInputStream);
+                                ProtoFeedbackResp resp = Serializer.Deserialize<ProtoFeedbackResp>(localInputStream);
                                 result.IsSuccessful = (resp.status == 0);
                                 if (!result.IsSuccessful)
                                 {

@@ -1,0 +1,34 @@
+namespace com.alrovia.framework.protocol
+{
+    [global::ProtoBuf.ProtoContract(Name=@"ProtoETAResp")]
+    public class ProtoETAResp : global::ProtoBuf.IExtensible
+    {
+        public ProtoETAResp() {}
+
+        private int _status = default(int);
+        [global::ProtoBuf.ProtoMember(1, IsRequired = false, Name=@"status", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+        [global::System.ComponentModel.DefaultValue(default(int))]
+        public int status
+        {
+            get { return _status; }
+            set { _status = value; }
+        }
+        private string _errorMessage = "";
+        [global::ProtoBuf.ProtoMember(2, IsRequired = false, Name=@"errorMessage", DataFormat = global::ProtoBuf.DataFormat.Default)]
+        [global::System.ComponentModel.DefaultValue("")]
+        public string errorMessage
+        {
+            get { return _errorMessage; }
+            set { _errorMessage = value; }
+        }
+        private readonly global::System.Collections.Generic.List<ProtoETAResult> _etaResults = new global::System.Collections.Generic.List<ProtoETAResult>();
+        [global::ProtoBuf.ProtoMember(3, Name=@"etaResults", DataFormat = global::ProtoBuf.DataFormat.Default)]
+        public global::System.Collections.Generic.List<ProtoETAResult> etaResults
+        {
+            get { return _etaResults; }
+        }
+        private global::ProtoBuf.IExtension extensionObject;
+        global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        { return global::ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+    }
+}
