@@ -1,0 +1,408 @@
+// Stands in for the native navigation engine's routing and guidance: a route runs straight between its stops, its
+// length is the great-circle distance and its time that length at a fixed speed; guidance follows the reported positions.
+using System;
+using System.Collections.Generic;
+using Tn.NavSdk.Events;
+using Tn.NavSdk.Events.CX;
+
+namespace Tn.NavSdk.Services.CX
+{
+    public interface NavigationListener
+    {
+        void onAvoidIncidentAheadError(AvoidIncidentAheadError cxEvent);
+        void onAvoidIncidentAheadResponse(AvoidIncidentAheadResponse cxEvent);
+        void onCancelLimitExceeded(CancelLimitExceeded cxEvent);
+        void onCheckForBetterRouteError(CheckForBetterRouteError cxEvent);
+        void onCheckForBetterRouteResponse(CheckForBetterRouteResponse cxEvent);
+        void onEtaError(EtaError cxEvent);
+        void onEtaResponse(EtaResponse cxEvent);
+        void onGetBillBoardAdsError(GetBillBoardAdsError cxEvent);
+        void onGetBillBoardAdsResponse(GetBillBoardAdsResponse cxEvent);
+        void onGuidance(Guidance cxEvent);
+        void onNavigateUsingRouteError(NavigateUsingRouteError cxEvent);
+        void onNavigateUsingRouteResponse(NavigateUsingRouteResponse cxEvent);
+        void onNavigationDeviation(NavigationDeviation cxEvent);
+        void onNavigationDeviationError(NavigationDeviationError cxEvent);
+        void onNavigationStatus(NavigationStatus cxEvent);
+        void onRoutePlanError(RoutePlanError cxEvent);
+        void onRoutePlanResponse(RoutePlanResponse cxEvent);
+        void onRouteSummaryError(RouteSummaryError cxEvent);
+        void onRouteSummaryResponse(RouteSummaryResponse cxEvent);
+        void onSpeedLimitExceeded(SpeedLimitExceeded cxEvent);
+        void onStartNavigationError(StartNavigationError cxEvent);
+        void onStartNavigationResponse(StartNavigationResponse cxEvent);
+        void onStopNavigationError(StopNavigationError cxEvent);
+        void onStopNavigationResponse(StopNavigationResponse cxEvent);
+        void onTrafficDetailError(TrafficDetailError cxEvent);
+        void onTrafficDetailResponse(TrafficDetailResponse cxEvent);
+        void onTrafficIncidentsAhead(TrafficIncidentsAhead cxEvent);
+        void onVehicleDataUpdate(VehicleDataUpdate cxEvent);
+        void onVehiclePosition(VehiclePosition cxEvent);
+        void onVoiceGuidancePlayNotification(VoiceGuidancePlayNotification cxEvent);
+    }
+
+    public static class NavigationServiceProxy
+    {
+        // The speed the engine drives (and walks) its routes at, in km/h.
+        internal const double DrivingSpeedKmh = 50;
+        internal const double WalkingSpeedKmh = 5;
+        // A stop is reached within this many metres.
+        internal const double ArrivalRadiusMeters = 30;
+        internal const int MaxRouteChoices = 3;
+
+        // Error numbers, as the app's NavigationErrorCode.
+        private const int RouteGenerationFailed = 1, NoBetterRouteFound = 2, DestinationTooClose = 6, OriginInvalid = 7, RouteNameInvalid = 8;
+
+        private static readonly Listeners<NavigationListener> _listeners = new Listeners<NavigationListener>();
+
+        // Planned routes by name and the guidance state; engine thread only.
+        private static readonly Dictionary<string, RouteModel> _routes = new Dictionary<string, RouteModel>();
+        private static int _planCount;
+        private static RouteModel _active;
+        private static int _nextStop;
+
+        public static void addListener(NavigationListener listener)
+        {
+            _listeners.Add(listener);
+        }
+
+        public static void removeListener(NavigationListener listener)
+        {
+            _listeners.Remove(listener);
+        }
+
+        // Up to three routes: the asked style first, then the other driving styles (same geometry).
+        public static void routePlan(RoutePlanRequest request)
+        {
+            Engine.Post(() =>
+            {
+                int error;
+                string text;
+                List<Location> stops = Stops(request.Nav, out error, out text);
+                if (stops != null && RouteModel.Length(stops) < ArrivalRadiusMeters)
+                {
+                    stops = null;
+                    error = DestinationTooClose;
+                    text = "The destination is too close";
+                }
+                if (stops == null)
+                {
+                    _listeners.Raise(l => l.onRoutePlanError(CxError.Make<RoutePlanError>(error, text)));
+                    return;
+                }
+
+                RouteChoices plan = new RouteChoices();
+                _planCount++;
+                foreach (RouteComputationMode mode in Choices(request.Nav.ComputationMode))
+                {
+                    RouteModel route = new RouteModel("route" + _planCount + "-" + (plan.Routes.Count + 1), stops, mode);
+                    _routes[route.Name] = route;
+                    plan.Routes.Add(route.Summary(0));
+                }
+                _listeners.Raise(l => l.onRoutePlanResponse(new RoutePlanResponse { Plan = plan }));
+            });
+        }
+
+        public static void eta(EtaRequest request)
+        {
+            Engine.Post(() =>
+            {
+                EtaResponse response = new EtaResponse { RequestId = request.RequestId };
+                foreach (NavigationParameters nav in request.Nav)
+                {
+                    int error;
+                    string text;
+                    List<Location> stops = Stops(nav, out error, out text);
+                    if (stops == null)
+                    {
+                        _listeners.Raise(l => l.onEtaError(CxError.Make<EtaError>(error, text, request.RequestId)));
+                        return;
+                    }
+                    int seconds = new RouteModel(null, stops, nav.ComputationMode).Seconds(RouteModel.Length(stops));
+                    response.EtaResults.Add(new RouteEta { DynamicEta = seconds, StaticEta = seconds });
+                }
+                _listeners.Raise(l => l.onEtaResponse(response));
+            });
+        }
+
+        public static void navigateUsingRoute(NavigateUsingRouteRequest request)
+        {
+            Engine.Post(() =>
+            {
+                RouteModel route;
+                if (request.RouteName == null || !_routes.TryGetValue(request.RouteName, out route))
+                {
+                    _listeners.Raise(l => l.onNavigateUsingRouteError(CxError.Make<NavigateUsingRouteError>(RouteNameInvalid, "No route named " + request.RouteName)));
+                    return;
+                }
+                _active = route;
+                _nextStop = 1;
+                _listeners.Raise(l => l.onNavigateUsingRouteResponse(new NavigateUsingRouteResponse { RouteName = route.Name }));
+                if (Engine.CurrentPosition != null)
+                {
+                    ReportProgress(Engine.CurrentPosition);
+                }
+            });
+        }
+
+        public static void stopNavigation(StopNavigationRequest request)
+        {
+            Engine.Post(() =>
+            {
+                _active = null;
+                _listeners.Raise(l => l.onStopNavigationResponse(new StopNavigationResponse()));
+            });
+        }
+
+        public static void routeSummary(RouteSummaryRequest request)
+        {
+            Engine.Post(() =>
+            {
+                RouteModel route;
+                if (request.RouteName == null || !_routes.TryGetValue(request.RouteName, out route))
+                {
+                    _listeners.Raise(l => l.onRouteSummaryError(CxError.Make<RouteSummaryError>(RouteNameInvalid, "No route named " + request.RouteName)));
+                    return;
+                }
+                RouteSummary summary = route.Summary(route == _active ? _nextStop - 1 : 0);
+                _listeners.Raise(l => l.onRouteSummaryResponse(new RouteSummaryResponse { Summary = summary }));
+            });
+        }
+
+        // The engine has no traffic feed: each leg flows at the route's own speed, with no delay and no incidents.
+        public static void trafficDetail(TrafficDetailRequest request)
+        {
+            Engine.Post(() =>
+            {
+                RouteModel route = _active;
+                if (route == null)
+                {
+                    _listeners.Raise(l => l.onTrafficDetailError(CxError.Make<TrafficDetailError>(RouteNameInvalid, "No route is being navigated")));
+                    return;
+                }
+                TrafficDetailResponse response = new TrafficDetailResponse();
+                for (int i = 0; i < route.Legs.Length; i++)
+                {
+                    response.TrafficDetails.Add(new TrafficDetail
+                    {
+                        LegSpeed = (float)route.SpeedKmh,
+                        LegFreeFlowSpeed = (float)route.SpeedKmh,
+                        TotalLegDistanceInMeters = (int)Math.Round(route.Legs[i]),
+                        DisplayStreetName = route.StreetName(i),
+                        CurrentLeg = i == _nextStop - 1
+                    });
+                }
+                _listeners.Raise(l => l.onTrafficDetailResponse(response));
+            });
+        }
+
+        // The guidance prompt of the current route; the engine has no recorded prompts to play.
+        public static void guidance(GuidanceRequest request)
+        {
+            Engine.Post(() =>
+            {
+                if (_active != null)
+                {
+                    _listeners.Raise(l => l.onGuidance(new Guidance()));
+                }
+            });
+        }
+
+        // With no traffic there is nothing to tell about a leg.
+        public static void trafficInfo(TrafficInfoRequest request)
+        {
+        }
+
+        public static void checkForBetterRoute(CheckForBetterRouteRequest request)
+        {
+            Engine.Post(() => _listeners.Raise(l => l.onCheckForBetterRouteError(
+                CxError.Make<CheckForBetterRouteError>(NoBetterRouteFound, "No better route: the route runs straight between its stops"))));
+        }
+
+        public static void avoidIncidentAhead(AvoidIncidentAheadRequest request)
+        {
+            Engine.Post(() => _listeners.Raise(l => l.onAvoidIncidentAheadError(
+                CxError.Make<AvoidIncidentAheadError>(NoBetterRouteFound, "No incident ahead"))));
+        }
+
+        // Engine thread: a new position while navigating.
+        internal static void OnPosition(Position position)
+        {
+            if (_active != null)
+            {
+                _listeners.Raise(l => l.onVehiclePosition(new VehiclePosition { Heading = position.Heading, Speed = position.SpeedInMS }));
+                ReportProgress(position);
+            }
+        }
+
+        private static void ReportProgress(Position position)
+        {
+            RouteModel route = _active;
+            int last = route.Stops.Count - 1;
+            double toStop = route.DistanceTo(_nextStop, position);
+            while (_nextStop < last && toStop <= ArrivalRadiusMeters)
+            {
+                _nextStop++;
+                toStop = route.DistanceTo(_nextStop, position);
+            }
+            bool arrived = _nextStop == last && toStop <= ArrivalRadiusMeters;
+            double remaining = toStop;
+            for (int i = _nextStop; i < route.Legs.Length; i++)
+            {
+                remaining += route.Legs[i];
+            }
+
+            RouteTurn next = route.Turn(_nextStop, _nextStop - 1);
+            NavigationStatus status = new NavigationStatus
+            {
+                Status = arrived ? NavigationRouteStatusCode.RSC_DESTINATION_REACHED : NavigationRouteStatusCode.RSC_ON_ROUTE,
+                NextTurn = new NextTurn { DistanceToTurnInMeters = (int)Math.Round(toStop), DisplayStreetName = next.DisplayStreetName, TurnType = next.TurnType },
+                RouteProgress = new RouteProgress
+                {
+                    NextTurnIndex = _nextStop,
+                    MetersToDestination = arrived ? 0 : (int)Math.Round(remaining),
+                    SecondsToDestination = arrived ? 0 : route.Seconds(remaining),
+                    MetersSinceLastManeuver = (int)Math.Round(Math.Max(0, route.Legs[_nextStop - 1] - toStop)),
+                    MetersToNextManeuver = (int)Math.Round(toStop)
+                },
+                CurrentStreetName = route.StreetName(_nextStop - 1)
+            };
+            _listeners.Raise(l => l.onNavigationStatus(status));
+            if (arrived)
+            {
+                _active = null;
+            }
+        }
+
+        // The stops of a route: the current position first for a dynamic route, then the waypoints.
+        private static List<Location> Stops(NavigationParameters nav, out int error, out string text)
+        {
+            error = 0;
+            text = null;
+            List<Location> stops = new List<Location>();
+            if (nav == null)
+            {
+                error = RouteGenerationFailed;
+                text = "No navigation parameters";
+                return null;
+            }
+            if (!nav.IsStaticNavigation)
+            {
+                Position here = Engine.CurrentPosition;
+                if (here == null)
+                {
+                    error = OriginInvalid;
+                    text = "The current position is not known";
+                    return null;
+                }
+                stops.Add(new Location { Latitude = here.Latitude, Longitude = here.Longitude });
+            }
+            foreach (PointOfInterest waypoint in nav.Waypoints)
+            {
+                if (waypoint == null || waypoint.Location == null)
+                {
+                    error = RouteGenerationFailed;
+                    text = "A stop has no location";
+                    return null;
+                }
+                stops.Add(waypoint.Location);
+            }
+            if (stops.Count < 2)
+            {
+                error = RouteGenerationFailed;
+                text = "A route needs an origin and a destination";
+                return null;
+            }
+            return stops;
+        }
+
+        private static List<RouteComputationMode> Choices(RouteComputationMode asked)
+        {
+            List<RouteComputationMode> modes = new List<RouteComputationMode> { asked };
+            if (asked != RouteComputationMode.RCM_PEDESTRIAN)
+            {
+                foreach (RouteComputationMode mode in new[] { RouteComputationMode.RCM_FASTEST, RouteComputationMode.RCM_SHORTEST, RouteComputationMode.RCM_NO_FREEWAY })
+                {
+                    if (mode != asked && modes.Count < MaxRouteChoices)
+                    {
+                        modes.Add(mode);
+                    }
+                }
+            }
+            return modes;
+        }
+    }
+
+    // A straight route through its stops; turn i is the manoeuvre at stop i, followed by leg i.
+    internal class RouteModel
+    {
+        // Turn types, numbers as the app's TurnType.
+        private const int TurnContinue = 0, TurnDestination = 19, TurnWaypoint = 99;
+
+        public readonly string Name;
+        public readonly List<Location> Stops;
+        public readonly double SpeedKmh;
+        public readonly double[] Legs;
+
+        public RouteModel(string name, List<Location> stops, RouteComputationMode mode)
+        {
+            Name = name;
+            Stops = stops;
+            SpeedKmh = mode == RouteComputationMode.RCM_PEDESTRIAN ? NavigationServiceProxy.WalkingSpeedKmh : NavigationServiceProxy.DrivingSpeedKmh;
+            Legs = new double[stops.Count - 1];
+            for (int i = 0; i < Legs.Length; i++)
+            {
+                Legs[i] = Engine.Distance(stops[i].Latitude, stops[i].Longitude, stops[i + 1].Latitude, stops[i + 1].Longitude);
+            }
+        }
+
+        public static double Length(List<Location> stops)
+        {
+            double length = 0;
+            for (int i = 0; i + 1 < stops.Count; i++)
+            {
+                length += Engine.Distance(stops[i].Latitude, stops[i].Longitude, stops[i + 1].Latitude, stops[i + 1].Longitude);
+            }
+            return length;
+        }
+
+        public int Seconds(double meters)
+        {
+            return (int)Math.Round(meters / (SpeedKmh / 3.6));
+        }
+
+        public double DistanceTo(int stop, Position position)
+        {
+            return Engine.Distance(position.Latitude, position.Longitude, Stops[stop].Latitude, Stops[stop].Longitude);
+        }
+
+        public string StreetName(int leg)
+        {
+            return leg == Legs.Length - 1 ? "Head to destination" : "Head to stop " + (leg + 1);
+        }
+
+        public RouteSummary Summary(int currentLeg)
+        {
+            double length = Length(Stops);
+            RouteSummary summary = new RouteSummary { RouteName = Name, TotalDistanceInMeters = (int)Math.Round(length), TotalTimeInSeconds = Seconds(length) };
+            for (int i = 0; i < Stops.Count; i++)
+            {
+                summary.Turns.Add(Turn(i, currentLeg));
+            }
+            return summary;
+        }
+
+        public RouteTurn Turn(int stop, int currentLeg)
+        {
+            bool last = stop == Stops.Count - 1;
+            return new RouteTurn
+            {
+                TurnType = stop == 0 ? TurnContinue : last ? TurnDestination : TurnWaypoint,
+                DisplayStreetName = last ? "Arrive" : StreetName(stop),
+                TotalLegDistanceInMeters = last ? 0 : (int)Math.Round(Legs[stop]),
+                CurrentLeg = stop == currentLeg,
+                TurnLocation = new Location { Latitude = Stops[stop].Latitude, Longitude = Stops[stop].Longitude }
+            };
+        }
+    }
+}
