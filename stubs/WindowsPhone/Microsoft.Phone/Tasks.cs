@@ -25,6 +25,15 @@ namespace Microsoft.Phone.Tasks
         public string DisplayName { get; internal set; }
     }
 
+    public class AddressResult : TaskEventArgs
+    {
+        public AddressResult() { }
+        public AddressResult(TaskResult taskResult) : base(taskResult) { }
+
+        public string Address { get; internal set; }
+        public string DisplayName { get; internal set; }
+    }
+
     public sealed class WebBrowserTask
     {
         public Uri Uri { get; set; }
@@ -73,6 +82,24 @@ namespace Microsoft.Phone.Tasks
             {
                 var handler = Completed;
                 if (handler != null) handler(this, new PhoneNumberResult(TaskResult.Cancel));
+            };
+            if (context != null) context.Post(complete, null); else complete(null);
+        }
+    }
+
+    public sealed class AddressChooserTask
+    {
+        public event EventHandler<AddressResult> Completed;
+
+        /// <summary>The stand-in phone has no contacts: completes with Cancel, as PhoneNumberChooserTask does.</summary>
+        public void Show()
+        {
+            Console.WriteLine("choose an address: cancelled");
+            var context = SynchronizationContext.Current;
+            SendOrPostCallback complete = _ =>
+            {
+                var handler = Completed;
+                if (handler != null) handler(this, new AddressResult(TaskResult.Cancel));
             };
             if (context != null) context.Post(complete, null); else complete(null);
         }
