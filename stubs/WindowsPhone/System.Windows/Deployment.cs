@@ -4,7 +4,7 @@ using System.Windows.Threading;
 
 namespace System.Windows
 {
-    public class Deployment
+    public class Deployment : DependencyObject
     {
         private static readonly Deployment _current = new Deployment();
 
@@ -12,6 +12,6 @@ namespace System.Windows
 
         private readonly Dispatcher _dispatcher = new Dispatcher();
 
-        public Dispatcher Dispatcher { get { return _dispatcher; } }
+        public new Dispatcher Dispatcher { get { return _dispatcher; } }
     }
 }

@@ -47,6 +47,27 @@ namespace System.Windows.Threading
         /// <summary>True while no work waits or runs on the UI thread.</summary>
         internal bool IsIdle { get { return Volatile.Read(ref _pending) == 0; } }
 
+        /// <summary>Waits until no work waits or runs on the UI thread (work queued by that work, and
+        /// timers that fall due meanwhile, included); false if the timeout passed first. Stand-in's own:
+        /// the phone shell and the tests wait with it for the app to settle. Not to be called on the UI thread.</summary>
+        public bool WaitUntilIdle(TimeSpan timeout)
+        {
+            if (CheckAccess()) throw new InvalidOperationException("WaitUntilIdle on the UI thread would never return.");
+            var deadline = DateTime.UtcNow + timeout;
+            lock (_idleLock)
+            {
+                while (!IsIdle)
+                {
+                    var left = deadline - DateTime.UtcNow;
+                    if (left <= TimeSpan.Zero) return false;
+                    Monitor.Wait(_idleLock, left);
+                }
+            }
+            return true;
+        }
+
+        private readonly object _idleLock = new object();
+
         private void Run()
         {
             SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext(this));
@@ -65,9 +86,52 @@ namespace System.Windows.Threading
                 finally
                 {
                     item.Operation.Done.Set();
-                    Interlocked.Decrement(ref _pending);
+                    if (Interlocked.Decrement(ref _pending) == 0)
+                    {
+                        lock (_idleLock) Monitor.PulseAll(_idleLock);
+                    }
                 }
             }
+        }
+    }
+
+    /// <summary>A timer whose Tick is raised on the UI thread every Interval while it is enabled.</summary>
+    public class DispatcherTimer
+    {
+        private Timer _timer;
+        private TimeSpan _interval;
+
+        public TimeSpan Interval
+        {
+            get { return _interval; }
+            set
+            {
+                _interval = value;
+                if (_timer != null) _timer.Change(value, value);
+            }
+        }
+
+        public bool IsEnabled { get { return _timer != null; } }
+
+        public event EventHandler Tick;
+
+        public void Start()
+        {
+            if (_timer != null) return;
+            var dispatcher = Deployment.Current.Dispatcher;
+            _timer = new Timer(_ => dispatcher.BeginInvoke(new Action(OnTick)), null, _interval, _interval);
+        }
+
+        public void Stop()
+        {
+            if (_timer == null) return;
+            _timer.Dispose();
+            _timer = null;
+        }
+
+        private void OnTick()
+        {
+            if (_timer != null && Tick != null) Tick(this, EventArgs.Empty);
         }
     }
 

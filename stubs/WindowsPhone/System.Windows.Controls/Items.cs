@@ -1,0 +1,185 @@
+// Stand-in for System.Windows.Controls.ItemsControl, Selector, ListBox and ListBoxItem: the items
+// are those added or those of ItemsSource (followed while it changes); the item template is kept
+// for whoever shows the items; selecting (SelectedIndex/SelectedItem) raises SelectionChanged.
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Windows.Controls.Primitives;
+using System.Windows.Markup;
+
+namespace System.Windows.Controls
+{
+    public class SelectionChangedEventArgs : RoutedEventArgs
+    {
+        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
+        {
+            RemovedItems = removedItems;
+            AddedItems = addedItems;
+        }
+
+        public IList AddedItems { get; private set; }
+        public IList RemovedItems { get; private set; }
+    }
+
+    public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
+
+    public sealed class ItemCollection : PresentationFrameworkCollection<object>
+    {
+    }
+
+    [ContentProperty("Items")]
+    public class ItemsControl : Control
+    {
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ItemsControl), null);
+
+        private readonly ItemCollection _items = new ItemCollection();
+        private bool _mirroring;
+
+        public ItemsControl()
+        {
+            _items.Owner = this;
+            _items.Changed = () => { if (!_mirroring) OnItemsChanged(); };
+        }
+
+        public ItemCollection Items { get { return _items; } }
+
+        /// <summary>The items come from this collection; a collection that notifies changes is followed.</summary>
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public DataTemplate ItemTemplate { get; set; }
+        public ItemsPanelTemplate ItemsPanel { get; set; }
+        public string DisplayMemberPath { get; set; }
+        public Style ItemContainerStyle { get; set; }
+
+        internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property != ItemsSourceProperty) return;
+            var oldNotifier = e.OldValue as INotifyCollectionChanged;
+            if (oldNotifier != null) oldNotifier.CollectionChanged -= OnSourceChanged;
+            var newNotifier = e.NewValue as INotifyCollectionChanged;
+            if (newNotifier != null) newNotifier.CollectionChanged += OnSourceChanged;
+            Mirror();
+        }
+
+        private void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            Mirror();
+        }
+
+        private void Mirror()
+        {
+            _mirroring = true;
+            try
+            {
+                _items.Clear();
+                if (ItemsSource != null) foreach (var item in ItemsSource.Cast<object>().ToList()) _items.Add(item);
+            }
+            finally
+            {
+                _mirroring = false;
+            }
+            OnItemsChanged();
+        }
+
+        internal virtual void OnItemsChanged()
+        {
+            OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
+
+        internal override IEnumerable<DependencyObject> ChildElements { get { return _items.OfType<UIElement>(); } }
+    }
+
+    public class ListBoxItem : ContentControl
+    {
+        public bool IsSelected { get; set; }
+    }
+
+    public class ListBox : Selector
+    {
+        public SelectionMode SelectionMode { get; set; }
+
+        public IList SelectedItems
+        {
+            get { return SelectedItem != null ? new List<object> { SelectedItem } : new List<object>(); }
+        }
+
+        public void ScrollIntoView(object item) { }
+    }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public abstract class Selector : ItemsControl
+    {
+        private int _selectedIndex = -1;
+        private object _selected;
+
+        public int SelectedIndex
+        {
+            get { return _selectedIndex; }
+            set { Select(value); }
+        }
+
+        public object SelectedItem
+        {
+            get { return _selectedIndex >= 0 && _selectedIndex < Items.Count ? Items[_selectedIndex] : null; }
+            set { Select(value == null ? -1 : Items.IndexOf(value)); }
+        }
+
+        public string SelectedValuePath { get; set; }
+
+        public event SelectionChangedEventHandler SelectionChanged;
+
+        private void Select(int index)
+        {
+            if (index < -1 || index >= Items.Count) throw new ArgumentOutOfRangeException("index");
+            if (index == _selectedIndex) return;
+            var removed = new List<object>();
+            var added = new List<object>();
+            if (SelectedItem != null) removed.Add(SelectedItem);
+            SetSelected(SelectedItem, false);
+            _selectedIndex = index;
+            _selected = SelectedItem;
+            if (SelectedItem != null) added.Add(SelectedItem);
+            SetSelected(SelectedItem, true);
+            OnSelectionChanged(new SelectionChangedEventArgs(removed, added) { OriginalSource = this });
+        }
+
+        private static void SetSelected(object item, bool selected)
+        {
+            var container = item as ListBoxItem;
+            if (container != null) container.IsSelected = selected;
+        }
+
+        protected virtual void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            if (SelectionChanged != null) SelectionChanged(this, e);
+        }
+
+        /// <summary>The items changed: the selection follows its item, and is cleared (raising
+        /// SelectionChanged) when that item is gone.</summary>
+        internal override void OnItemsChanged()
+        {
+            base.OnItemsChanged();
+            if (_selected == null) return;
+            int index = Items.IndexOf(_selected);
+            if (index >= 0)
+            {
+                _selectedIndex = index;
+                return;
+            }
+            var removed = new List<object> { _selected };
+            _selected = null;
+            _selectedIndex = -1;
+            OnSelectionChanged(new SelectionChangedEventArgs(removed, new List<object>()) { OriginalSource = this });
+        }
+    }
+}
