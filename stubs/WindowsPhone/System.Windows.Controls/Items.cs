@@ -44,6 +44,14 @@ namespace System.Windows.Controls
 
         public ItemCollection Items { get { return _items; } }
 
+        /// <summary>The item containers (ListBoxItem, PivotItem...): an item that is one is its own container.</summary>
+        public ItemContainerGenerator ItemContainerGenerator { get { return _generator ?? (_generator = new ItemContainerGenerator(this)); } }
+
+        private ItemContainerGenerator _generator;
+
+        /// <summary>The container kind this control wraps its data items in (null: none).</summary>
+        internal virtual ContentControl NewContainer() { return null; }
+
         /// <summary>The items come from this collection; a collection that notifies changes is followed.</summary>
         public IEnumerable ItemsSource
         {
@@ -97,6 +105,52 @@ namespace System.Windows.Controls
         internal override IEnumerable<DependencyObject> ChildElements { get { return _items.OfType<UIElement>(); } }
     }
 
+    public sealed class ItemContainerGenerator
+    {
+        private readonly ItemsControl _owner;
+        private readonly Dictionary<object, DependencyObject> _containers = new Dictionary<object, DependencyObject>();
+
+        internal ItemContainerGenerator(ItemsControl owner)
+        {
+            _owner = owner;
+        }
+
+        public DependencyObject ContainerFromIndex(int index)
+        {
+            return index >= 0 && index < _owner.Items.Count ? ContainerFromItem(_owner.Items[index]) : null;
+        }
+
+        public DependencyObject ContainerFromItem(object item)
+        {
+            if (item == null || !_owner.Items.Contains(item)) return null;
+            var container = _owner.NewContainer();
+            if (item is UIElement && (container == null || container.GetType().IsInstanceOfType(item))) return (DependencyObject)item;
+            DependencyObject made;
+            if (!_containers.TryGetValue(item, out made) && container != null)
+            {
+                container.Content = item;
+                container.DataContext = item;
+                container.ContentTemplate = _owner.ItemTemplate;
+                _containers[item] = made = container;
+            }
+            return made;
+        }
+
+        public int IndexFromContainer(DependencyObject container)
+        {
+            return _owner.Items.IndexOf(ItemFromContainer(container));
+        }
+
+        public object ItemFromContainer(DependencyObject container)
+        {
+            foreach (var pair in _containers)
+            {
+                if (pair.Value == container) return pair.Key;
+            }
+            return container;
+        }
+    }
+
     public class ListBoxItem : ContentControl
     {
         public bool IsSelected { get; set; }
@@ -104,6 +158,8 @@ namespace System.Windows.Controls
 
     public class ListBox : Selector
     {
+        internal override ContentControl NewContainer() { return new ListBoxItem(); }
+
         public SelectionMode SelectionMode { get; set; }
 
         public IList SelectedItems

@@ -141,14 +141,15 @@ namespace System.Windows
         }
     }
 
-    public sealed class ControlTemplate : FrameworkTemplate
-    {
-        public Type TargetType { get; set; }
-    }
 }
 
 namespace System.Windows.Controls
 {
+    public sealed class ControlTemplate : FrameworkTemplate
+    {
+        public Type TargetType { get; set; }
+    }
+
     public sealed class ItemsPanelTemplate : FrameworkTemplate
     {
     }
