@@ -26,6 +26,7 @@ namespace Alrovia.Tests
             Assert.Equal("Next", first.NextBtn.Content);
             Assert.Same(first.NextBtn, first.FindName("NextBtn"));
             Assert.Equal("one", first.Step);
+            Assert.Equal("next", ((Microsoft.Phone.Shell.ApplicationBarIconButton)first.ApplicationBar.Buttons[0]).Text);
 
             Deployment.Current.Dispatcher.BeginInvoke(() => first.NextBtn.PerformTap());
             Settle();

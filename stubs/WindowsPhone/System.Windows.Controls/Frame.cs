@@ -2,7 +2,7 @@
 // the journal of pages left behind. Navigate maps the URI (through UriMapper), finds the .xaml the
 // URI names among the assemblies' embedded resources by its file name (ignoring case), creates the
 // page class its x:Class names (the page's constructor loads its XAML), sets the page's navigation
-// context from the query, and calls OnNavigatingFrom/OnNavigatedFrom on the page left and
+// context from the (mapped) URI's query, and calls OnNavigatingFrom/OnNavigatedFrom on the page left and
 // OnNavigatedTo on the page shown, raising Navigating/Navigated - all on the UI thread, one
 // navigation after another. GoBack returns to the page instance the journal kept.
 using System.Collections.Generic;
@@ -128,7 +128,9 @@ namespace System.Windows.Controls
             {
                 try
                 {
-                    page = CreatePage(uri);
+                    var mapped = UriMapper != null ? UriMapper.MapUri(uri) ?? uri : uri;
+                    page = CreatePage(mapped);
+                    page.NavigationContext = NavigationContext.FromUri(mapped);
                 }
                 catch (Exception e)
                 {
@@ -145,7 +147,6 @@ namespace System.Windows.Controls
             if (current != null) current.CallNavigatedFrom(args);
 
             page.NavigationService = _service;
-            page.NavigationContext = NavigationContext.FromUri(uri);
             CurrentSource = uri;
             page.SuppressLoaded = true;
             Content = page;
@@ -156,9 +157,8 @@ namespace System.Windows.Controls
         }
 
         /// <summary>The page class named by x:Class of the .xaml the (mapped) URI names, created.</summary>
-        private Page CreatePage(Uri uri)
+        private static Page CreatePage(Uri mapped)
         {
-            var mapped = UriMapper != null ? UriMapper.MapUri(uri) ?? uri : uri;
             Assembly foundIn;
             var xaml = XamlLoader.FindXaml(mapped, null, out foundIn);
             if (xaml == null) throw new InvalidOperationException("No page .xaml found for " + mapped.OriginalString);
