@@ -19,7 +19,7 @@ namespace Alrovia.Tests
         public void PageFromXamlShowsItsElementsClicksAndGoesBack()
         {
             var frame = new PhoneApplicationFrame();
-            frame.Navigate(new Uri("/TestPage.xaml?step=one", UriKind.Relative));
+            frame.Navigate(new Uri("/testpage.xaml?step=one", UriKind.Relative));
             Settle();
             var first = Assert.IsType<TestPage>(frame.Content);
             Assert.Equal("Hello", first.TitleTxb.Text);

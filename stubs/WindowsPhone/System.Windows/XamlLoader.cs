@@ -12,6 +12,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
@@ -231,11 +232,20 @@ namespace System.Windows
                 return;
             }
 
-            string text = string.Concat(element.Nodes().OfType<XText>().Select(t => t.Value)).Trim();
-            if (text.Length > 0) AddText(target, text);
-
-            foreach (var child in element.Elements())
+            var nodes = element.Nodes().Where(n => n is XElement || n is XText).ToList();
+            for (int i = 0; i < nodes.Count; i++)
             {
+                var textNode = nodes[i] as XText;
+                if (textNode != null)
+                {
+                    // white space runs become one space, and go at the content's start and end
+                    string text = Regex.Replace(textNode.Value, @"\s+", " ");
+                    if (i == 0) text = text.TrimStart();
+                    if (i == nodes.Count - 1) text = text.TrimEnd();
+                    if (text.Trim().Length > 0) AddText(target, text);
+                    continue;
+                }
+                var child = (XElement)nodes[i];
                 try
                 {
                     if (child.Name.LocalName.Contains('.')) FillPropertyElement(target, child, context);
