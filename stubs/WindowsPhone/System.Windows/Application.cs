@@ -74,6 +74,7 @@ namespace System.Windows
 
         public Application()
         {
+            if (_current != null) Dispatcher.UnhandledException -= _current.OnDispatcherUnhandledException;
             _current = this;
             _resources = new ResourceDictionary { Fallback = Theme };
             Dispatcher.UnhandledException += OnDispatcherUnhandledException;

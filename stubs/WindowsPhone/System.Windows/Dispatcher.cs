@@ -1,5 +1,6 @@
 // Stand-in for System.Windows.Threading.Dispatcher: the phone's one UI thread. Work handed to
 // BeginInvoke, and the continuations of awaits started on that thread, run on it in order.
+// DispatcherTimer ticks on it; WaitUntilIdle lets the shell and tests wait for it to settle.
 using System.Collections.Concurrent;
 using System.Threading;
 
