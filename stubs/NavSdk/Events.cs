@@ -588,7 +588,8 @@ namespace Tn.NavSdk.Events.CX
     public class RouteTurn
     {
         internal int TotalLegDistanceInMeters, TurnType;
-        internal string DisplayStreetName, ExitName = string.Empty, ExitNumber = string.Empty;
+        internal string DisplayStreetName, ExitName = string.Empty;
+        internal int ExitNumber;
         internal bool CurrentLeg;
         internal Location TurnLocation;
 
@@ -599,7 +600,7 @@ namespace Tn.NavSdk.Events.CX
         public bool getCurrentLeg() { return CurrentLeg; }
         public Location getTurnLocation() { return TurnLocation; }
         public string getExitName() { return ExitName; }
-        public string getExitNumber() { return ExitNumber; }
+        public int getExitNumber() { return ExitNumber; }
         public bool hasTurnIsTight() { return false; }
         public bool getTurnIsTight() { return false; }
     }
@@ -673,14 +674,15 @@ namespace Tn.NavSdk.Events.CX
 
     public class TrafficIncidentInfo
     {
-        internal string Incidentdetails, IncidentId;
+        internal string Incidentdetails;
+        internal ulong IncidentId;
         internal int IncidentSeverity, IncidentType, MetersToIncident;
 
         public string getIncidentdetails() { return Incidentdetails; }
         public int getIncidentSeverity() { return IncidentSeverity; }
         public int getIncidentType() { return IncidentType; }
         public int getMetersToIncident() { return MetersToIncident; }
-        public string getIncidentId() { return IncidentId; }
+        public ulong getIncidentId() { return IncidentId; }
     }
 
     public class TrafficDetail

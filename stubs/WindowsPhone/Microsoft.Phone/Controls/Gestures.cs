@@ -40,6 +40,14 @@ namespace Microsoft.Phone.Controls
     {
         public double Distance { get; set; }
         public double Angle { get; set; }
+
+        /// <summary>The two touch points of the pinch; the second lies Distance away at Angle.</summary>
+        public Point GetPosition(UIElement relativeTo, int index)
+        {
+            if (index == 0) return Position;
+            double radians = Angle * Math.PI / 180;
+            return new Point(Position.X + Distance * Math.Cos(radians), Position.Y + Distance * Math.Sin(radians));
+        }
     }
 
     public class PinchGestureEventArgs : PinchStartedGestureEventArgs
