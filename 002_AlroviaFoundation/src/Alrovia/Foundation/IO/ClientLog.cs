@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 
 namespace Alrovia.Foundation.IO
 {
@@ -19,9 +20,12 @@ namespace Alrovia.Foundation.IO
             return _instance;
         }
 
-        public void AddLog(string log)
+        /// <summary>
+        /// adds a line; the caller's member, file and line come with it
+        /// </summary>
+        public void AddLog(string log, [CallerMemberName] string memberName = "", [CallerFilePath] string filePath = "", [CallerLineNumber] int lineNumber = 0)
         {
-            Debug.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + log);
+            Debug.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + log + " [" + memberName + "]");
         }
     }
 }

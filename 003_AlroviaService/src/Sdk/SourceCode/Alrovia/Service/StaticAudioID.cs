@@ -218,7 +218,7 @@ namespace Alrovia.Service
         public static AudioTrack GetStaticAudioTrack(int id)
         {
             AudioTrack t = new AudioTrack();
-            t.Format = AudioFormat.Mp3;
+            t.Format = AudioFormat.MP3;
             byte[] content = StorageFolders.StaticAudios.ReadFile<byte[]>(id + "." + AlroviaService.UserProfile.AudioFormat);
             t.Data = content;
 
