@@ -8,5 +8,9 @@ namespace Alrovia.Service.Logging
         Upsell = 4,
         VBB = 5,
         Other = 6,
+
+        // "1" - AD POI, "2" - regular POI
+        POI_AdType = Sponsored,
+        POI_nonAdType = Normal,
     };
 }

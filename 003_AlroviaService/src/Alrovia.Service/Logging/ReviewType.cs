@@ -4,5 +4,8 @@ namespace Alrovia.Service.Logging
     {
         Yelp = 0,
         TripAdvisor = 1,
+
+        YELP = Yelp,
+        TRIPADVISOR = TripAdvisor,
     };
 }

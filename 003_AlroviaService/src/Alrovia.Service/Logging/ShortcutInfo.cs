@@ -6,5 +6,10 @@ namespace Alrovia.Service.Logging
         PinMyNav = 1, 
         PinMyMap = 2, 
         PinMyPlaces = 3,
+
+        None = Default,
+        NavToSaved = PinMyNav,
+        SavedMaps = PinMyMap,
+        SavedPlaces = PinMyPlaces,
     };
 }

@@ -14,5 +14,20 @@ namespace Alrovia.Service.Speech
         HomeAddressNotSet = 6,
         WorkAddressNotSet = 7,
         NoTripToResume    = 8,
+        NoSpeechDetected  = 9,
+        TooMuchNoise      = 10,
+        UnknownError      = 0,
+
+        // names the speech pages use for the codes above
+        Unavailable        = TemporarilyUnavailable,
+        ServerReportsError = ServerError,
+        NotResolvedResult  = ServerError,
+        CantUnderstand     = DidNotRecognize,
+        NotClear           = DidNotRecognize,
+        HomeNotSet         = HomeAddressNotSet,
+        NotSetHome         = HomeAddressNotSet,
+        WorkNotSet         = WorkAddressNotSet,
+        NotSetWork         = WorkAddressNotSet,
+        NoSpeech           = NoSpeechDetected,
     }
 }

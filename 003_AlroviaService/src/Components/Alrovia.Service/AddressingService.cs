@@ -8,7 +8,6 @@ namespace Alrovia.Service.Addressing
     using System.Threading;
     using System.Threading.Tasks;
     using Alrovia.Foundation.Primitives;
-    using Alrovia.Service.Diag;
     using Alrovia.Foundation.IO;
     using Alrovia.Service;
 

@@ -10,7 +10,6 @@ using ProtoBuf;
 using Alrovia.Foundation.IO;
 using Alrovia.Foundation.Network;
 using Tn.NavSdk.Services.CX;
-using Alrovia.Service.Credential;
 using Alrovia.Service.Map;
 using Alrovia.Service.User;
 using com.alrovia.framework.protocol;

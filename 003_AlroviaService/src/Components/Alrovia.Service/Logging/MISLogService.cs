@@ -710,7 +710,7 @@ namespace Alrovia.Service.Logging
 
             MakeCommonItemsForVBB(adResult, ref log);
 
-            if (BillboardExitType.BillboardNormalExit == exitValue)
+            if (BillboardExitType.BillboardNaturalExit == exitValue)
             {
                 item = new MISLogItem(80002, "1");
                 log.Items.Add(item);

@@ -5,14 +5,11 @@ using System.IO.IsolatedStorage;
 using Windows.Storage;
 using Microsoft.Phone.Tasks;
 using System.Windows;
-using Alrovia.Service.Demo;
 using Alrovia.Service.Navigation;
 using Alrovia.Foundation;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.Search;
-using Alrovia.Foundation.Serializers;
 using Alrovia.Service.User;
-using Alrovia.Service.Images;
 using Alrovia.Foundation.Media;
 using Alrovia.Foundation.IO;
 

@@ -6,7 +6,11 @@ namespace Alrovia.Service
         NoProductInfoError,
         NoReceiptError,
         PurchaseError,
-        Unknown
+        Unknown,
+
+        SaleOK = Success,
+        GetProductListFailed = NoProductInfoError,
+        PaymentFailed = PurchaseError
     }
 
     enum RecordingState

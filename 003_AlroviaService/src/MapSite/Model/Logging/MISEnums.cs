@@ -199,6 +199,11 @@ namespace Alrovia.Service.Logging
     {
         BillboardNaturalExit = 0,
         BillboardForcedExit,
-        BillboardMinimizeExit
+        BillboardMinimizeExit,
+
+        // how the navigation page's billboard ended
+        AdTimeout = BillboardNaturalExit,
+        MapZoomedOut = BillboardForcedExit,
+        CollapseClicked = BillboardMinimizeExit
     }
 }
