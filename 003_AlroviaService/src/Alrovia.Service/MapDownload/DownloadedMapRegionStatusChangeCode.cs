@@ -23,6 +23,14 @@ namespace Alrovia.Service.MapDownload
         /// <summary>
         /// The status of downloaded map becomes error because of installation of map data fails.  
         /// </summary>
-        InstallFailed = 4
+        InstallFailed = 4,
+
+        UpgradeableMapFound = UpdateAvailable,
+        MapTooOld = UpdateAvailable,
+        MapDataOutDated = ForceDeleted,
+        MapNotComplete = ForceDeleted,
+        MapDataInvalid = IncompatibleData,
+        MapOutOfDate = IncompatibleData,
+        DownloadedRegionFailed = InstallFailed
     }
 }

@@ -24,5 +24,13 @@ namespace Alrovia.Service.MapDownload
         /// the meta data of the current map region has not ready.
         /// </summary>
         MapRegionError_MetaDataNotReady = 4,
+
+        Success = 0,
+        Unknown = MapRegionError_UnknownError,
+        NetworkWiFiRequired = MapRegionError_MustUseWiFi,
+        InsufficientSpace = MapRegionError_NotEnoughDiskSpace,
+        MetaDataNotReady = MapRegionError_MetaDataNotReady,
+        NetworkCurrentlyUnavailable = 5,
+        NetworkChangeWiFiToMobile = 6,
     }
 }

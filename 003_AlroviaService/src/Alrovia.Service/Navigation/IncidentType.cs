@@ -7,6 +7,13 @@ namespace Alrovia.Service.Navigation
         Warning = 3,
         Construction = 4,//roadwork
         SpeedTrap = 5,//with speed
-        SpeedCamera = 6//no speed
+        SpeedCamera = 6,//no speed
+        ACCIDENT = Accident,
+        CONGESTION = Congestion,
+        HAZARD = Warning,
+        ROADWORK = Construction,
+        POLICE = SpeedTrap,
+        CAMERA = SpeedCamera,
+        IncidentRemoved = 7
     }
 }

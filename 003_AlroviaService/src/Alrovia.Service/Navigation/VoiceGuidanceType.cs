@@ -8,5 +8,8 @@ namespace Alrovia.Service.Navigation
         Info = 1,
         Prepare = 2,
         Action = 3,
+        Unknown = Default, // no guidance played yet
+        PrepareAction = Prepare,
+        PrepareActionFar = 4,
     }
 }

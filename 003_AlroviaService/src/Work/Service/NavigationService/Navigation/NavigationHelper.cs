@@ -31,7 +31,7 @@ using Tn.NavSdk.Events.CX;
 
 namespace Alrovia.Service.Navigation
 {
-    class NavigationHelper : NavigationListener
+    public class NavigationHelper : NavigationListener
     {
         #region Fields
 
