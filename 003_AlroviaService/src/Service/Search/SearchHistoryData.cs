@@ -33,7 +33,7 @@ namespace Alrovia.Service.Search
     public class SearchHistoryRecorder
     {
         private  List<HistoryItem> _historyList { get; set; }
-        public static SearchHistoryRecorder Default { get; set; }
+        public static SearchHistoryRecorder Default { get; set; } = new SearchHistoryRecorder();
 
         /// <summary>
         /// define the max number of the recorded items.

@@ -124,5 +124,21 @@ namespace Alrovia.Foundation.Primitives
             Address = new Address(poi.Address);
          
         }
+
+        /// <summary>
+        /// Category holds the category names as "aaa;bbb;".
+        /// </summary>
+        public bool HasCategory(string category)
+        {
+            return System.Array.IndexOf(Category.Split(';'), category) >= 0;
+        }
+
+        public void AppendCategory(string category)
+        {
+            if (!HasCategory(category))
+            {
+                Category = Category + category + ";";
+            }
+        }
     }
 }

@@ -403,6 +403,11 @@ namespace Alrovia.Service.Addressing
                         ReverseGeocodeCompleted(this, new EventArgs());
                     }
                 }
+                else if (ReverseGeocodeCompleted != null)
+                {
+                    this.ReverseGeocodingResult.IsSuccessful = false;
+                    ReverseGeocodeCompleted(this, new EventArgs());
+                }
             }
         }
 
@@ -522,7 +527,7 @@ namespace Alrovia.Service.Addressing
             SearchMode? retValue = null;
             if (search.IsAlongRoute)
             {
-                if (search.AlongRouteOption == AlongRouteSearchOption.AheadOnly)
+                if (search.AlongRouteOption == SearchAlongOption.Ahead)
                 {
                     retValue = SearchMode.AlongRouteAhead;
                 }

@@ -4,7 +4,6 @@ namespace Alrovia.Service.Misc
     using System.IO;
     using System.Threading.Tasks;
     using Alrovia.Foundation.Network;
-    using Alrovia.Service.DataCache;
     using Alrovia.Foundation.IO;
 
     internal class HouseAdsHelper
