@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.Json;
 using System.Threading.Tasks;
 using Alrovia.Foundation.Network;
 using AlroviaServer;
 using com.alrovia.framework.protocol;
 using ProtoBuf;
+using Tn.NavSdk.Events.CX;
+using Tn.NavSdk.Services.CX;
 using Xunit;
 
 namespace Alrovia.Tests
@@ -89,12 +89,6 @@ namespace Alrovia.Tests
             return Serializer.Deserialize<T>(new MemoryStream(frames[0].Content));
         }
 
-        private JsonElement Get(string service, string query)
-        {
-            using var client = new HttpClient();
-            return JsonDocument.Parse(client.GetStringAsync(_server.BaseUrl + "engine/" + service + "?" + query).Result).RootElement;
-        }
-
         private static ProtoStop Stop(double lat, double lon, string label) =>
             new ProtoStop { lat = (int)Math.Round(lat * 1e5), lon = (int)Math.Round(lon * 1e5), label = label };
 
@@ -149,30 +143,88 @@ namespace Alrovia.Tests
             Assert.Equal(17, Send<ProtoPurchaseResp>("Purchase", new ProtoPurchaseReq { offerCode = "SCOUT_VOICE_1M" }, new ProtoUserProfile { userId = userId }).status);
         }
 
-        [Fact]
-        public void PoiSearchFindsTheWordNearestFirst()
+        /// <summary>The engine stand-in's listener: the first answer or error of each kind.</summary>
+        private class Places : PointOfInterestListener
         {
-            var coffee = Get("PoiSearch", $"q=coffee&type=general&lat={Lat}&lon={Lon}&offset=0&count=10&sort=distance");
-            var names = coffee.GetProperty("pois").EnumerateArray().Select(p => p.GetProperty("name").GetString()).ToList();
-            Assert.Equal(new[] { "Castro Coffee House", "Murphy Street Coffee", "University Cafe" }, names);
-            var distances = coffee.GetProperty("pois").EnumerateArray().Select(p => p.GetProperty("distance").GetDouble()).ToList();
-            Assert.Equal(distances.OrderBy(d => d), distances);
+            public readonly TaskCompletionSource<CxEvent> Search = new(), Address = new(), Reverse = new();
+            public void onPoiSearchResponse(PoiSearchResponse e) => Search.TrySetResult(e);
+            public void onPoiSearchError(PoiSearchError e) => Search.TrySetResult(e);
+            public void onAutocompleteAddressResponse(AutocompleteAddressResponse e) => Address.TrySetResult(e);
+            public void onAutocompleteAddressError(AutocompleteAddressError e) => Address.TrySetResult(e);
+            public void onReverseGeocodeResponse(ReverseGeocodeResponse e) => Reverse.TrySetResult(e);
+            public void onReverseGeocodeError(ReverseGeocodeError e) => Reverse.TrySetResult(e);
+            public void onSearchSuggestion(SearchSuggestion e) { }
+        }
 
-            Assert.Equal(0, Get("PoiSearch", $"q=zebra&type=general&lat={Lat}&lon={Lon}").GetProperty("total").GetInt32());
-            var gas = Get("PoiSearch", $"category=50500&type=category&lat={Lat}&lon={Lon}&count=2&sort=price");
-            Assert.Equal(4, gas.GetProperty("total").GetInt32());
-            Assert.Equal("Sunnyvale Fuel Stop", gas.GetProperty("pois")[0].GetProperty("name").GetString());
+        /// <summary>Hands the engine the locator this server gives, as AlroviaService.UpdateServiceLocatorToSDK does, and listens.</summary>
+        private Places Engine()
+        {
+            var req = new ProtoCombinationSyncResourceReq();
+            req.syncResourceInfo.Add(Info("SERVICE_LOCATOR", "0"));
+            var update = new ServiceLocatorUpdateRequest();
+            foreach (var item in Send<ProtoSyncResourceResp>("CombinationSyncResource", req).serviceMapping.serviceItems)
+                foreach (var action in item.actions)
+                {
+                    var service = new Service();
+                    service.setName(action);
+                    service.setUrl(item.urlItem[0] + item.serviceDomainName);
+                    update.appendServices(service);
+                }
+            UserManagementServiceProxy.serviceLocatorUpdate(update);
+            var places = new Places();
+            PointOfInterestServiceProxy.addListener(places);
+            return places;
+        }
+
+        private static T Wait<T>(TaskCompletionSource<CxEvent> answer) => Assert.IsType<T>(answer.Task.WaitAsync(TimeSpan.FromSeconds(20)).Result);
+
+        private static List<string> Search(string words, int category, SortBy sort)
+        {
+            var places = new Places();
+            PointOfInterestServiceProxy.addListener(places);
+            var near = new PointOfInterest();
+            var location = new Location();
+            location.setLatitude(Lat);
+            location.setLongitude(Lon);
+            near.setLocation(location);
+            var request = new PoiSearchRequest();
+            request.setQueryString(words);
+            request.setCategoryToSearch(category);
+            request.setSearchType(category == 0 ? SearchType.General : SearchType.CategorySearch);
+            request.setSortBy(sort);
+            request.setMaxNumberOfResults(10);
+            request.setNearPoi(near);
+            PointOfInterestServiceProxy.poiSearch(request);
+            var found = Wait<PoiSearchResponse>(places.Search);
+            PointOfInterestServiceProxy.removeListener(places);
+            return Enumerable.Range(0, found.resultsCount()).Select(i => found.getResults(i).getPoi().getName()).ToList();
         }
 
         [Fact]
-        public void GeocodingMatchesTheTypedAddressAndReverseGeocodingTheNearest()
+        public void EngineSearchAndGeocodingAskTheServerAtTheLocatorUrls()
         {
-            var found = Get("Geocoding", "address=" + Uri.EscapeDataString("500 Castro Street, Mountain View"));
-            Assert.Equal("500 Castro St, Mountain View, CA 94041", found.GetProperty("addresses")[0].GetProperty("formattedAddress").GetString());
-            Assert.Empty(Get("Geocoding", "address=" + Uri.EscapeDataString("12 Nowhere Rd")).GetProperty("addresses").EnumerateArray());
+            PointOfInterestServiceProxy.removeListener(Engine());
+            // a word near a point: the matching places, nearest first; a word matching nothing: none
+            Assert.Equal(new[] { "Castro Coffee House", "Murphy Street Coffee", "University Cafe" }, Search("coffee", 0, SortBy.Distance));
+            Assert.Empty(Search("zebra", 0, SortBy.Default));
+            Assert.Equal(new[] { "Sunnyvale Fuel Stop", "Valley Fuel", "Bayline Gas", "California Ave Gas" }, Search("Gas Stations", 50500, SortBy.Price));
 
-            var near = Get("ReverseGeocoding", "lat=37.44362&lon=-122.16065");
-            Assert.Equal("250 Hamilton Ave", near.GetProperty("addresses")[0].GetProperty("street").GetString());
+            var places = Engine();
+            var typed = new Tn.NavSdk.Events.CX.Address();
+            typed.setFormattedAddress("500 Castro Street, Mountain View");
+            var partial = new AutocompleteAddressRequest();
+            partial.setPartialAddress(typed);
+            PointOfInterestServiceProxy.autocompleteAddress(partial);
+            Assert.Equal("500 Castro St", Wait<AutocompleteAddressResponse>(places.Address).getMatches(0).getPoi().getAddress().getStreetName());
+
+            var point = new Location();
+            point.setLatitude(37.44362);
+            point.setLongitude(-122.16065);
+            var reverse = new ReverseGeocodeRequest();
+            reverse.setLoc(point);
+            PointOfInterestServiceProxy.reverseGeocode(reverse);
+            Assert.Equal("250 Hamilton Ave", Wait<ReverseGeocodeResponse>(places.Reverse).getPoi().getAddress().getStreetName());
+            PointOfInterestServiceProxy.removeListener(places);
         }
 
         [Fact]
