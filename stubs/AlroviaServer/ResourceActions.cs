@@ -64,6 +64,17 @@ namespace AlroviaServer
                     case "FEEDBACK":
                         resp.feedback = new ProtoFeedbackGroup();
                         break;
+                    case "AUDIO":
+                    case "AUDIO_RULE":
+                    case "AIRPORT":
+                    case "HOT_BRAND":
+                    case "MAP_DATA_UPGRADE":
+                    case "DSR":
+                    case "CAR_MODEL":
+                    case "CLIENT_SETTING":
+                        // known; the answer has no part for them and the data set holds none (airports are searched
+                        // through the engine): the client's inventory stands
+                        break;
                     default:
                         unknown.Add(info.type);
                         break;
