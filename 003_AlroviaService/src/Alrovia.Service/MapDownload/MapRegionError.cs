@@ -32,5 +32,8 @@ namespace Alrovia.Service.MapDownload
         MetaDataNotReady = MapRegionError_MetaDataNotReady,
         NetworkCurrentlyUnavailable = 5,
         NetworkChangeWiFiToMobile = 6,
+
+        // the engine's name for an unknown error
+        UNKNOWN_ERROR_CODE = MapRegionError_UnknownError,
     }
 }

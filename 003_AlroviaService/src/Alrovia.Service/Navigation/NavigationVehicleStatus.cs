@@ -6,6 +6,9 @@ namespace Alrovia.Service.Navigation
         Routing = 1,
         OnRoute = 2,
         OffRoute = 3,
-        ShouldReroute = 4
+        ShouldReroute = 4,
+        ApproachingManeuver = 6,
+        Maneuvering = 7,
+        OnRouteAndOffRoad = 8
     };
 }

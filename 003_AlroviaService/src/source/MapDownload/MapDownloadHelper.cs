@@ -179,7 +179,7 @@ namespace Alrovia.Service.MapDownload
             if (DownloadedRegionStatusChange != null)
             {
                 Tn.NavSdk.Proto.CX.DownloadedMapRegionStatusChangeCode status = cxEvent.getStatus();
-                System.Windows.Deployment.Current.Dispatcher.BeginInvoke(DownloadedRegionStatusChange, this, status);
+                System.Windows.Deployment.Current.Dispatcher.BeginInvoke(DownloadedRegionStatusChange, this, (DownloadedMapRegionStatusChangeCode)status);
             }
         }
         public void onMapRegionDownloadProgress(MapRegionDownloadProgress cxEvent)
@@ -190,7 +190,7 @@ namespace Alrovia.Service.MapDownload
                 progress.BytesPerSecond = cxEvent.getCurrentBytesPerSecond();
                 progress.RegionId = cxEvent.getRegionId();
                 progress.PercentDownloaded = cxEvent.getPercentDownloaded();
-                progress.ErrorCode = cxEvent.getStatusCode();
+                progress.ErrorCode = (MapRegionError)cxEvent.getStatusCode();
                 System.Windows.Deployment.Current.Dispatcher.BeginInvoke(RegionDownloadProgress, this, progress);
             }
         }

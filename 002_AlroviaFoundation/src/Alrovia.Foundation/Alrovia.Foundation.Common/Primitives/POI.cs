@@ -124,5 +124,13 @@ namespace Alrovia.Foundation.Primitives
             Address = new Address(poi.Address);
          
         }
+
+        /// <summary>
+        /// Whether Category ("aaa;bbb;") holds the category
+        /// </summary>
+        public bool HasCategory(string category)
+        {
+            return Category != null && System.Array.IndexOf(Category.Split(';'), category) >= 0;
+        }
     }
 }

@@ -1,7 +1,9 @@
 #region
 
 using System;
+using System.IO.IsolatedStorage;
 
+using Alrovia.Foundation.Primitives;
 using Tn.NavSdk.Services.CX;
 #endregion
 
@@ -15,7 +17,12 @@ namespace Alrovia.Service.Navigation
     {
         #region Fields
 
+        private const string ResumeTripFileName = "ResumeTrip.xml";
+        private const string KEY_RESUME_TRIP_TIME = "KEY_RESUME_TRIP_TIME";
+        private const string ResumeTripCategory = "ResumeTrip";
+
         private bool _isArrived;
+        private POI _destination;
 
         #endregion
 
@@ -24,6 +31,7 @@ namespace Alrovia.Service.Navigation
         public NavigationService()
         {
             NavigationStatusUpdated += OnNavigationStatusUpdated;
+            NavigateUsingRouteResponsed += OnNavigationReady;
         }
         #endregion
 
@@ -115,14 +123,40 @@ namespace Alrovia.Service.Navigation
         private void OnNavigationStatusUpdated(object sender, EventArgs e)
         {
             bool isArrived = (int)VehicleInfo.NavigationStatus == (int)NavigationRouteStatusCode.RSC_DESTINATION_REACHED;
-            if (isArrived && !_isArrived && Arrived != null)
+            if (isArrived && !_isArrived)
             {
-                Arrived(this, EventArgs.Empty);
+                // the trip is over: nothing left to resume
+                StorageFolders.Application.RemoveStoragedFile(ResumeTripFileName);
+                if (Arrived != null)
+                {
+                    Arrived(this, EventArgs.Empty);
+                }
             }
             _isArrived = isArrived;
         }
 
+        private void OnNavigationReady(object sender, EventArgs e)
+        {
+            // a trip with guidance can be resumed until it arrives
+            if (_destination != null)
+            {
+                StorageFolders.Application.SaveFile(_destination, ResumeTripFileName);
+                IsolatedStorageSettings settings = IsolatedStorageSettings.ApplicationSettings;
+                settings[KEY_RESUME_TRIP_TIME] = DateTime.UtcNow.Ticks;
+                settings.Save();
+            }
+        }
+
         #region Public Interface
+        /// <summary>
+        /// Plans routes to the destination: from the current location when origination is null (turn-by-turn), else from origination
+        /// </summary>
+        public new void GetRoutes(POI origination, POI destination, RoutePlanParams routePlanParams = null)
+        {
+            _destination = (origination == null) ? destination : null;
+            base.GetRoutes(origination, destination, routePlanParams);
+        }
+
         /// <summary>
         /// Turn-by-turn guidance along a route of the plan (or the better route)
         /// </summary>
@@ -146,6 +180,36 @@ namespace Alrovia.Service.Navigation
         public void AvoidSegment(TrafficSegment segment)
         {
             AvoidSegment(segment == null ? -1 : segment.SegmentIndex);
+        }
+
+        /// <summary>
+        /// The last turn-by-turn trip that did not arrive, while the server's RESUME_TRIP_KEEP_TIME (minutes) lasts; else null
+        /// </summary>
+        public static ResumeTrip GetResumeTrip()
+        {
+            POI destination = StorageFolders.Application.ReadFile<POI>(ResumeTripFileName) as POI;
+            if (destination == null)
+            {
+                return null;
+            }
+
+            int keepMinutes;
+            long savedTicks;
+            if (int.TryParse(AlroviaService.ResumeTripKeepTime, out keepMinutes)
+                && IsolatedStorageSettings.ApplicationSettings.TryGetValue(KEY_RESUME_TRIP_TIME, out savedTicks)
+                && DateTime.UtcNow - new DateTime(savedTicks, DateTimeKind.Utc) > TimeSpan.FromMinutes(keepMinutes))
+            {
+                return null;
+            }
+
+            if (!destination.HasCategory(ResumeTripCategory))
+            {
+                destination.Category += ResumeTripCategory + ";";
+            }
+
+            ResumeTrip trip = new ResumeTrip();
+            trip.Address = destination;
+            return trip;
         }
         #endregion
     }

@@ -115,7 +115,7 @@ namespace Alrovia.Service.Navigation
         public void onRoutePlanError(RoutePlanError cxEvent)
         {
             NavigationError errorInfor = new NavigationError();
-            errorInfor.ErrorCode = cxEvent.getError();
+            errorInfor.ErrorCode = (NavigationErrorCode)cxEvent.getError();
             errorInfor.ErrorString = cxEvent.getErrorString();
             errorInfor.RequestId = cxEvent.getRequestId();
 
@@ -128,7 +128,7 @@ namespace Alrovia.Service.Navigation
         public void onAvoidIncidentAheadError(AvoidIncidentAheadError cxEvent)
         {
             NavigationError errorInfor = new NavigationError();
-            errorInfor.ErrorCode = cxEvent.getError();
+            errorInfor.ErrorCode = (NavigationErrorCode)cxEvent.getError();
             errorInfor.ErrorString = cxEvent.getErrorString();
             errorInfor.RequestId = cxEvent.getRequestId();
 
@@ -141,7 +141,7 @@ namespace Alrovia.Service.Navigation
         public void onCheckForBetterRouteError(CheckForBetterRouteError cxEvent)
         {
             NavigationError errorInfor = new NavigationError();
-            errorInfor.ErrorCode = cxEvent.getError();
+            errorInfor.ErrorCode = (NavigationErrorCode)cxEvent.getError();
             errorInfor.ErrorString = cxEvent.getErrorString();
 
             if (RequestFailed != null)
@@ -161,7 +161,7 @@ namespace Alrovia.Service.Navigation
         public void onNavigateUsingRouteError(NavigateUsingRouteError cxEvent)
         {
             NavigationError errorInfor = new NavigationError();
-            errorInfor.ErrorCode = cxEvent.getError();
+            errorInfor.ErrorCode = (NavigationErrorCode)cxEvent.getError();
             errorInfor.ErrorString = cxEvent.getErrorString();
             errorInfor.RequestId = cxEvent.getRequestId();
 
@@ -174,7 +174,7 @@ namespace Alrovia.Service.Navigation
         public void onNavigationDeviationError(NavigationDeviationError cxEvent)
         {
             NavigationError errorInfor = new NavigationError();
-            errorInfor.ErrorCode = cxEvent.getError();
+            errorInfor.ErrorCode = (NavigationErrorCode)cxEvent.getError();
             errorInfor.ErrorString = cxEvent.getErrorString();
 
             if (DeviationFailed != null)
@@ -186,7 +186,7 @@ namespace Alrovia.Service.Navigation
         public void onRouteSummaryError(RouteSummaryError cxEvent)
         {
             NavigationError errorInfor = new NavigationError();
-            errorInfor.ErrorCode = cxEvent.getError();
+            errorInfor.ErrorCode = (NavigationErrorCode)cxEvent.getError();
             errorInfor.ErrorString = cxEvent.getErrorString();
 
             if (RequestFailed != null)
@@ -198,7 +198,7 @@ namespace Alrovia.Service.Navigation
         public void onStopNavigationError(StopNavigationError cxEvent)
         {
             NavigationError errorInfor = new NavigationError();
-            errorInfor.ErrorCode = cxEvent.getError();
+            errorInfor.ErrorCode = (NavigationErrorCode)cxEvent.getError();
             errorInfor.ErrorString = cxEvent.getErrorString();
 
             if (RequestFailed != null)
@@ -210,7 +210,7 @@ namespace Alrovia.Service.Navigation
         public void onTrafficDetailError(TrafficDetailError cxEvent)
         {
             NavigationError errorInfor = new NavigationError();
-            errorInfor.ErrorCode = cxEvent.getError();
+            errorInfor.ErrorCode = (NavigationErrorCode)cxEvent.getError();
             errorInfor.ErrorString = cxEvent.getErrorString();
 
             if (RequestFailed != null)
@@ -354,7 +354,7 @@ namespace Alrovia.Service.Navigation
                     segment.SegmentIndex = i;
                     segment.Distance = (int)turn.getTotalLegDistanceInMeters();
                     segment.StreetName = turn.getDisplayStreetName();
-                    segment.TurnType = turn.getTurnType();
+                    segment.TurnType = (TurnType)turn.getTurnType();
                     segment.IsCurrent = turn.getCurrentLeg();
                     segment.TurnLocation.Latitude = turn.getTurnLocation().getLatitude();
                     segment.TurnLocation.Longitude = turn.getTurnLocation().getLongitude();
@@ -370,7 +370,7 @@ namespace Alrovia.Service.Navigation
                     combined.SegmentIndex = i;
                     combined.Distance = (int)turn.getTotalLegDistanceInMeters();
                     combined.StreetName = turn.getDisplayStreetName();
-                    combined.TurnType = turn.getTurnType();
+                    combined.TurnType = (TurnType)turn.getTurnType();
                     combined.IsCurrent = turn.getCurrentLeg();
                     combined.TurnLocation.Latitude = turn.getTurnLocation().getLatitude();
                     combined.TurnLocation.Longitude = turn.getTurnLocation().getLongitude();
@@ -469,7 +469,7 @@ namespace Alrovia.Service.Navigation
                 segment.SegmentIndex = i;
                 segment.Distance = (int)turn.getTotalLegDistanceInMeters();
                 segment.StreetName = turn.getDisplayStreetName();
-                segment.TurnType = turn.getTurnType();
+                segment.TurnType = (TurnType)turn.getTurnType();
                 segment.IsCurrent = turn.getCurrentLeg();
                 segment.TurnLocation.Latitude = turn.getTurnLocation().getLatitude();
                 segment.TurnLocation.Longitude = turn.getTurnLocation().getLongitude();
@@ -491,7 +491,7 @@ namespace Alrovia.Service.Navigation
             ClientLog.GetInstance().AddLog("[Navigation]----------------------------NavigationStatus----------------------------");
             DistanceToNextTurn = cxEvent.getNextTurn().getDistanceToTurnInMeters();
             NextStreetName = cxEvent.getNextTurn().getDisplayStreetName();
-            NextTurnType = cxEvent.getNextTurn().getTurnType();
+            NextTurnType = (TurnType)cxEvent.getNextTurn().getTurnType();
             NextTurnIndex = cxEvent.getRouteProgress().getNextTurnIndex();
             TimeToDestination = cxEvent.getRouteProgress().getSecondsToDestination();
             if (NavigationRouteStatusCode.RSC_DESTINATION_REACHED != cxEvent.getStatus())
@@ -528,14 +528,14 @@ namespace Alrovia.Service.Navigation
                 for (int i = 0; i < cxEvent.laneAssistInfoCount(); i++)
                 {
                     LaneAssist temp = new LaneAssist();
-                    temp.LaneTurnType = cxEvent.getLaneAssistInfo(i).getLaneTurnType();
+                    temp.LaneTurnType = (TurnType)cxEvent.getLaneAssistInfo(i).getLaneTurnType();
                     temp.IsLaneInRoute = cxEvent.getLaneAssistInfo(i).getLaneIsInRoute();
 
                     CurrentLaneAssistInfo.Add(temp);
                 }
             }
 
-            VehicleInfo.NavigationStatus = cxEvent.getStatus();
+            VehicleInfo.NavigationStatus = (NavigationVehicleStatus)cxEvent.getStatus();
 
             if (NavigationStatusUpdated != null)
             {
@@ -608,7 +608,7 @@ namespace Alrovia.Service.Navigation
 
         public void onVoiceGuidancePlayNotification(VoiceGuidancePlayNotification cxEvent)
         {
-            VoiceGuidanceType = cxEvent.getGuidanceType();
+            VoiceGuidanceType = (VoiceGuidanceType)cxEvent.getGuidanceType();
 
             if (VoiceGuidanceTypeUpdate != null)
             {
