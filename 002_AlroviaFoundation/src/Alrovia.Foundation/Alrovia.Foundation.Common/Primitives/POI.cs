@@ -126,11 +126,19 @@ namespace Alrovia.Foundation.Primitives
         }
 
         /// <summary>
-        /// Whether Category ("aaa;bbb;") holds the category
+        /// Category holds the category names as "aaa;bbb;".
         /// </summary>
         public bool HasCategory(string category)
         {
-            return Category != null && System.Array.IndexOf(Category.Split(';'), category) >= 0;
+            return System.Array.IndexOf(Category.Split(';'), category) >= 0;
+        }
+
+        public void AppendCategory(string category)
+        {
+            if (!HasCategory(category))
+            {
+                Category = Category + category + ";";
+            }
         }
     }
 }
