@@ -20,6 +20,25 @@ namespace Alrovia.Service.Misc
         PartlySunny = 16,
         Cloudy = 17,
         Haze = 18,
-        Fog = 19
+        Fog = 19,
+        BLIZZARD = 20,
+        BLOWING_SNOW = 21,
+        CLEAR = 22,
+        HEAVY_RAIN = 23,
+        LIGHT_RAIN = 24,
+        LIGHT_RAIN_AND_OR_SNOW = 25,
+        OVERCAST_WITH_RAIN_AND_OR_SNOW = 26,
+        PARTLY_CLOUDY = 27,
+        MOSTLY_CLOUDY = 28,
+        MEDIUM_RAIN = 29,
+        MEDIUM_RAIN_AND_OR_SNOW = 30,
+        BROKEN_CLOUDS = 31,
+        DRIZZLE = 32,
+        FAIR = 33,
+        FOG = 34,
+        FOGGY = 35,
+        HAIL = 36,
+        LIGHT_SNOW = 37,
+        SNOW_SHOWERS = 38
     };
 }

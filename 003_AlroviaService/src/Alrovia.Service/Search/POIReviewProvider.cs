@@ -4,5 +4,6 @@ namespace Alrovia.Service.Search
     {
         Yelp = 0,
         TripAdvisor = 1,
+        Alrovia = 2,
     };
 }

@@ -4,5 +4,7 @@ namespace Alrovia.Service.Search
     {
         Ahead = 0,
         AroundDestination = 1, 
+        NEARBY = Ahead,
+        NEARDESTINATION = AroundDestination,
     }
 }

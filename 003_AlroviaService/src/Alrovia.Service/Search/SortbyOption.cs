@@ -8,5 +8,9 @@ namespace Alrovia.Service.Search
         Popularity = 3,
         Relevance = 4,
         Price = 5,
+        BestMatch = Relevance,
+        RATING_DESCENDING = Rating,
+        SORTBY_DISTANCE = Distance,
+        NONE = Default,
     }
 }
