@@ -202,10 +202,7 @@ namespace Alrovia.Service.Navigation
                 return null;
             }
 
-            if (!destination.HasCategory(ResumeTripCategory))
-            {
-                destination.Category += ResumeTripCategory + ";";
-            }
+            destination.AppendCategory(ResumeTripCategory);
 
             ResumeTrip trip = new ResumeTrip();
             trip.Address = destination;

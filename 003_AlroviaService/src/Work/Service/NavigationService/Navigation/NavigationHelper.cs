@@ -300,8 +300,8 @@ namespace Alrovia.Service.Navigation
                     TrafficIncident incident = new TrafficIncident();
 
                     incident.Description = detail.getIncidents(j).getIncidentdetails();
-                    incident.Severity = detail.getIncidents(j).getIncidentSeverity();
-                    incident.Type = detail.getIncidents(j).getIncidentType();
+                    incident.Severity = (IncidentSeverity)detail.getIncidents(j).getIncidentSeverity();
+                    incident.Type = (IncidentType)detail.getIncidents(j).getIncidentType();
                     incident.DistanceToIncident = detail.getIncidents(j).getMetersToIncident();
                     incident.IncidentID = detail.getIncidents(j).getIncidentId();
 
@@ -576,8 +576,8 @@ namespace Alrovia.Service.Navigation
                 TrafficIncident incident = new TrafficIncident();
 
                 incident.Description = cxEvent.getIncidents(i).getIncidentdetails();
-                incident.Severity = cxEvent.getIncidents(i).getIncidentSeverity();
-                incident.Type = cxEvent.getIncidents(i).getIncidentType();
+                incident.Severity = (IncidentSeverity)cxEvent.getIncidents(i).getIncidentSeverity();
+                incident.Type = (IncidentType)cxEvent.getIncidents(i).getIncidentType();
                 incident.DistanceToIncident = cxEvent.getIncidents(i).getMetersToIncident();
                 incident.IncidentID = cxEvent.getIncidents(i).getIncidentId();
 
