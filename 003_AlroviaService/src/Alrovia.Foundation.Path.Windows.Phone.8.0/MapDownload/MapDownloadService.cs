@@ -7,7 +7,6 @@ using System.IO.IsolatedStorage;
 
 using Microsoft.Phone.Controls;
 
-using Alrovia.Service.Log;
 using Alrovia.Service.MapDownload;
 using KontagentLib;
 using Alrovia.Service.Logging;

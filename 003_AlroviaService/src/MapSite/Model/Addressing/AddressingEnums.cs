@@ -1,6 +1,6 @@
 namespace Alrovia.Service.Addressing
 {
-    enum StopsAddressType
+    public enum StopsAddressType
     {
         Generic,
         Favorite,

@@ -21,9 +21,7 @@ using Windows.Storage;
 
 using Alrovia.Service.Addressing;
 using Alrovia.Service.User;
-using AlroviaService.Query;
 
-using Windows.Storage.Streams;
 using System.IO;
 using Tn.NavSdk.Services.CX;
 using Tn.NavSdk.Events.CX;
