@@ -21,5 +21,14 @@ namespace Alrovia.Service.User
 		GlobalBindFail = 17,
 		PremiumExpired=18,
 		DeviceAlreadyBindEmail=19,
+		EmailNotAvailable=20,
+		NoDevice=21,
+		DeviceRebind=22,
+		DeviceDeactivated=23,
+		EmailOrPtnActivated=24,
+		StatusNotSupport=25,
+		EmailNotAvailableRetry=26,
+		EmailNotAvailableClearStorage=27,
+		EmailNotAvailableBlackList=28,
     }
 }

@@ -4,5 +4,6 @@ namespace Alrovia.Service.User
     {
         MapStyle2D = 1, 
         MapStyle3D = 2,
+        Map3D = MapStyle3D,
     }
 }

@@ -4,5 +4,11 @@ namespace Alrovia.Service.User
     {
         Metric = 0, // Metric mode
         Imperial = 1, // Imperial mode
+        // Names the pages use for the same modes
+        Meter = Metric,
+        Kilometer = Metric,
+        Miles = Imperial,
+        Feet = Imperial,
+        English = Imperial,
     }
 }

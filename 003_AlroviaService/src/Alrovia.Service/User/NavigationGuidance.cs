@@ -6,5 +6,14 @@ namespace Alrovia.Service.User
         TrafficOnly = 1,
         DirectionsOnly = 2,
         DirectionsAndTraffic = 3,
+        OneRoute = 4,
+        Offline = 5,
+        // Names the pages use for the same guidance
+        Full = DirectionsAndTraffic,
+        VoiceAndSounds = DirectionsAndTraffic,
+        VoicePromptAndDisplay = DirectionsAndTraffic,
+        Voice = DirectionsOnly,
+        VoicePrompt = DirectionsOnly,
+        UIOnly = DirectionsOnly,
     }
 }

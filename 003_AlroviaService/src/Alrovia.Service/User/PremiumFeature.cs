@@ -12,6 +12,17 @@ namespace Alrovia.Service.User
 		VoiceCommand = 2,
 		// Not linked to subscription/sept features but should ask if it's allowed by server
 		TurnbyTurn = 3,
-		Commute = 4
+		Commute = 4,
+		// Names the pages use for the same server features
+		TurnByTurn = TurnbyTurn,
+		DynamicNavigation = TurnbyTurn,
+		Navigation = TurnbyTurn,
+		VoicePrompt = TurnbyTurn,
+		Hybrid_Maps = TurnbyTurn,
+		VOICECOMMAND = VoiceCommand,
+		PF_VOICE_COMMAND = VoiceCommand,
+		// No server feature stands behind these
+		StaticRoute = 5,
+		NoAds = 6
 	}	
 }

@@ -7,6 +7,8 @@ namespace Alrovia.Service.User
         Cancelled = 2,
         Concluded = 3,
         Pending = 4,
-        Expired = 5
+        Expired = 5,
+        ENABLED = Active,
+        CANCELLED = Cancelled
     }
 }

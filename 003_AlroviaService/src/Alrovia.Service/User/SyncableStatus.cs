@@ -23,6 +23,11 @@ namespace Alrovia.Service.User
         /// <summary>
         /// The Favorite has been fully synced to the server. 
         /// </summary>
-        Synced = 3
+        Synced = 3,
+        // Names the pages use for the same statuses
+        Modified = Update,
+        PendingDelete = Delete,
+        PendingDeletion = Delete,
+        DELETED = Delete
     };
 }

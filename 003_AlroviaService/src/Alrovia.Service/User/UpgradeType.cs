@@ -17,5 +17,6 @@ namespace Alrovia.Service.User
         /// Client has been force-upgraded - Client should not be used until downloaded
         /// </summary>
         Forced = 2,
+        None = No,
     }
 }
