@@ -76,6 +76,9 @@ namespace Alrovia.Service.Addressing
         #endregion
 
         #region ParserACTemplate
+        /// <summary>
+        /// Each field of the template names its region and its line (from 0): the fields of one line are shown side by side.
+        /// </summary>
         public void ParserACTemplate(ProtoACE40Template template)
         {
             if (template == null)
@@ -87,26 +90,28 @@ namespace Alrovia.Service.Addressing
 
             ACE40Template acTemplate = new ACE40Template();
             acTemplate.Version = template.version ?? String.Empty;
-            foreach (ProtoACE40RegionTemplate protoRegion in template.regionTemplate)
+            foreach (ProtoACE40Field protoField in template.field)
             {
-                ACE40RegionTemplate region = new ACE40RegionTemplate();
-                foreach (ProtoACE40FieldLine protoLine in protoRegion.line)
+                ACE40RegionTemplate region = null;
+                if (!acTemplate.Ace40RegionTemplate.TryGetValue(protoField.region, out region))
                 {
-                    ACE40TemplateFields line = new ACE40TemplateFields();
-                    foreach (ProtoACE40Field protoField in protoLine.field)
-                    {
-                        line.Fields.Add(new ACE40TemplateField()
-                        {
-                            Name = protoField.name ?? String.Empty,
-                            Hint = protoField.hint ?? String.Empty,
-                            MaxLen = protoField.maxLen > 0 ? protoField.maxLen : -1,
-                            AutoSuggestDataSource = protoField.autoSuggestDataSource ?? String.Empty,
-                            AutoSuggestFormat = protoField.autoSuggestFormat ?? String.Empty
-                        });
-                    }
-                    region.Fileds.Add(line);
+                    region = new ACE40RegionTemplate();
+                    acTemplate.Ace40RegionTemplate[protoField.region] = region;
                 }
-                acTemplate.Ace40RegionTemplate[protoRegion.region] = region;
+
+                while (region.Fileds.Count <= protoField.line)
+                {
+                    region.Fileds.Add(new ACE40TemplateFields());
+                }
+
+                region.Fileds[protoField.line].Fields.Add(new ACE40TemplateField()
+                {
+                    Name = protoField.name ?? String.Empty,
+                    Hint = protoField.hint ?? String.Empty,
+                    MaxLen = protoField.maxLen > 0 ? protoField.maxLen : -1,
+                    AutoSuggestDataSource = protoField.autoSuggestDataSource ?? String.Empty,
+                    AutoSuggestFormat = protoField.autoSuggestFormat ?? String.Empty
+                });
             }
 
             AcTemplate = acTemplate;
