@@ -6,5 +6,7 @@ namespace Alrovia.Service.User
         LoginWithEmail,
         LoginWithPtn,
         LoginWithDeviceId,
+        LoginWithPTN = LoginWithPtn,
+        LoginWithDeviceID = LoginWithDeviceId,
     }
 }

@@ -3,22 +3,15 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
 using Alrovia.Service.User;
 using System.Threading.Tasks;
 using System.Threading;
 
 using Alrovia.Foundation.Primitives;
-using Alrovia.Foundation.Utils;
 using Alrovia.Foundation.IO;
 
 using Windows.Storage;
-using Windows.Storage.Streams;
-using Alrovia.Foundation.Primitives.Extensions;
-using Microsoft.Phone.Controls;
 using System.Xml.Linq;
-using Alrovia.Service.Resource;
-using KontagentLib;
 using System.Xml.Serialization;
 
 namespace Alrovia.Service.User

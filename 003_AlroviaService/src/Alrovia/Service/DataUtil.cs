@@ -9,9 +9,9 @@ namespace Alrovia.Service
     public static class DataUtil
     {
         /// <summary>
-        /// All the bytes the stream holds, from its start
+        /// All the bytes the stream holds, from its start (also called as the stream's own method)
         /// </summary>
-        public static byte[] ExtractContentFromStream(Stream stream)
+        public static byte[] ExtractContentFromStream(this Stream stream)
         {
             MemoryStream content = new MemoryStream();
             stream.Position = 0;

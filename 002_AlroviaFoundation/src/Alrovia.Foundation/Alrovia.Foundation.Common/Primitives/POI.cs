@@ -140,5 +140,18 @@ namespace Alrovia.Foundation.Primitives
                 Category = Category + category + ";";
             }
         }
+
+        public void RemoveCategory(string category)
+        {
+            string categories = string.Empty;
+            foreach (string name in Category.Split(';'))
+            {
+                if (name.Length > 0 && name != category)
+                {
+                    categories = categories + name + ";";
+                }
+            }
+            Category = categories;
+        }
     }
 }

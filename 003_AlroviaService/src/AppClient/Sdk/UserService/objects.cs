@@ -2,16 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using Alrovia.Authentication.Domain.Objects;
-using Alrovia.Core.Entity;
-using Alrovia.Core.Entity.GuidanceService;
-using Alrovia.Core.Entity.Location;
-using Alrovia.Core.Entity.Navigation;
-using Alrovia.Core.Entity.Place;
-using Alrovia.Core.Entity.Route;
-using Alrovia.Core.Entity.Search;
-using Alrovia.Core.Entity.Social;
-using Alrovia.Core.Entity.TrendingSearch;
 
 namespace Alrovia.Service.User
 {

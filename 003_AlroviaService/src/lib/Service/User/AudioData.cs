@@ -3,8 +3,6 @@ using ProtoBuf;
 
 using Alrovia.Service;
 using Alrovia.Data;
-using Alrovia.Data.IO;
-using Alrovia.Data.Entities;
 using Alrovia.Data.Serializer;
 using Alrovia.Service.ProtoGens;
 

@@ -1,6 +1,4 @@
 using Alrovia.Data;
-using Alrovia.Data.Entities;
-using Alrovia.Data.IO;
 using Alrovia.Data.Serializer;
 using Alrovia.Foundation;
 

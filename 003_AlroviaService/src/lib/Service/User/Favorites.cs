@@ -8,11 +8,8 @@ using Alrovia.Service.ProtoGens;
 using Alrovia.Foundation.Primitives;
 using oModule = Alrovia.Data;
 using Alrovia.Service.User;
-using oAOPHelper = Alrovia.Foundation.Telemetry.AOPHelper;
 using oProtBuf = ProtoBuf;
 using Alrovia.Data;
-using Alrovia.Data.Entities;
-using Alrovia.Data.IO;
 using Alrovia.Data.Serializer;
 using Alrovia.Foundation;
 
