@@ -4,6 +4,7 @@ using System;
 using System.IO.IsolatedStorage;
 
 using Alrovia.Foundation.Primitives;
+using Tn.NavSdk.Events.CX;
 using Tn.NavSdk.Services.CX;
 #endregion
 
