@@ -138,6 +138,9 @@ namespace Alrovia.Service.Navigation
 
         private void OnNavigationReady(object sender, EventArgs e)
         {
+            // the turns of the route being navigated come as a route summary (GotRouteSummary)
+            GetRouteSummary(CurrentRoute);
+
             // a trip with guidance can be resumed until it arrives
             if (_destination != null)
             {
