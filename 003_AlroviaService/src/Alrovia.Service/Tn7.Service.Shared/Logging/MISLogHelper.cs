@@ -9,8 +9,8 @@ using com.alrovia.framework.protocol;
 using Alrovia.Foundation.IO;
 using Alrovia.Foundation.Locationing;
 using Alrovia.Foundation.Network;
-using Tn.NavSdk.Events.CX;
-using Tn.NavSdk.Services.CX;
+using Quabeto.NavSdk.Events.CX;
+using Quabeto.NavSdk.Services.CX;
 using Alrovia.Service.Search;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Foundation;
@@ -565,7 +565,7 @@ namespace Alrovia.Service.Logging
         {
             MISLog log = new MISLog();
             log.Type = cxEvent.getType();
-            log.Priority = cxEvent.getPriority();
+            log.Priority = (MISLogPriority)cxEvent.getPriority();
 
             for (int i = 0; i < cxEvent.logitemsCount(); i++)
             {
@@ -590,7 +590,7 @@ namespace Alrovia.Service.Logging
             {
                 MISLog log = new MISLog();
                 log.Type = cxEvent.getLogarray(i).getType();
-                log.Priority = cxEvent.getLogarray(i).getPriority();
+                log.Priority = (MISLogPriority)cxEvent.getLogarray(i).getPriority();
 
                 for (int j = 0; j < cxEvent.getLogarray(i).logitemsCount(); j++)
                 {

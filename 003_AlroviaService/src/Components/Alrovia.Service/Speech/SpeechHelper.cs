@@ -322,7 +322,7 @@ namespace Alrovia.Service.Speech
             if (this.SpeechError != null)
             {
                 SpeechError err = new SpeechError();
-                err.ErrorCode = cxEvent.getCode();
+                err.ErrorCode = (SpeechErrorCode)cxEvent.getCode();
                 err.ErrorString = cxEvent.getErrorString();
                 Deployment.Current.Dispatcher.BeginInvoke(this.SpeechError, this, err);
             }

@@ -219,7 +219,7 @@ namespace Alrovia.Service
         {
             AudioTrack t = new AudioTrack();
             t.Format = AudioFormat.MP3;
-            byte[] content = StorageFolders.StaticAudios.ReadFile<byte[]>(id + "." + AlroviaService.UserProfile.AudioFormat);
+            byte[] content = (byte[])StorageFolders.StaticAudios.ReadFile<byte[]>(id + "." + AlroviaService.UserProfile.AudioFormat);
             t.Data = content;
 
             return t;
