@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.IO.IsolatedStorage;
+using System.Windows;
+using System.Windows.Resources;
 
 namespace Alrovia.Foundation.IO
 {
@@ -128,14 +130,19 @@ namespace Alrovia.Foundation.IO
         }
 
         /// <summary>
-        /// Copies a file the application ships (a path in its install folder) into the store
+        /// Copies a file of the application's package into the store
         /// </summary>
         public static void CopyResFile(String resPath, String path)
         {
-            String source = Path.Combine(AppContext.BaseDirectory, ToStorePath(resPath).TrimStart('/'));
-            if (File.Exists(source))
+            StreamResourceInfo resource = Application.GetResourceStream(new Uri(ToStorePath(resPath), UriKind.Relative));
+            if (resource != null)
             {
-                SaveBufferToFile(path, File.ReadAllBytes(source));
+                using (Stream stream = resource.Stream)
+                {
+                    MemoryStream content = new MemoryStream();
+                    stream.CopyTo(content);
+                    SaveBufferToFile(path, content.ToArray());
+                }
             }
         }
 
