@@ -19,13 +19,14 @@ namespace Alrovia.Tests
         public void PageFromXamlShowsItsElementsClicksAndGoesBack()
         {
             var frame = new PhoneApplicationFrame();
-            frame.Navigate(new Uri("/TestPage.xaml?step=one", UriKind.Relative));
+            frame.Navigate(new Uri("/testpage.xaml?step=one", UriKind.Relative));
             Settle();
             var first = Assert.IsType<TestPage>(frame.Content);
             Assert.Equal("Hello", first.TitleTxb.Text);
             Assert.Equal("Next", first.NextBtn.Content);
             Assert.Same(first.NextBtn, first.FindName("NextBtn"));
             Assert.Equal("one", first.Step);
+            Assert.Equal("next", ((Microsoft.Phone.Shell.ApplicationBarIconButton)first.ApplicationBar.Buttons[0]).Text);
 
             Deployment.Current.Dispatcher.BeginInvoke(() => first.NextBtn.PerformTap());
             Settle();
