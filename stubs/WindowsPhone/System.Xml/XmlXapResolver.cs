@@ -1,18 +1,17 @@
-// Stand-in for System.Xml.XmlXapResolver, the phone's resolver of files in the application package:
-// a relative address names a file beside the application's program.
-using System.IO;
-using System.Net;
+// Stand-in for System.Xml.XmlXapResolver: opens a file of the app's package (a file shipped beside
+// the program, or a resource embedded in an app assembly), as Application.GetResourceStream does.
+using System;
+using System.Windows;
 
 namespace System.Xml
 {
     public class XmlXapResolver : XmlResolver
     {
-        public override ICredentials Credentials { set { } }
-
         public override object GetEntity(Uri absoluteUri, string role, Type ofObjectToReturn)
         {
-            string relative = absoluteUri.IsAbsoluteUri ? absoluteUri.AbsolutePath : absoluteUri.OriginalString;
-            return File.OpenRead(Path.Combine(AppContext.BaseDirectory, relative.TrimStart('/').Replace('/', Path.DirectorySeparatorChar)));
+            var info = Application.GetResourceStream(absoluteUri);
+            if (info == null) throw new System.IO.FileNotFoundException("Not in the app package: " + absoluteUri.OriginalString);
+            return info.Stream;
         }
     }
 }
