@@ -9,6 +9,7 @@ using Alrovia.Foundation.Primitives;
 using Alrovia.Service;
 using Alrovia.Service.Addressing;
 using Alrovia.Service.Commute;
+using Alrovia.Service.Help;
 using Alrovia.Service.Misc;
 using Alrovia.Service.Search;
 using Alrovia.Service.Share;
@@ -106,7 +107,7 @@ namespace Alrovia.Tests
             Assert.True(ShareService.SharePoiAsync(new List<string> { "4085550123" }, Place("Jade Garden", 37.3926, -122.07945)).Result.IsSuccessful);
 
             var feedback = new GenericFeedbackSubmitParams { Feedback = new List<FeedbackItem> { new FeedbackItem { ID = "1", Label = "Comment", Type = "TEXTBOX", Value = "Nice" } } };
-            Assert.True(Alrovia.Service.Help.HelpService.SubmitFeedbackAsync(feedback).Result.IsSuccessful);
+            Assert.True(HelpService.SubmitFeedbackAsync(feedback).Result.IsSuccessful);
 
             Assert.Equal(68f, new WeatherServices().GetWeatherAsync(new GeoCoordinate(Lat, Lon)).Result.Weather.Temperature);
 

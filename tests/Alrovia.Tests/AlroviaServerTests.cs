@@ -165,7 +165,7 @@ namespace Alrovia.Tests
             foreach (var item in Send<ProtoSyncResourceResp>("CombinationSyncResource", req).serviceMapping.serviceItems)
                 foreach (var action in item.actions)
                 {
-                    var service = new Service();
+                    var service = new Tn.NavSdk.Events.CX.Service();
                     service.setName(action);
                     service.setUrl(item.urlItem[0] + item.serviceDomainName);
                     update.appendServices(service);
