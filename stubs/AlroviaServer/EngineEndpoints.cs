@@ -221,7 +221,6 @@ namespace AlroviaServer
             json["county"] = place.County;
             json["country"] = place.Country;
             json["zip"] = place.Zip;
-            json["formattedAddress"] = place.FormattedAddress;
             json["lat"] = place.Lat;
             json["lon"] = place.Lon;
             json["distance"] = distance.HasValue ? (object)Math.Round(distance.Value, 1) : null;
