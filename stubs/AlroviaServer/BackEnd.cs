@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using ProtoBuf;
@@ -168,13 +169,38 @@ namespace AlroviaServer
                 {
                     MemoryStream stream = new MemoryStream();
                     RuntimeTypeModel.Default.Serialize(stream, frame.Value);
-                    content = stream.ToArray();
+                    content = WithStatus(frame.Value, stream.ToArray());
                 }
                 byte[] bytes = Frames.Write(frame.Key, content);
                 answer.Write(bytes, 0, bytes.Length);
             }
             status = 200;
             return answer.ToArray();
+        }
+
+        /// <summary>
+        /// The answer with its status written out: a proto2 server writes a response's status even when it is 0,
+        /// where protobuf-net leaves a default value out, and the app takes an empty answer for a failure. A status 0
+        /// not written is appended as its field key (varint) and the value 0.
+        /// </summary>
+        private static byte[] WithStatus(object message, byte[] content)
+        {
+            ValueMember member = RuntimeTypeModel.Default[message.GetType()].GetFields().FirstOrDefault(f => f.Member.Name == "status");
+            PropertyInfo property = member == null ? null : member.Member as PropertyInfo;
+            if (property == null || property.PropertyType != typeof(int) || member.IsRequired || (int)property.GetValue(message) != 0)
+            {
+                return content;
+            }
+            List<byte> bytes = new List<byte>(content);
+            uint key = (uint)member.FieldNumber << 3;
+            while (key >= 0x80)
+            {
+                bytes.Add((byte)(key | 0x80));
+                key >>= 7;
+            }
+            bytes.Add((byte)key);
+            bytes.Add(0);
+            return bytes.ToArray();
         }
     }
 

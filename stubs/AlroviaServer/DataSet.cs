@@ -1,10 +1,12 @@
 // Stands in for the back end's content: the small data set in data/ (places, addresses, cities and their
-// weather, airports, the category tree, and the resources the servers hand out), read once at start.
+// weather, airports, the category tree, and the resources the servers hand out: the locator, parameters, pages, ads,
+// the address and feedback templates), read once at start.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using com.alrovia.framework.protocol;
 
 namespace AlroviaServer
@@ -18,7 +20,12 @@ namespace AlroviaServer
         public CategoryData Categories { get; set; }
         public Resources Resources { get; set; }
 
-        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
+        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions
+        {
+            PropertyNameCaseInsensitive = true,
+            // the Proto* messages' lists have no setters: they are filled
+            PreferredObjectCreationHandling = JsonObjectCreationHandling.Populate
+        };
 
         public static DataSet Load(string folder)
         {
@@ -250,6 +257,12 @@ namespace AlroviaServer
         public Dictionary<string, string> Carriers { get; set; }
         public Upgrade Upgrade { get; set; }
         public Dictionary<string, string> Provider { get; set; }
+        /// <summary>The address forms (ACE40_TEMPLATE): per region, the fields of each line.</summary>
+        public ProtoACE40Template Ace40Template { get; set; }
+        /// <summary>The feedback forms (FEEDBACK): the items of each type, generic, poilist, poidetail and rateme.</summary>
+        public ProtoFeedbackGroup Feedback { get; set; }
+        /// <summary>The billboard ads shown during navigation; adsUrl may start with {base}, this server's address.</summary>
+        public List<ProtoBillBoardAds> BillBoardAds { get; set; }
     }
 
     public class Offer

@@ -1,6 +1,6 @@
 // Stands in for the back end's place services: PoiDetails20 (hours, description, menu, reviews, gas prices and
 // deals of one POI), lookUpMovie (a cinema's shows on a date), I18NWeather (the weather of the nearest city)
-// and CsvrAdJuggler (the house ads of the types asked).
+// CsvrAdJuggler (the house ads of the types asked) and BillBoardAds (the billboard ads of a navigation session).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,6 +21,7 @@ namespace AlroviaServer
             server.Add<ProtoMovieListReq>("lookUpMovie", LookUpMovie);
             server.Add<ProtoWeatherReq>("I18NWeather", Weather);
             server.Add<ProtoAdjugglerReq>("CsvrAdJuggler", AdJuggler);
+            server.Add<ProtoBillBoardAdsReq>("BillBoardAds", BillBoardAds);
         }
 
         private static object PoiDetails(Call call, ProtoPoiDetailReq req)
@@ -172,6 +173,50 @@ namespace AlroviaServer
                 }
             }
             return resp;
+        }
+
+        /// <summary>
+        /// The next billboard ad of the data set that the navigation session (navSessionID, else routeId) has not
+        /// had yet; none once it has had them all. The request's points are not matched: ProtoPoint carries no
+        /// coordinates in this protocol, and the app sends none.
+        /// </summary>
+        private static object BillBoardAds(Call call, ProtoBillBoardAdsReq req)
+        {
+            ProtoBillBoardAdsResp resp = new ProtoBillBoardAdsResp();
+            string session = !string.IsNullOrEmpty(req.navSessionID) ? req.navSessionID : req.routeId != 0 ? req.routeId.ToString() : null;
+            if (session == null)
+            {
+                resp.status = 1;
+                resp.errorMessage = "No navigation session";
+                return resp;
+            }
+            string key = call.UserKey + " " + session;
+            return call.Store.Change(() =>
+            {
+                ProtoProperty shown = call.Store.AdSessions.FirstOrDefault(p => p.key == key);
+                if (shown == null)
+                {
+                    shown = new ProtoProperty { key = key, value = "0" };
+                    call.Store.AdSessions.Add(shown);
+                }
+                int count = int.Parse(shown.value);
+                if (count < call.Data.Resources.BillBoardAds.Count)
+                {
+                    ProtoBillBoardAds ad = call.Data.Resources.BillBoardAds[count];
+                    resp.billBoardAds.Add(new ProtoBillBoardAds
+                    {
+                        adsId = ad.adsId,
+                        initialViewTime = ad.initialViewTime,
+                        detailViewTime = ad.detailViewTime,
+                        poiViewTime = ad.poiViewTime,
+                        expirationTime = ad.expirationTime,
+                        adsUrl = ad.adsUrl.Replace("{base}", call.Server.BaseUrl),
+                        adsSource = ad.adsSource
+                    });
+                    shown.value = (count + 1).ToString();
+                }
+                return resp;
+            });
         }
     }
 }

@@ -22,7 +22,7 @@ namespace AlroviaServer
 
         /// <summary>
         /// Each resource asked for comes back when the client's version is not the current one; an up-to-date
-        /// resource comes back as its version alone.
+        /// resource comes back as its version alone, or is left out (the address and feedback templates).
         /// </summary>
         private static object CombinationSyncResource(Call call, ProtoCombinationSyncResourceReq req)
         {
@@ -59,10 +59,10 @@ namespace AlroviaServer
                         resp.bizCategory = version == call.Data.Categories.Version ? null : BizCategory(call.Data.Categories.Tree);
                         break;
                     case "ACE40_TEMPLATE":
-                        resp.ace40Template = new ProtoACE40Template();
+                        resp.ace40Template = version == call.Data.Resources.Ace40Template.version ? null : call.Data.Resources.Ace40Template;
                         break;
                     case "FEEDBACK":
-                        resp.feedback = new ProtoFeedbackGroup();
+                        resp.feedback = version == call.Data.Resources.Feedback.version ? null : call.Data.Resources.Feedback;
                         break;
                     case "AUDIO":
                     case "AUDIO_RULE":

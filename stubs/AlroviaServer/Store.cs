@@ -1,6 +1,7 @@
 // Stands in for the back end's databases: the accounts, and what each user syncs up (preferences, home and work,
-// favourites, recents, commute alerts), the shares, feedback and reports received; in memory, and kept in a file
-// under the data folder when the program gives one, so that a round trip (and a restart) shows them.
+// favourites, recents, commute alerts), the shares, feedback and reports received, the billboard ads each navigation
+// session had; in memory, and kept in a file under the data folder when the program gives one, so that a round trip
+// (and a restart) shows them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,8 @@ namespace AlroviaServer
         [ProtoMember(7)] public int MisReports { get; set; }
         /// <summary>The verification codes sent by SMS: key the phone number, value the code.</summary>
         [ProtoMember(8)] public List<ProtoProperty> Codes { get; set; } = new List<ProtoProperty>();
+        /// <summary>The billboard ads each navigation session has had: key the user and the session, value how many.</summary>
+        [ProtoMember(9)] public List<ProtoProperty> AdSessions { get; set; } = new List<ProtoProperty>();
 
         private string _file;
 

@@ -98,7 +98,7 @@ namespace Alrovia.Tests
         public void ResourceSyncGivesTheLocatorOnThisServerAndOnlyWhatIsNew()
         {
             var req = new ProtoCombinationSyncResourceReq();
-            foreach (var type in new[] { "SERVICE_LOCATOR", "SERVER_DRIVEN_PARAMETER", "RESOURCE_FORMAT", "HOT_POI_CATEGORY", "POI_CATEGORY_TREE" })
+            foreach (var type in new[] { "SERVICE_LOCATOR", "SERVER_DRIVEN_PARAMETER", "RESOURCE_FORMAT", "HOT_POI_CATEGORY", "POI_CATEGORY_TREE", "ACE40_TEMPLATE", "FEEDBACK" })
                 req.syncResourceInfo.Add(Info(type, "0"));
             var resp = Send<ProtoSyncResourceResp>("CombinationSyncResource", req, new ProtoUserProfile { audioFormat = "wav" });
 
@@ -110,17 +110,41 @@ namespace Alrovia.Tests
             Assert.Equal("wav", resp.audioFormat);
             Assert.Contains(resp.hotCategory.hotCategories, c => c.id == 50500 && c.name == "Gas Stations");
             Assert.Contains(resp.bizCategory.category.Single(c => c.name == "Food").category, c => c.name == "Pizza");
+            // the two-box address form: street on line 0, city/state/zip on line 1; a feedback form of each type
+            Assert.Equal(new[] { "0 HOUSE_NUMBER,STREET", "1 CITY,STATE,POSTAL_CODE" }, resp.ace40Template.field.Where(f => f.region == "US").Select(f => f.line + " " + f.name));
+            Assert.Equal(new[] { "generic", "poilist", "poidetail", "rateme" }, resp.feedback.feedback.Where(f => f.items.Count > 0).Select(f => f.type));
 
             var again = new ProtoCombinationSyncResourceReq();
             again.syncResourceInfo.Add(Info("SERVICE_LOCATOR", resp.serviceMapping.serviceVersion));
             again.syncResourceInfo.Add(Info("POI_CATEGORY_TREE", resp.bizCategoryVersion));
+            again.syncResourceInfo.Add(Info("ACE40_TEMPLATE", resp.ace40Template.version));
+            again.syncResourceInfo.Add(Info("FEEDBACK", resp.feedback.version));
             var upToDate = Send<ProtoSyncResourceResp>("CombinationSyncResource", again);
             Assert.Null(upToDate.serviceMapping);
             Assert.Null(upToDate.bizCategory);
+            Assert.Null(upToDate.ace40Template);
+            Assert.Null(upToDate.feedback);
 
             var cities = Send<ProtoCacheCitiesResp>("CacheCities", new ProtoCacheCitiesReq { lat = "3738610", lon = "-12208390" });
             Assert.Equal((byte)2, cities.cityData[0]); // the nearest city first: "US" ...
             Assert.Equal("Mountain View", Encoding.UTF8.GetString(cities.cityData, 3 + 3 + 6 + 8 + 1, 13));
+        }
+
+        [Fact]
+        public void AdsComeFromTheDataSetAndEachBillboardOncePerNavigation()
+        {
+            var tips = new ProtoAdjugglerReq();
+            tips.AdsType.Add(new ProtoAdsType { type = "TIP" });
+            Assert.Equal(2, Send<ProtoAdjugglerResp>("CsvrAdJuggler", tips).result.Count);
+
+            var route = new ProtoBillBoardAdsReq { navSessionID = "route1-1" };
+            var first = Send<ProtoBillBoardAdsResp>("BillBoardAds", route).billBoardAds.Single();
+            Assert.Equal(_server.BaseUrl + "pages/reviews/1001", first.adsUrl);
+            Assert.Equal(7002, Send<ProtoBillBoardAdsResp>("BillBoardAds", route).billBoardAds.Single().adsId);
+            // none left: the answer is status 0 alone, written out (field 1, value 0)
+            Assert.Equal(new byte[] { 0x08, 0x00 }, Post("BillBoardAds", route)[0].Content);
+            Assert.Equal(7001, Send<ProtoBillBoardAdsResp>("BillBoardAds", new ProtoBillBoardAdsReq { navSessionID = "route2-1" }).billBoardAds.Single().adsId);
+            Assert.Equal(1, Send<ProtoBillBoardAdsResp>("BillBoardAds", new ProtoBillBoardAdsReq()).status);
         }
 
         [Fact]
