@@ -10,11 +10,9 @@ namespace Alrovia.UI.Search
     using System.Windows.Threading;
     using System.Globalization;
     using Service;
-    using Service.Account;
     using Service.Search;
     using Foundation.IO;
     using Alrovia.UI.Controls;
-    using Alrovia.UI.Device;
     using Alrovia.UI.Application;
     using Alrovia.UI.Settings;
     using System.Threading.Tasks;

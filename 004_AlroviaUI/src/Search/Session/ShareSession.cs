@@ -9,28 +9,11 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Alrovia.Authentication;
-using Alrovia.Configuration;
-using Alrovia.Data.Entity;
-using Alrovia.Data.Serializable;
-using Alrovia.Diagnostic;
 using Alrovia.Foundation.Primitives;
-using Alrovia.Message;
 using Alrovia.Service;
-using Alrovia.Service.AIDL;
-using Alrovia.Service.AIDL.Login;
-using Alrovia.Service.Data;
-using Alrovia.Service.Framework;
 using Alrovia.Service.Share;
-using Alrovia.Service.TDID;
-using Alrovia.Service.Uds;
-using Alrovia.Session;
-using Alrovia.Session.Event;
-using Alrovia.Tasks;
 using Microsoft.Phone.Controls;
-using Alrovia.Utility;
 
 namespace Alrovia.UI.Share
 {

@@ -8,7 +8,6 @@ using System.Windows.Media.Animation;
 using Alrovia.Service.Search;
 using Alrovia.UI.Application;
 using Alrovia.Service;
-using Alrovia.Foundation.Primitives.Enumerations;
 
 namespace Alrovia.UI.Search
 {

@@ -1,12 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Alrovia.UI.Application;
 using System.Windows.Media.Imaging;
 using Alrovia.Service.Search;
-using Alrovia.Foundation.Primitives.Enumerations;
 using System.Windows.Resources;
 
 namespace Alrovia.UI.Search

@@ -11,7 +11,6 @@ using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Alrovia.Foundation.Network;
 using Alrovia.Foundation.Primitives;
-using Alrovia.Foundation.Resources;
 using Alrovia.UI.Application;
 using Alrovia.UI.Controls;
 using Alrovia.Service;

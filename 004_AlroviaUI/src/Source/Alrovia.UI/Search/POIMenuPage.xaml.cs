@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
-using GasPriceApp.Resources;
 using System.Windows.Media.Imaging;
 using Alrovia.Service.Logging;
 using Alrovia.Service.User;

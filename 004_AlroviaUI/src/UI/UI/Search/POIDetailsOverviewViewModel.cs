@@ -12,10 +12,8 @@ using Alrovia.Service.User;
 using Alrovia.UI.Application;
 using Alrovia.UI.Addressing;
 using Alrovia.Foundation.Primitives;
-using Alrovia.Service.Foundation.Location;
 using Alrovia.Foundation.Locationing;
 
-using Alrovia.UI.Tool;
 
 using KontagentLib;
 using Alrovia.Service;

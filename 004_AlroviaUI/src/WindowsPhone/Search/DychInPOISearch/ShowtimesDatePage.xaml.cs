@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Microsoft.Phone.Controls;
-using Alrovia.Resource.Phone.Globalization;
 using Alrovia.UI.Application;
 
 namespace Alrovia.UI.Search

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
-using GasPriceApp.Resources;
 using Alrovia.Service.Logging;
 using Alrovia.Service.User;
 using Alrovia.Foundation.Primitives;

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using Alrovia.Service.Search;
 using Alrovia.UI.Controls;
-using Alrovia.UI.Play;
 using Alrovia.UI.Application;
 
 namespace Alrovia.UI.Search

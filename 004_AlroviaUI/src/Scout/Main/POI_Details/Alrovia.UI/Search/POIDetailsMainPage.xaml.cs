@@ -13,23 +13,16 @@ using System.Windows.Navigation;
 using Alrovia.UI.Addressing;
 using Alrovia.UI.Application;
 using Alrovia.UI.Map;
-using Alrovia.Foundation.Primitives.Traffic;
-using Alrovia.UI.Setting;
-using Alrovia.Foundation.Common;
 using Alrovia.Service;
-using Alrovia.Service.Ad;
 using Alrovia.Service.Logging;
 using Alrovia.Service.Map;
 using Alrovia.Service.Search;
 using Alrovia.Service.User;
-using Alrovia.Service.Common;
-using Alrovia.Foundation.Native.GPS;
 using Alrovia.Foundation.Network;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Foundation.IO;
 
 
-using Alrovia.UI.Trips;
 
 namespace Alrovia.UI.Search
 {

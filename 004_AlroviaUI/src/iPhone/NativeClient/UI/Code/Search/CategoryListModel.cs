@@ -5,12 +5,9 @@ using System.Collections.ObjectModel;
 using System.Resources;
 using System.Threading.Tasks;
 using System.Windows;
-using Alrovia.Data.TripLogManager;
 using Alrovia.UI;
 using Alrovia.Service;
 using Alrovia.Service.Search;
-using Alrovia.Service.Util;
-using Alrovia.Foundation.Log;
 using Alrovia.Foundation.Network;
 
 #endregion end of using
