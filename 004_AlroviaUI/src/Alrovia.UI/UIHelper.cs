@@ -5,7 +5,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -17,8 +16,6 @@ using Alrovia.UI;
 using Alrovia.UI.Application;
 using Alrovia.Service.Search;
 using Alrovia.Service.User;
-using Windows.Data.Xml.Dom;
-using Windows.UI.Notifications;
 using System.Threading.Tasks;
 using System.Windows.Resources;
 using System.IO.IsolatedStorage;
@@ -26,7 +23,6 @@ using Windows.Phone.System.UserProfile;
 using Microsoft.Phone.Controls;
 using Alrovia.Foundation.IO;
 using Alrovia.UI.Search;
-using Windows.UI.Shell;
 using Microsoft.Phone.Shell;
 
 namespace Alrovia.UI

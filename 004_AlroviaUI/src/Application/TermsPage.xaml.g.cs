@@ -6,7 +6,7 @@ namespace Alrovia.UI.Application {
     /// <summary>
     /// TermsPage
     /// </summary>
-    public partial class TermsPage : Alrovia.UI.AlroviaPhonePage {
+    public partial class TermsPage : Alrovia.UI.Application.AlroviaPhonePage {
         
         /// <summary>
         /// LayoutRoot

@@ -6,7 +6,7 @@ namespace Alrovia.UI.Application {
     /// <summary>
     /// UpgradePage
     /// </summary>
-    public partial class UpgradePage : Alrovia.UI.AlroviaPhonePage {
+    public partial class UpgradePage : Alrovia.UI.Application.AlroviaPhonePage {
         
         /// <summary>
         /// LayoutRoot

@@ -5,8 +5,6 @@ using System.Windows.Navigation;
 using Alrovia.UI.Application;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using Alrovia.UI.Authenticate;
-using Alrovia.Service.AppSettings;
 using Alrovia;
 using Alrovia.UI.Map;
 using Alrovia.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -9,15 +8,10 @@ using Microsoft.Phone.Controls;
 using Alrovia.UI.Application;
 using Alrovia.Service.Search;
 using Alrovia.Foundation.Primitives;
-using Alrovia.UI.Map;
 using System.Windows.Threading;
 using Alrovia.Service;
 using KontagentLib;
 using System.Device.Location;
-using Alrovia.UI.GPX;
-using Alrovia.Foundation.Tile;
-using Alrovia.Data.Configuration;
-using Alrovia.Data.Serialization;
 using Alrovia.Foundation.Network;
 using Microsoft.Phone.Net.NetworkInformation;
 

@@ -1,14 +1,11 @@
 using System;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Alrovia.Data.EntitySyncHelper;
-using Alrovia.Data.SharedDataTypes;
 using Alrovia.Foundation.Network;
 using Alrovia.Service;
 using Alrovia.Service.Search;
 using System.Collections.ObjectModel;
 using Alrovia.Foundation.Primitives;
-using Alrovia.Core;
 using Microsoft.Phone.Controls;
 using Alrovia.UI.Application;
 using KontagentLib;

@@ -2,7 +2,6 @@ using System;
 
 using System.Windows;
 
-using Coding4Fun.Phone.Controls;
 using Microsoft.Phone.Controls;
 
 using Alrovia.Foundation.Primitives;

@@ -1,6 +1,5 @@
 namespace Alrovia.UI
 {
-    using Alrovia.Foundation.Device;
     using Alrovia.Service.Map;
     using Alrovia.UI.Application;
     using Alrovia.UI.Controls;

@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Alrovia.Resource.Phone.Globalization;
 using Alrovia.Service.Search;
-using Alrovia.Resource.Phone;
 using Alrovia.UI.Application;
 
 namespace Alrovia.UI.Search

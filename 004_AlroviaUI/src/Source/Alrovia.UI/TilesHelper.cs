@@ -8,20 +8,13 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using Microsoft.Phone.Scheduler;
 using Microsoft.Phone.Shell;
-using Alrovia.Foundation.NavSDK.Activity;
 using Alrovia.Foundation.Primitives;
-using Alrovia.Registration.User.Core;
 using Alrovia.Service;
 using Alrovia.Service.User;
-using Alrovia.Service.WeatherService;
 using Microsoft.Phone.Info;
-using Alrovia.Service.Cache;
 using Alrovia.UI.Application;
 using System.Runtime.Serialization;
-using Alrovia.Service.Login;
-using Alrovia.Service.Primitives;
 using System.Threading.Tasks;
-using Alrovia.Service.NavSDK;
 
 
 using KontagentLib;

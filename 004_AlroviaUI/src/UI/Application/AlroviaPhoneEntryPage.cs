@@ -14,6 +14,8 @@ using Alrovia.Service.Search;
 using Alrovia.Service.User;
 using Alrovia.UI.Controls;
 using Alrovia.UI.Login;
+using LoginType = Alrovia.UI.Login.LoginType;
+using User = Alrovia.Service.User;
 
 namespace Alrovia.UI.Application
 {

@@ -1,8 +1,6 @@
 using System.Text;
 using Alrovia.UI.Application;
 using Alrovia.Service;
-using Alrovia.UI.Map;
-using Alrovia.Data.Entity;
 using Alrovia.Service.Map;
 using Microsoft.Phone.Shell;
 using Alrovia.Service.Search;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Alrovia.UI.PNService;
 using Alrovia.UI.Settings;
 using KontagentLib;
 using Alrovia.Foundation.Primitives;

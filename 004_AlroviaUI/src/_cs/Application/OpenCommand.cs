@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using Alrovia.UI;
-using Alrovia.UI.Process;
 using Alrovia.Service;
 using Alrovia.Service.Logging;
 using KontagentLib;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Alrovia.UI.PNService;
 using Alrovia.UI.Settings;
 using System.IO.IsolatedStorage;
 using KontagentLib;

@@ -10,7 +10,6 @@ namespace Alrovia.UI.Home
     using Microsoft.Phone.Shell;
     using Alrovia.Foundation;
     using Alrovia.Foundation.Locationing;
-    using Alrovia.Foundation.Logging;
     using Alrovia.Foundation.Primitives;
     using Alrovia.Service;
     using Alrovia.Service.Addressing;

@@ -4,8 +4,6 @@ using System.Windows.Navigation;
 using System.Windows;
 using Alrovia.UI.Search;
 using Alrovia.UI.Navigation;
-using Alrovia.Service.ColdStart;
-using Alrovia.Foundation.UI;
 using Alrovia.Foundation.Primitives;
 using Alrovia.UI.Application;
 using Alrovia.Service.Logging;

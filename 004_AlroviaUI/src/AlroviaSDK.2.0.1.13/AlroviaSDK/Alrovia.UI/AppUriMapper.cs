@@ -3,11 +3,9 @@ using System.Linq;
 using System.Windows.Navigation;
 using Alrovia.Service;
 using Alrovia.Service.Logging;
-using Alrovia.Service.ColdStart;
 using Alrovia.Foundation.Primitives;
 using Alrovia.UI.Search;
 using Alrovia.UI.Navigation;
-using Alrovia.Foundation.UI;
 using System.Windows;
 
 

@@ -6,7 +6,6 @@ using Alrovia.Service.Logging;
 using Alrovia.Service;
 using Alrovia.UI.Search;
 using Alrovia.UI.Addressing;
-using Alrovia.Foundation.UI;
 
 
 

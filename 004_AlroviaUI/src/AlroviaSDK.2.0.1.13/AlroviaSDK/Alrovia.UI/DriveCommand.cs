@@ -4,8 +4,6 @@ using Alrovia.UI.Search;
 using Alrovia.UI.Navigation;
 using Alrovia.Service.Logging;
 using Alrovia.Service;
-using Alrovia.UI.Triphistory;
-using Alrovia.Foundation.Map;
 using System.Windows;
 
 

@@ -19,7 +19,6 @@ using Alrovia.Service.User;
 using Alrovia.Service.Logging;
 using Alrovia.Service.Misc;
 using Coding4Fun.Phone.Controls;
-using Alrovia.Foundation.Threading;
 using System.Windows.Resources;
 using Alrovia.UI.Map;
 using System.Windows.Threading;

@@ -5,19 +5,13 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using GasPriceApp.Resources;
 using System.Collections.ObjectModel;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service;
 using Alrovia.Service.Search;
-using Alrovia.Service.maps;
 using Alrovia.Foundation;
 using System.Threading.Tasks;
 using Alrovia.UI.Application;
-using Alrovia.Service.Tracking;
-using Alrovia.UI.Util;
-using Alrovia.Service.Common;
-using Alrovia.Service.Configuration;
 
 namespace Alrovia.UI.Search
 {

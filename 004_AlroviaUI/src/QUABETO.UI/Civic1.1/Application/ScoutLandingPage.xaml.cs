@@ -2,23 +2,20 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using KontagentLib;
 using Alrovia.Foundation;
-using Alrovia.Resource;
 using Alrovia.Service;
-using Alrovia.Service.ActiveInfo;
 using Alrovia.Service.Logging;
 using Alrovia.Service.Search;
 using Alrovia.Service.User;
-using Alrovia.UI.Application.ViewModel;
 using Alrovia.UI.Controls;
 using Alrovia.UI.Home;
 using Alrovia.UI.Login;
+using LoginType = Alrovia.UI.Login.LoginType;
 using Alrovia.UI.Search;
 
 namespace Alrovia.UI.Application

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Alrovia.Service;
 using Alrovia.UI.Home;
 using Alrovia.Service.Logging;
-using Alrovia.Service.ActiveInfo;
 
 namespace Alrovia.UI.Application
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Microsoft.Phone.Controls;
 using Alrovia.Foundation.Primitives;
-using Alrovia.Resource.Phone.Globalization;
 using Alrovia.Service.Search;
 using Alrovia.UI.Addressing;
 using Alrovia.UI.Application;

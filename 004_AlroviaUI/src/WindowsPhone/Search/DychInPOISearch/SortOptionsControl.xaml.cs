@@ -1,7 +1,5 @@
 using System.Windows.Controls;
-using Alrovia.Resource.Phone.Globalization;
 using Alrovia.Service.Search;
-using Alrovia.Resource.Phone;
 using Alrovia.UI.Application;
 
 namespace Alrovia.UI.Search

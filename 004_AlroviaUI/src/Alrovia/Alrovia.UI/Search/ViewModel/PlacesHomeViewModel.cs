@@ -8,8 +8,6 @@ using Alrovia.Service;
 using Alrovia.Service.Search;
 using Microsoft.Phone.Shell;
 using KontagentLib;
-using Alrovia.Service.Comm;
-using Alrovia.Service.Account;
 using Alrovia.Foundation;
 using Alrovia.Foundation.IO;
 using Alrovia.Foundation.Primitives;

@@ -1,6 +1,4 @@
 using System;
-using Alrovia.Service.Alerts;
-using Alrovia.Service.TNCommute;
 using Alrovia.Service.Logging;
 using Alrovia.Service;
 

@@ -184,7 +184,7 @@ namespace Alrovia.UI.Controls
 
         }
         #region Other
-        private PhoneApplicationFrame _frame = Application.Current.RootVisual as PhoneApplicationFrame;
+        private PhoneApplicationFrame _frame = System.Windows.Application.Current.RootVisual as PhoneApplicationFrame;
         private bool isNavigating = false;
         #endregion Other
     }

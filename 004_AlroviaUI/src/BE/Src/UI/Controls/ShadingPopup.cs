@@ -59,8 +59,8 @@ namespace Alrovia.UI.Controls
         /// </summary>
         public void Show()
         {
-            this.grid.Height = Application.Current.RootVisual.RenderSize.Height;
-            this.grid.Width = Application.Current.RootVisual.RenderSize.Width;
+            this.grid.Height = System.Windows.Application.Current.RootVisual.RenderSize.Height;
+            this.grid.Width = System.Windows.Application.Current.RootVisual.RenderSize.Width;
             this.grid.UpdateLayout();
 
             if (this.Content != null)

@@ -5,7 +5,6 @@ using System.Device.Location;
 using System.Windows.Threading;
 using Microsoft.Phone.Controls;
 using Alrovia.Service;
-using Alrovia.Service.ActiveConfig;
 using Alrovia.UI.Controls;
 using System.Windows.Navigation;
 using Alrovia.Service.User;

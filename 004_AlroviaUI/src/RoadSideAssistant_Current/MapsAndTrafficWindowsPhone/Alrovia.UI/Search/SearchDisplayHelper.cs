@@ -7,8 +7,6 @@ using System.Xml.Serialization;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Alrovia.Service.User;
-using Alrovia.UI.Favorite;
-using Alrovia.UI.ResourceResolver;
 
 namespace Alrovia.UI.Search
 {

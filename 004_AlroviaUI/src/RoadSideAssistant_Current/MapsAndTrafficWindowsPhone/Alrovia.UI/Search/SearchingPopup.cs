@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Alrovia.Service.Search;
 using Alrovia.UI.Controls;
-using Alrovia.UI.Map;
-using Alrovia.UI.ResourceResolver;
 
 namespace Alrovia.UI.Search
 {

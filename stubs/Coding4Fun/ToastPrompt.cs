@@ -1,0 +1,42 @@
+// Stand-in for Coding4Fun's ToastPrompt: shown, it prints one line on standard output (title and
+// message) and opens as a popup that can be tapped, until MillisecondsUntilHidden have passed.
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+using System.Windows.Threading;
+
+namespace Coding4Fun.Phone.Controls
+{
+    public class ToastPrompt : Control
+    {
+        private Popup _popup;
+        private DispatcherTimer _timer;
+
+        public string Title { get; set; }
+        public string Message { get; set; }
+        public ImageSource ImageSource { get; set; }
+        public TextWrapping TextWrapping { get; set; }
+        public int MillisecondsUntilHidden { get; set; }
+
+        public void Show()
+        {
+            Console.WriteLine("toast: " + (string.IsNullOrEmpty(Title) ? "" : Title + ": ") + Message);
+            _popup = new Popup { Child = this };
+            _popup.IsOpen = true;
+            if (MillisecondsUntilHidden > 0)
+            {
+                _timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(MillisecondsUntilHidden) };
+                _timer.Tick += (sender, e) => Hide();
+                _timer.Start();
+            }
+        }
+
+        public void Hide()
+        {
+            if (_timer != null) _timer.Stop();
+            if (_popup != null) _popup.IsOpen = false;
+        }
+    }
+}
