@@ -1,6 +1,7 @@
 // Stand-in for System.Windows.Threading.Dispatcher: the phone's one UI thread. Work handed to
 // BeginInvoke, and the continuations of awaits started on that thread, run on it in order.
-// DispatcherTimer ticks on it; WaitUntilIdle lets the shell and tests wait for it to settle.
+// DispatcherTimer ticks on it; WaitUntilIdle lets the shell and tests wait for it to settle, and
+// PendingOperations tells them which async methods begun on it still await their work.
 using System.Collections.Concurrent;
 using System.Threading;
 
@@ -68,6 +69,23 @@ namespace System.Windows.Threading
         }
 
         private readonly object _idleLock = new object();
+
+        private int _operations;
+
+        /// <summary>The async void methods begun on the UI thread (event handlers, page overrides) that
+        /// have not ended yet: they await work (a network answer, a task) whose end comes back to the
+        /// UI thread. Stand-in's own: the phone shell waits for them, bounded, before it shows the page.</summary>
+        public int PendingOperations { get { return Volatile.Read(ref _operations); } }
+
+        internal void OperationStarted()
+        {
+            Interlocked.Increment(ref _operations);
+        }
+
+        internal void OperationCompleted()
+        {
+            Interlocked.Decrement(ref _operations);
+        }
 
         private void Run()
         {
@@ -154,6 +172,17 @@ namespace System.Windows.Threading
         {
             if (_dispatcher.CheckAccess()) d(state);
             else _dispatcher.BeginInvoke(new Action(() => d(state))).Done.Wait();
+        }
+
+        /// <summary>An async void method begins on the UI thread: the dispatcher counts it until it ends.</summary>
+        public override void OperationStarted()
+        {
+            _dispatcher.OperationStarted();
+        }
+
+        public override void OperationCompleted()
+        {
+            _dispatcher.OperationCompleted();
         }
 
         public override SynchronizationContext CreateCopy()

@@ -10,9 +10,11 @@ namespace Alrovia.Tests.TestPages
         public TestPage()
         {
             InitializeComponent();
+            DataContext = this;
         }
 
         public string Step { get; private set; }
+        public string[] Stops { get { return new[] { "Home", "Office" }; } }
         public NavigationMode LastMode { get; private set; }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
