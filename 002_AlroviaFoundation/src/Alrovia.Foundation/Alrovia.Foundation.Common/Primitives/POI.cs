@@ -124,5 +124,34 @@ namespace Alrovia.Foundation.Primitives
             Address = new Address(poi.Address);
          
         }
+
+        /// <summary>
+        /// Category holds the category names as "aaa;bbb;".
+        /// </summary>
+        public bool HasCategory(string category)
+        {
+            return System.Array.IndexOf(Category.Split(';'), category) >= 0;
+        }
+
+        public void AppendCategory(string category)
+        {
+            if (!HasCategory(category))
+            {
+                Category = Category + category + ";";
+            }
+        }
+
+        public void RemoveCategory(string category)
+        {
+            string categories = string.Empty;
+            foreach (string name in Category.Split(';'))
+            {
+                if (name.Length > 0 && name != category)
+                {
+                    categories = categories + name + ";";
+                }
+            }
+            Category = categories;
+        }
     }
 }

@@ -565,7 +565,7 @@ namespace Alrovia.Service.Logging
         {
             MISLog log = new MISLog();
             log.Type = cxEvent.getType();
-            log.Priority = cxEvent.getPriority();
+            log.Priority = (MISLogPriority)cxEvent.getPriority();
 
             for (int i = 0; i < cxEvent.logitemsCount(); i++)
             {
@@ -590,7 +590,7 @@ namespace Alrovia.Service.Logging
             {
                 MISLog log = new MISLog();
                 log.Type = cxEvent.getLogarray(i).getType();
-                log.Priority = cxEvent.getLogarray(i).getPriority();
+                log.Priority = (MISLogPriority)cxEvent.getLogarray(i).getPriority();
 
                 for (int j = 0; j < cxEvent.getLogarray(i).logitemsCount(); j++)
                 {

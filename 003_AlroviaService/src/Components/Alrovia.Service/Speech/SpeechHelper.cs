@@ -5,14 +5,11 @@ using System.IO.IsolatedStorage;
 using Windows.Storage;
 using Microsoft.Phone.Tasks;
 using System.Windows;
-using Alrovia.Service.Demo;
 using Alrovia.Service.Navigation;
 using Alrovia.Foundation;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.Search;
-using Alrovia.Foundation.Serializers;
 using Alrovia.Service.User;
-using Alrovia.Service.Images;
 using Alrovia.Foundation.Media;
 using Alrovia.Foundation.IO;
 
@@ -325,7 +322,7 @@ namespace Alrovia.Service.Speech
             if (this.SpeechError != null)
             {
                 SpeechError err = new SpeechError();
-                err.ErrorCode = cxEvent.getCode();
+                err.ErrorCode = (SpeechErrorCode)cxEvent.getCode();
                 err.ErrorString = cxEvent.getErrorString();
                 Deployment.Current.Dispatcher.BeginInvoke(this.SpeechError, this, err);
             }

@@ -218,8 +218,8 @@ namespace Alrovia.Service
         public static AudioTrack GetStaticAudioTrack(int id)
         {
             AudioTrack t = new AudioTrack();
-            t.Format = AudioFormat.Mp3;
-            byte[] content = StorageFolders.StaticAudios.ReadFile<byte[]>(id + "." + AlroviaService.UserProfile.AudioFormat);
+            t.Format = AudioFormat.MP3;
+            byte[] content = (byte[])StorageFolders.StaticAudios.ReadFile<byte[]>(id + "." + AlroviaService.UserProfile.AudioFormat);
             t.Data = content;
 
             return t;
