@@ -8,7 +8,6 @@ using Microsoft.Phone.Controls;
 using Alrovia.UI.Application;
 using Alrovia.Service.Search;
 using Alrovia.Foundation.Primitives;
-using Alrovia.UI.Map;
 using System.Windows.Threading;
 using Alrovia.Service;
 using KontagentLib;

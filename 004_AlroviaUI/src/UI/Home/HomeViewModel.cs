@@ -1,7 +1,6 @@
 using System.Text;
 using Alrovia.UI.Application;
 using Alrovia.Service;
-using Alrovia.UI.Map;
 using Alrovia.Service.Map;
 using Microsoft.Phone.Shell;
 using Alrovia.Service.Search;
