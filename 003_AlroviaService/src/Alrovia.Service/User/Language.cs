@@ -10,6 +10,7 @@ namespace Alrovia.Service.User
         English = English_US,
         ENGLISH = English_US,
         Language_EnUs = English_US,
+        en_US = English_US,
         SPANISH = Spanish_MX
     }
 }

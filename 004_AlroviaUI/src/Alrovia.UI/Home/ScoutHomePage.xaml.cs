@@ -530,12 +530,12 @@ namespace Alrovia.UI.Home
                 if (e.Result == CustomMessageBoxResult.LeftButton)
                 {
                     PushNotificationServices.TurnOnPushNotification();
-                    User.Current.Preferences.SetPreference(133, ((int)PushNotificationStatus.ON).ToString());
+                    User.Current.Preferences.SetPreference(133, ((int)Switch.ON).ToString());
                 }
                 else
                 {
                     PushNotificationServices.TurnOffPushNotification();
-                    User.Current.Preferences.SetPreference(133, ((int)PushNotificationStatus.OFF).ToString());
+                    User.Current.Preferences.SetPreference(133, ((int)Switch.OFF).ToString());
                 }
             }
             else if (messageBox.ID == (int)MessagePopupType.MapInvalidPopup || messageBox.ID == (int)MessagePopupType.MapUpgradeConfirmationPopup)

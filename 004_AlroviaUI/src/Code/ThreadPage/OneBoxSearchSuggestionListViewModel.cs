@@ -73,7 +73,7 @@ namespace Alrovia.UI.Search
             InitializeData();
         }
 
-        public async void UpdateSuggestionListAsync(string keyword)
+        public async void UpdateSuggestionListAsync(string keyword = "")
         {
             this.SuggesListBackgroundBrush = System.Windows.Application.Current.Resources["locSecondaryBackGroundBrush"] as SolidColorBrush;
             if (_queryString != keyword)

@@ -732,12 +732,12 @@ namespace Alrovia.UI.Home
                 if (e.Result == Microsoft.Phone.Controls.CustomMessageBoxResult.LeftButton)
                 {
                     PushNotificationServices.TurnOnPushNotification();
-                    User.Current.Preferences.SetPreference(133, ((int)ArriveDestinationModes.On).ToString());
+                    User.Current.Preferences.SetPreference(133, ((int)Switch.ON).ToString());
                 }
                 else
                 {
                     PushNotificationServices.TurnOffPushNotification();
-                    User.Current.Preferences.SetPreference(133, ((int)ArriveDestinationModes.Off).ToString());
+                    User.Current.Preferences.SetPreference(133, ((int)Switch.OFF).ToString());
                 }
             }
             else if (customMessageBox.ID == 23 || customMessageBox.ID == 24)
