@@ -49,6 +49,7 @@ namespace Alrovia.UI.Application
 
     internal enum LinkType
     {
+        NULL = -1,
         TermsLink = 0x00,
         PrivacyLink = 0x01
     }

@@ -80,7 +80,7 @@ namespace Alrovia.UI
             return url.ToString();
         }
 
-        public static bool CreateLiveTile(StandardTileData tileData, string urlParameter, string searchText, bool supportWideTile)
+        public static bool CreateLiveTile(ShellTileData tileData, string urlParameter, string searchText, bool supportWideTile)
         {
             ShellTile currentTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains(searchText));
             if (null == currentTile)

@@ -25,6 +25,7 @@ namespace Alrovia.UI.Application
 
         private static bool _isAppEntryCompleted = false;
         private static bool _isUpgradeChecked = false;
+        private PageStackLog _pageStackLog = new PageStackLog();
 
         public bool IsAppEntryCompleted
         {

@@ -221,6 +221,18 @@ namespace Alrovia.Foundation.Primitives
             return name;
         }
 
+        /// <summary>
+        /// Whether the address has a known position (not at 0 latitude or longitude)
+        /// </summary>
+        public static bool IsAddressValid(this Address location)
+        {
+            if (location.Location == null || location.Location.IsUnknown)
+            {
+                return false;
+            }
+            return Convert.ToInt32(location.Location.Latitude) != 0 && Convert.ToInt32(location.Location.Longitude) != 0;
+        }
+
         public static bool IsSamePosition(this Address current, Address other)
         {
             bool isSame = false;

@@ -187,6 +187,20 @@ namespace Alrovia.UI.Application
             AlroviaService.IsSimulatingNavigationEnabled = Settings.IsSimulatingNavigationEnabled;
             AlroviaService.IsYND = IsYND;
 
+            // a first start: the profile the server is told takes the settings' language, region and guide tone
+            if (AlroviaService.UserProfile.IsEmpty)
+            {
+                AlroviaService.UserProfile.Locale = Settings.Language;
+                AlroviaService.UserProfile.Region = Settings.Region;
+                AlroviaService.UserProfile.GuideTone = Settings.Tone;
+                AlroviaService.UserProfile.Save();
+            }
+            StorageFolders.Locale = AlroviaService.UserProfile.Locale;
+            if (!string.IsNullOrEmpty(AlroviaService.UserProfile.GuideTone))
+            {
+                StorageFolders.Tone = AlroviaService.UserProfile.GuideTone;
+            }
+
             User.Current.LoadAllUserInfo();
 
             LoginSession.Current = new LoginSession();

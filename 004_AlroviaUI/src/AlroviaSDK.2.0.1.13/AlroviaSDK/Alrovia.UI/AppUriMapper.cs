@@ -6,6 +6,7 @@ using Alrovia.Service.Logging;
 using Alrovia.Foundation.Primitives;
 using Alrovia.UI.Search;
 using Alrovia.UI.Navigation;
+using Alrovia.Foundation.UI;
 using System.Windows;
 
 

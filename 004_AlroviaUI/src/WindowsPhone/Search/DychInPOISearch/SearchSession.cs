@@ -170,7 +170,7 @@ namespace Alrovia.UI.Search
                 }
                 else
                 {
-                    SearchSession.Current.NearbyPOI.Address.Location = Alrovia.UI.MapCenter.Default.MapCenterLocation;
+                    SearchSession.Current.NearbyPOI.Address.Location = Alrovia.UI.Search.MapCenter.Default.MapCenterLocation;
                 }
                 SearchSession.Current.SearchSvr = new SearchService();
                 SearchSession.Current.SearchingPop = new SearchingPopup();

@@ -11,7 +11,8 @@ namespace Alrovia.UI.Application
             SecondaryTile,
             VoiceCommand,
             Lockscreen,
-            S4A
+            S4A,
+            Task
         }
 
         public AppCommand Command { get; set; }

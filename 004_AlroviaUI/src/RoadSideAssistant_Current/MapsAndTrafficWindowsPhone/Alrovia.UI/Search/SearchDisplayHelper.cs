@@ -73,7 +73,7 @@ namespace Alrovia.UI.Search
             return sbPrice.ToString();
         }
 
-        public static  void DisableBaseApplicationbar(PhoneApplicationPage basepage, bool isEnable)
+        public static  void DisableBaseApplicationbar(PhoneApplicationPage basepage, bool isEnable = false)
         {
             if (null != basepage && null != basepage.ApplicationBar)
             {

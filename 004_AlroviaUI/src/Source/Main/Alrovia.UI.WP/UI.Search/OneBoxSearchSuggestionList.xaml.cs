@@ -29,7 +29,7 @@ namespace Alrovia.UI.Search
         private void SearchBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             _basePopUpFrame.Opacity = 1;
-            _viewModel.UpdateSuggestionListAsync();
+            _viewModel.UpdateSuggestionListAsync((sender as TextBox).Text);
         }
 
         private async void SuggestionList_Tap(object sender, System.Windows.Input.GestureEventArgs e)
