@@ -3,13 +3,13 @@ using Alrovia.UI.Controls;
 namespace Alrovia.UI.Home
 {
     /// <summary>
-    /// Ids of the message popups the home page shows (the same numbers the other home page uses)
+    /// The message popups of the home page, by their popup id
     /// </summary>
     public enum MessagePopupType
     {
-        PushNotificationConfirmationPopup = CustomMessageBoxEx.PUSH_NOTIFICATION_CONFIRM_ID,
-        MapUpgradeConfirmationPopup = 23,
-        MapInvalidPopup = 24,
-        NoGeocoderResultPopup = 25,
+        PushNotificationConfirmationPopup = CustomMessagePopupID.PUSH_NOTIFICATION_CONFIRM_ID,
+        MapUpgradeConfirmationPopup = CustomMessagePopupID.MAP_UPGRADE_AVAILABLE_ID,
+        MapInvalidPopup = CustomMessagePopupID.MAP_INVALID_ID,
+        NoGeocoderResultPopup = 30
     }
 }
