@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using KontagentLib;
-using Alrovia.Core;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service;
 using Alrovia.Service.User;

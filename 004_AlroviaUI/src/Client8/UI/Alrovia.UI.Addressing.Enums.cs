@@ -31,7 +31,11 @@ namespace Alrovia.UI.Addressing
         /// <summary>
         /// Launched from the drive to page.
         /// </summary>
-        DriveTo
+        DriveTo,
+        /// <summary>
+        /// Launched from a common page: the picker offers the current location.
+        /// </summary>
+        FromCommon
     }
 
 }

@@ -9,12 +9,10 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Alrovia.Service;
 using Alrovia.Service.Addressing;
-using Alrovia.Service.Configuration;
 using Alrovia.Foundation.Locationing;
 using Alrovia.Foundation.Network;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.User;
-using Alrovia.Service.Settings;
 using Alrovia.UI.Application;
 using KontagentLib;
 

@@ -6,14 +6,12 @@ using System.Text;
 using System.Device.Location;
 using Alrovia.Service;
 using Alrovia.Service.Addressing;
-using Alrovia.Service.Settings;
 using Alrovia.Service.User;
 using Alrovia.Foundation.Network;
 using Alrovia.Foundation.Locationing;
 using Alrovia.Foundation.Primitives;
 using Alrovia.UI.Application;
 using Alrovia.UI.Search;
-using Alrovia.Service.Configuration;
 
 namespace Alrovia.UI.Addressing
 {
@@ -98,7 +96,7 @@ namespace Alrovia.UI.Addressing
                     Items.Add(new AcItem() { NextPageUri = new Uri("curlocation", UriKind.Relative), Description = StringResource.GetString("IDS_CURRENT_LOCATION_SPECIAL"), IconSource = "/Assets/Images/acicons/ac_fav_currentlocation.png" });
                 }
 
-                if (AddressSelectMediator.Current.CurrentPageInfo.FromType != Service.Configuration.FromPageType.Favorites)
+                if (AddressSelectMediator.Current.CurrentPageInfo.FromType != FromPageType.Favorites)
                 {
                     Items.Add(new AcItem() { NextPageUri = new Uri("home", UriKind.Relative), Description = StringResource.GetString("IDS_HOME"), IconSource = "/Assets/Images/acicons/ac_home.png" });
                     Items.Add(new AcItem() { NextPageUri = new Uri("work", UriKind.Relative), Description = StringResource.GetString("IDS_WORK"), IconSource = "/Assets/Images/acicons/ac_work.png" });

@@ -10,7 +10,6 @@ using Microsoft.Phone.Shell;
 
 using Alrovia.Data;
 using Alrovia.Foundation.Primitives;
-using Alrovia.Resource.String.Lib;
 using Alrovia.Service;
 using Alrovia.Service.Search;
 using Alrovia.UI.Addressing;

@@ -10,17 +10,11 @@ using Microsoft.Phone.Controls;
 using Alrovia.Service.Addressing;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.Map;
-using Alrovia.Foundation.Helper;
-using Alrovia.Service.Poi;
-using Alrovia.Service.Network;
 using Alrovia.Service.Navigation;
-using Alrovia.Service.Location;
-using Alrovia.Service.Application;
 using Alrovia.Service.User;
 using Alrovia.UI.Application;
 using Alrovia.UI.Controls;
 using Alrovia.UI.Navigation;
-using Alrovia.UI.Map;
 using Alrovia.UI.Addressing;
 using System.Device.Location;
 

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
 using Alrovia.Foundation.Primitives;
-using Alrovia.Time;
 using Alrovia.UI.Application;
 using Alrovia.Service.Addressing;
 using Alrovia.Service;
 using System.Linq;
-using Alrovia.Foundation.UI;
 
 namespace Alrovia.UI.Addressing
 {

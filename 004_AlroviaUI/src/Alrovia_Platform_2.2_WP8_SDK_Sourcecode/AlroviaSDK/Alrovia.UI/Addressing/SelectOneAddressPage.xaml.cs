@@ -3,19 +3,16 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Alrovia.Service.Addressing;
-using Alrovia.Time;
 using Alrovia.Service;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.Logging;
 using Alrovia.UI.Login;
 using Alrovia.UI.Application;
 using System.ComponentModel;
-using Alrovia.Foundation.UI;
 using System.Device.Location;
 
 namespace Alrovia.UI.Addressing

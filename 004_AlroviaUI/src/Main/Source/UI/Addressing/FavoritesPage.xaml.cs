@@ -10,7 +10,6 @@ using Alrovia.Foundation;
 using Alrovia.Foundation.Network;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service;
-using Alrovia.Service.Data;
 using Alrovia.Service.User;
 using Alrovia.UI.Application;
 using Alrovia.UI.Controls;
@@ -18,8 +17,6 @@ using Alrovia.UI.Profile;
 using Microsoft.Phone.Shell;
 using KontagentLib;
 using System.ComponentModel;
-using Alrovia.Foundation.Services;
-using Alrovia.Foundation.Log;
 using System;
 using System.Linq;
 

@@ -14,16 +14,14 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using Alrovia.Data.ACAddressAdapter;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service;
 using Alrovia.Service.Addressing;
 using Alrovia.Service.Logging;
-using Alrovia.Service.Routing;
 using Alrovia.UI.Application;
 using Alrovia.UI.Controls;
 using Alrovia.UI.Navigation;
-using UIHelper = Alrovia.UI.Application.UIHelper;
+using UIHelper = Alrovia.UI.UIHelper;
 
 namespace Alrovia.UI.Addressing
 {
