@@ -177,7 +177,7 @@ namespace Alrovia.UI.Addressing
             this.CancelShowDialog();
             if (User.Current.Favorites.IsFavorite(_viewModel.GetCurrentRecentItem(_viewModel.SelectedIndex).Content as Alrovia.Foundation.Primitives.POI))
             {
-                ACItemDelConfirmationMessageBox confirmationMessageBox = new ACItemDelConfirmationMessageBox(_viewModel.GetCurrentRecentItem(_viewModel.SelectedIndex), ACItemDelConfirmationMessageBox.Mode.deleteAddress);
+                ACItemDelConfirmationMessageBox confirmationMessageBox = new ACItemDelConfirmationMessageBox(_viewModel.GetCurrentRecentItem(_viewModel.SelectedIndex), ACItemDelConfirmationMessageBox.Mode.deleteFavorite);
                 confirmationMessageBox.Notifier += this.HandleRemoveFromFavorite;
                 this.ShowInactivePopup(confirmationMessageBox);
                 return;

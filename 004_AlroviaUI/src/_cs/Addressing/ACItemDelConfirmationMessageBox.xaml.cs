@@ -15,6 +15,7 @@ namespace Alrovia.UI.Addressing
 		{
 			deleteFavorite,
 			deleteAddress,
+			Favorite = deleteFavorite,
 		}
 
 		private EventHandler _notifier = null;

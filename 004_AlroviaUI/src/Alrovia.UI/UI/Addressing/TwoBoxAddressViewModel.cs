@@ -172,7 +172,7 @@ namespace Alrovia.UI.Addressing
 
             if (null != Alrovia.Service.User.User.Current.Preferences)
             {
-                PreferenceItem item = Alrovia.Service.User.User.Current.Preferences.GetPreferenceItem(PreferenceName.RegionalSettings);
+                PreferenceItem item = Alrovia.Service.User.User.Current.Preferences.GetPreferenceItem(PreferenceItemId.prefRegionId);
                 if (null != item)
                 {
                     string preferenceValue = item.CurrentValue;

@@ -428,7 +428,7 @@ namespace Alrovia.UI.Addressing
         public bool JudgeTileEnable()
         {
             string tileKey = TilesHelper.MakeTileKeyForAddress(DetailAddress.Address);
-            Uri tileUri = TilesHelper.MakeTileUri(GetTileEntryType(), tileKey);
+            string tileUri = TilesHelper.MakeTileUri(GetTileEntryType(), tileKey);
             bool isTileExist = TilesHelper.IsTileExist(tileUri);
             if (!isTileExist)
             {
