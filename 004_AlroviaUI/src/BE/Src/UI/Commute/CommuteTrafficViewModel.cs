@@ -202,7 +202,7 @@ namespace Alrovia.UI.Commute
         public void LoadTrafficData(int index)
         {
             TrafficSegment traffic = CommuteTrafficSession.Current.Traffics.ElementAt(index);
-            bool isKilometer = Alrovia.Service.User.MeasurementUnit.Kilometer == Alrovia.Service.User.User.Current.Preferences.DistanceUnit;
+            bool isKilometer = Alrovia.Service.User.MeasurementUnit.Miles == Alrovia.Service.User.User.Current.Preferences.DistanceUnit;
             
             // handle slowest speed
             int intMinSpeed = (isKilometer) ? Convert.ToInt16((double)traffic.SlowestSpeed * RatioKilometerToMile) : Convert.ToInt16(traffic.SlowestSpeed);
