@@ -32,7 +32,7 @@ namespace Alrovia.UI.Commute
             PageTitle.Text = StringResource.GetString("IDS_COMMUTE_REPORTS");
             CummuteAlertInfoTxb.Text = StringResource.GetString("IDS_MESSAGE_COMMUTE_ALERT_INFO");
 
-            if (AlroviaApplication.Current.IsScout && LoginSession.Current != null && LoginSession.Current.LoginType != LoginType.LoginWithPtn)
+            if (AlroviaApplication.Current.IsScout && LoginSession.Current != null && LoginSession.Current.LoginType != Login.LoginType.LoginWithPtn)
             {
                 CummuteAlertNoteTxb.Text = StringResource.GetString("IDS_MESSAGE_COMMUTE_ALERT_NOTE_WITHOUT_PTN");
             }

@@ -58,7 +58,7 @@ namespace Alrovia.UI.Share
 
         private async Task Share()
         {
-            ShowLoadingPopup(StringResource.GetString("IDS_SHARING"), isCancelable: true);
+            ShowLoadingPopup(StringResource.GetString("IDS_SHARING"), isCancellableOperation: true);
 
             //if user choose ShareType.ShareETA. '_isGotoSMS' "true" represent share location by SMS.
             this._isGotoSMS = ShareSession.Current.ShareType == ShareType.ShareETA;
