@@ -4,48 +4,50 @@ using System.Windows.Controls;
 namespace Alrovia.UI.Controls
 {
     /// <summary>
-    /// A text box that shows its hint text while it is empty and the user is not typing in it
+    /// A text box showing a hint text while it is empty and the user is not typing in it
     /// </summary>
     public class TextBoxEx : TextBox
     {
-        private string _hintText;
+        private string _hintText = string.Empty;
 
         /// <summary>
-        /// True while the text box has the focus: the text is the user's, not the hint
+        /// Whether the user is typing in the box (it has the focus)
         /// </summary>
         public bool IsUserInputting { get; private set; }
 
         public string HintText
         {
-            get
-            {
-                return _hintText;
-            }
+            get { return _hintText; }
             set
             {
-                _hintText = value;
-                if (!IsUserInputting && string.IsNullOrEmpty(Text))
+                if (!IsUserInputting && (Text.Length == 0 || Text == _hintText))
                 {
                     Text = value;
                 }
+                _hintText = value;
             }
         }
 
-        protected override void OnGotFocus(RoutedEventArgs e)
+        public TextBoxEx()
         {
-            base.OnGotFocus(e);
-            if (!IsUserInputting && _hintText != null && Text == _hintText)
+            IsUserInputting = false;
+            GotFocus += OnTextBoxEx_GotFocus;
+            LostFocus += OnTextBoxEx_LostFocus;
+        }
+
+        void OnTextBoxEx_GotFocus(object sender, RoutedEventArgs e)
+        {
+            IsUserInputting = true;
+            if (_hintText.Length > 0 && Text == _hintText)
             {
                 Text = string.Empty;
             }
-            IsUserInputting = true;
         }
 
-        protected override void OnLostFocus(RoutedEventArgs e)
+        void OnTextBoxEx_LostFocus(object sender, RoutedEventArgs e)
         {
-            base.OnLostFocus(e);
             IsUserInputting = false;
-            if (string.IsNullOrEmpty(Text) && _hintText != null)
+            if (Text.Length == 0)
             {
                 Text = _hintText;
             }

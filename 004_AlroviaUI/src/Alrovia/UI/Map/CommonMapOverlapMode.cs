@@ -1,10 +1,13 @@
 namespace Alrovia.UI.Map
 {
     /// <summary>
-    /// How the common map overlap is laid out
+    /// The kinds of common map overlap
     /// </summary>
     public enum CommonMapOverlapMode
     {
-        Default = 0,
+        /// <summary>
+        /// zoom buttons, map options and traffic layer
+        /// </summary>
+        Default = 0
     }
 }
