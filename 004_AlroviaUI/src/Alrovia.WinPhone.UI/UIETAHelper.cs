@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Device.Location;
 using System.Windows.Threading;
 using Alrovia.Service;
-using Alrovia.Foundation.Resources;
 using Alrovia.Service.User;
 using Alrovia.Service.Addressing;
 using Alrovia.UI.Application;

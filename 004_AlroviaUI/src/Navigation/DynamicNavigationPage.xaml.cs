@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -17,10 +16,8 @@ using System.Windows.Threading;
 using Microsoft.Phone.Controls;
 using Alrovia.Service.Logging;
 using Alrovia.Foundation.Locationing;
-using Alrovia.Foundation.Authentication;
 using Alrovia.Foundation.Media;
 using Alrovia.Service.User;
-using Alrovia.Service.Mislog;
 using Alrovia.Foundation.Network;
 using Alrovia.Service.Advertising;
 using Alrovia.Service.Map;
@@ -824,7 +821,7 @@ namespace Alrovia.UI.Navigation
             _isClickedVBBInfoBtn = false;
             _isClickedVBBDriveBtn = false;
 
-            if (e.NavigationMode == NavigationMode.New)
+            if (e.NavigationMode == System.Windows.Navigation.NavigationMode.New)
             {
                 _viewModel.StartUpdateETA();
             }

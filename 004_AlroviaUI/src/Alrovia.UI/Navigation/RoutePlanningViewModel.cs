@@ -1,13 +1,8 @@
 using Microsoft.Phone.Controls;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.Navigation;
-using Alrovia.Service.POIService;
 using Alrovia.Service.Share;
 using Alrovia.Service.User;
-using Alrovia.Service.Weather;
-using Alrovia.UI.ARNavigation;
-using Alrovia.UI.HubPlace;
-using Alrovia.UI.Places.Favorite;
 using Alrovia.UI.Share;
 using System;
 using System.Collections.Generic;
@@ -16,8 +11,6 @@ using System.Threading.Tasks;
 using Alrovia.Service;
 using Alrovia.Foundation.Locationing;
 using System.Device.Location;
-using Alrovia.Service.Search.Booking.OpenTable;
-using Alrovia.Service.Booking.OpenTable;
 using System.IO.IsolatedStorage;
 using System.Windows.Controls;
 
@@ -309,7 +302,7 @@ namespace Alrovia.UI.Navigation
             var result = await _model.DynamicNavigationAsync(false);
             if (!result.IsSuccessful && result.Error.Id == NavigationErrorCode.HTTP_AUTHORIZATION_FAILED.ToString())
             {
-                var returnStatus = await User.User.Current.UpdateSsoTokenAsync();
+                var returnStatus = await User.Current.UpdateSsoTokenAsync();
                 if (returnStatus.UpdateSsoTokenStatus == Service.User.UpdateSsoTokenStatus.OK)
                 {
                     result = await _model.DynamicNavigationAsync(false);
@@ -332,7 +325,7 @@ namespace Alrovia.UI.Navigation
             var result = await _model.StaticDirectionAsync(false);
             if (!result.IsSuccessful && result.Error.Id == NavigationErrorCode.HTTP_AUTHORIZATION_FAILED.ToString())
             {
-                var returnStatus = await User.User.Current.UpdateSsoTokenAsync();
+                var returnStatus = await User.Current.UpdateSsoTokenAsync();
                 if (returnStatus.UpdateSsoTokenStatus == Service.User.UpdateSsoTokenStatus.OK)
                 {
                     result = await _model.StaticDirectionAsync(false);

@@ -6,10 +6,8 @@ using System.Windows.Media.Imaging;
 using ToolStackPNGWriterLib;
 using System.IO;
 using System.Windows.Media;
-using System.Windows.Ink;
 using System.Windows.Resources;
 
-using Alrovia.UI.Tool;
 
 namespace Alrovia.UI
 {

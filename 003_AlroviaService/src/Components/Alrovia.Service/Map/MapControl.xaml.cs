@@ -503,7 +503,7 @@ namespace Alrovia.Service.Map
             MapHelper.GetInstance().FollowVehicle(margin);
         }
 
-        public void ShowVehicle(bool isModFile, bool isGrey = false)
+        public void ShowVehicle(bool isModFile = false, bool isGrey = false)
         {
             MapHelper.GetInstance().ShowVehicle(isModFile, isGrey);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using Windows.Foundation;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.Navigation;
 using Alrovia.Service.User;

@@ -3,11 +3,8 @@ using Alrovia.UI.Application;
 namespace Alrovia.UI.Navigation
 {
     using Alrovia.Service.Navigation;
-    using Alrovia.Service.Components;
     using Alrovia.Foundation.Primitives;
     using System.Collections.ObjectModel;
-    using Alrovia.Service.Navigation.Requests;
-    using Alrovia.Service.Navigation.Responses;
     using System.Device.Location;
 
     public class SettingData

@@ -10,7 +10,6 @@ using Coding4Fun.Phone.Controls;
 using KontagentLib;
 using Alrovia.UI.Addressing;
 using Alrovia.UI.Application;
-using Alrovia.UI.Communication;
 using Alrovia.UI.Controls;
 using Microsoft.Xna.Framework.Media;
 using Alrovia.Foundation.Network;
@@ -25,8 +24,6 @@ using Microsoft.Phone.Shell;
 using Alrovia.UI.Purchase;
 using Alrovia.UI.Settings;
 using System.Device.Location;
-using Alrovia.Foundation.Settings;
-using Alrovia.Foundation.Resource;
 
 
 namespace Alrovia.UI.Navigation
@@ -923,7 +920,7 @@ namespace Alrovia.UI.Navigation
                 DoDynamicNavigation();
             }
 
-            if (NavigationMode.New == e.NavigationMode || (NavigationMode.Back == e.NavigationMode && _viewModel.IsNeedRoutePlanning) || NavigationMode.Reset == e.NavigationMode)
+            if (System.Windows.Navigation.NavigationMode.New == e.NavigationMode || (System.Windows.Navigation.NavigationMode.Back == e.NavigationMode && _viewModel.IsNeedRoutePlanning) || System.Windows.Navigation.NavigationMode.Reset == e.NavigationMode)
             {
                 ClearGridContent(ref SuggestedRouteGrid);
                 ClearGridContent(ref NavigationBtnGrid);

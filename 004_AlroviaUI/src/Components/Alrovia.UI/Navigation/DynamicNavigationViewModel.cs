@@ -7,24 +7,19 @@ using System.Windows;
 
 using Microsoft.Phone.Controls;
 using Alrovia.Service.Map;
-using Alrovia.Service.Map.Activity;
 using Alrovia.Service.Navigation;
 using Alrovia.Service.Advertising;
 
-using Alrovia.Service.Traffic;
 using Alrovia.UI.Application;
 using Alrovia.Foundation.IO;
 using Alrovia.Foundation.Primitives;
 using Alrovia.UI.Search;
-using Alrovia.Service.Location;
 using Alrovia.UI.Map;
-using Alrovia.Foundation.Entity;
 using Alrovia.Service.User;
 using System.Windows.Threading;
 using Alrovia.UI.Addressing;
 using System.Windows.Media;
 using Alrovia.Service.Logging;
-using Alrovia.UI.RatingManager;
 using Alrovia.UI.Share;
 using System.Windows.Media.Imaging;
 using System.IO;

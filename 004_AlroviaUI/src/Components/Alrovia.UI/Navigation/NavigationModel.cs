@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Text;
 using System.Threading.Tasks;
@@ -15,24 +14,16 @@ using Alrovia.Service;
 using Alrovia.Service.Navigation;
 using Alrovia.Service.User;
 using Alrovia.Service.Share;
-using Alrovia.Foundation.Text;
 using Alrovia.Foundation.Media;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Foundation.IO;
 using Alrovia.Foundation.Network;
 using Alrovia.Foundation.Locationing;
-using Alrovia.Service.Audio;
-using Alrovia.Service.WebService;
 using Alrovia.Service.MapDownload;
 using Alrovia.UI.Search;
 using Alrovia.UI.Settings;
 using Alrovia.UI.Application;
-using Alrovia.Foundation.Resource;
-using Alrovia.Foundation.Storage;
-using Alrovia.Service.Log;
 
-using Microsoft.Phone.Maps.Services;
-using Microsoft.Phone.Maps.Toolkit;
 
 using Windows.Storage;
 using System.Windows.Threading;
@@ -425,7 +416,7 @@ namespace Alrovia.UI.Navigation
 
                     for (int i = 0; i < _navigationService.IncidentsAhead.Count; i++)
                     {
-                        if (AlroviaApplication.Current.IsATTNav && _navigationService.IncidentsAhead[i].Type == IncidentType.IncidentRemoved)
+                        if (AlroviaApplication.Current.IsATTNav && _navigationService.IncidentsAhead[i].Type == Alrovia.Service.Navigation.IncidentType.IncidentRemoved)
                         {
                             continue;
                         }

@@ -8,7 +8,6 @@ using Alrovia.Foundation;
 using Alrovia.Foundation.IO;
 
 using Alrovia.Service;
-using Alrovia.Service.UserProfile;
 using Alrovia.Service.Map;
 using Alrovia.Service.Speech;
 

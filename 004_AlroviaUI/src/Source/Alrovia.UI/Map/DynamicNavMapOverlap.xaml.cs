@@ -2,27 +2,17 @@ using Microsoft.Phone.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Alrovia.Service;
 using Alrovia.Service.Map;
 using Alrovia.Service.User;
-using Alrovia.Service.Framework;
-using Alrovia.Service.Traffic;
 using System.Windows.Resources;
 using Microsoft.Phone.Shell;
 using Alrovia.UI.Application;
-using Alrovia.Foundation.Setting;
-using Alrovia.Foundation.Log;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using Alrovia.UI.Voice;
 using Microsoft.Devices;
-using Alrovia.Service.Route;
-using Alrovia.Service.Bridge;
-using Alrovia.Service.Bridge.LocationCenter;
-using Alrovia.Service.Location;
 
 namespace Alrovia.UI.Map
 {

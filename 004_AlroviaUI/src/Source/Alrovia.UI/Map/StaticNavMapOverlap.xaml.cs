@@ -7,7 +7,6 @@ using System.Windows.Media.Imaging;
 using Microsoft.Phone.Controls;
 using Alrovia.Service.Map;
 using Alrovia.Service.User;
-using Alrovia.Service.Framework;
 using Alrovia.UI.Application;
 using System.Windows.Threading;
 

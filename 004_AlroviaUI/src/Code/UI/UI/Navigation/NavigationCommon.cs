@@ -16,8 +16,6 @@ namespace Alrovia.UI.Navigation
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media;
-    using Alrovia.Service.MapInteractive;
-    using Alrovia.Service.Session;
     using Microsoft.Phone.Shell;
 
     using System.Device.Location;

@@ -5,7 +5,6 @@ using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Alrovia.UI.Application;
-using Alrovia.UI.Toolbar;
 using System.Text;
 
 namespace Alrovia.UI.Navigation

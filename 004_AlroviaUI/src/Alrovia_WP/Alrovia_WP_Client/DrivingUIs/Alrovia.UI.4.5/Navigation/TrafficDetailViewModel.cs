@@ -5,10 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
-using Alrovia.Foundation.BusinessLogic;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service;
-using Alrovia.Service.DTO;
 using Alrovia.UI.Application;
 using Alrovia.UI.Navigation;
 

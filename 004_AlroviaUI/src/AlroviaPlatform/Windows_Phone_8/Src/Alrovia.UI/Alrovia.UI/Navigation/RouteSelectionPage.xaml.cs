@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Controls;
-using Alrovia.Foundation.DataModel;
 using Alrovia.Service.User;
 using Alrovia.Service;
 using Alrovia.Service.Navigation;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.Navigation;
-using Alrovia.Foundation.DataModel;
 using Alrovia.Service;
 using Alrovia.Service.User;
 using Alrovia.UI.Application;

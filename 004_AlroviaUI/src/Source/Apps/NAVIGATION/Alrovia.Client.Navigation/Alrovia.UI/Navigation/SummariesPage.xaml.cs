@@ -10,11 +10,8 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using Alrovia.Core.Entity;
 using Alrovia.Service;
-using Alrovia.Service.Logger.Log;
 using Alrovia.Service.Map;
-using Alrovia.Service.Route;
 using Alrovia.Service.Search;
 using Alrovia.Service.User;
 using Alrovia.UI.Application;
@@ -23,7 +20,6 @@ using Alrovia.UI.Home;
 using Alrovia.UI.Map;
 using Alrovia.UI.Purchase;
 using Alrovia.UI.Settings;
-using TeleType = Alrovia.Core.TeleType;
 using Alrovia.Foundation;
 using Alrovia.Foundation.Network;
 using Microsoft.Phone.Tasks;
@@ -267,7 +263,7 @@ namespace Alrovia.UI.Navigation
             {
                 this.ApplicationBar.Buttons.Clear();
             }
-            if (Language.Language_EnUs == User.Current.Preferences.Language)
+            if (Alrovia.Service.User.Language.Language_EnUs == User.Current.Preferences.Language)
             {
                 ApplicationBarIconButton dsrAppbarBtn = new ApplicationBarIconButton();
                 dsrAppbarBtn.Text = StringResource.GetString("IDS_VOICE_LOWER");
