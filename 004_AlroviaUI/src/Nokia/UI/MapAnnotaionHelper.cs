@@ -1,5 +1,6 @@
 namespace Alrovia.UI
 {
+    using Alrovia.Foundation.Device;
     using Alrovia.Service.Map;
     using Alrovia.UI.Application;
     using Alrovia.UI.Controls;
