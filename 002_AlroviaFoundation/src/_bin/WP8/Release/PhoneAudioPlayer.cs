@@ -310,7 +310,12 @@ namespace Alrovia.Foundation.Media
             if (track == null) return;
             track.Tag = string.Empty;
             if (track.Uri == null && track.Data == null)
+            {
+                // a speech prompt with nothing to play is over at once: recording may start
+                if (option == AudioPlayOption.UvPrompt && DsrBeepCompleted != null)
+                    DsrBeepCompleted(this, null);
                 return;
+            }
 
             if (track.Uri == null && !SaveAudioDataToIsolatedStorage(ref track))
                 return;
@@ -330,6 +335,7 @@ namespace Alrovia.Foundation.Media
                         Play();
                     }
                     break;
+                case AudioPlayOption.UvPrompt:
                 case AudioPlayOption.ClearPlaylist:
                     CheckIfPlayerValid();
                     if (BackgroundAudioPlayer.Instance.PlayerState == PlayState.Playing)
