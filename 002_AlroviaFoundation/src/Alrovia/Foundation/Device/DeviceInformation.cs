@@ -1,18 +1,18 @@
-using System;
+using System.Windows;
 
 namespace Alrovia.Foundation.Device
 {
     /// <summary>
-    /// Information about the device's screen
+    /// What the device's screen is like
     /// </summary>
     public static class DeviceInformation
     {
         /// <summary>
-        /// Logical pixels per design pixel (the screen's scale factor: 100 = WVGA)
+        /// Physical pixels per view pixel (1 on a WVGA screen)
         /// </summary>
         public static double LogicDpiRatio
         {
-            get { return System.Windows.Application.Current.Host.Content.ScaleFactor / 100.0; }
+            get { return Application.Current.Host.Content.ScaleFactor / 100.0; }
         }
     }
 }
