@@ -1,11 +1,10 @@
-using System;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace Alrovia.UI.Controls
 {
     /// <summary>
-    /// A text block that can be used as the content of other controls (Marquee ...)
+    /// A text that can be bound and placed as the content of other controls (a marquee)
     /// </summary>
     public class TextBlockEx : ContentControl
     {
@@ -13,13 +12,19 @@ namespace Alrovia.UI.Controls
 
         public string Text
         {
-            get { return (string)GetValue(TextProperty); }
-            set { SetValue(TextProperty, value); }
+            get
+            {
+                return (string)GetValue(TextProperty);
+            }
+            set
+            {
+                SetValue(TextProperty, value);
+            }
         }
 
-        private static void OnTextChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((TextBlockEx)sender).Content = e.NewValue;
+            ((TextBlockEx)d).Content = e.NewValue;
         }
     }
 }
