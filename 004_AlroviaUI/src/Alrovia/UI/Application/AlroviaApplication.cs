@@ -193,6 +193,7 @@ namespace Alrovia.UI.Application
                 AlroviaService.UserProfile.Locale = Settings.Language;
                 AlroviaService.UserProfile.Region = Settings.Region;
                 AlroviaService.UserProfile.GuideTone = Settings.Tone;
+                AlroviaService.UserProfile.DeviceID = Convert.ToBase64String((byte[])Microsoft.Phone.Info.DeviceExtendedProperties.GetValue("DeviceUniqueId"));
                 AlroviaService.UserProfile.Save();
             }
             StorageFolders.Locale = AlroviaService.UserProfile.Locale;

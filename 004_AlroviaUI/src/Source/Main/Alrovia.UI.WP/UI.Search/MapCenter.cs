@@ -7,6 +7,11 @@ namespace Alrovia.UI.Search
         public static MapCenter Default { get; set; }
         public GeoCoordinate MapCenterLocation { get; set; }
 
+        static MapCenter()
+        {
+            Default = new MapCenter();
+        }
+
         public MapCenter()
         {
             MapCenterLocation = new GeoCoordinate();
