@@ -31,7 +31,7 @@ namespace Alrovia.Service.Map
 
         private MapColorMode _colorMode = MapColorMode.Daytime;
         private float _zoomLevel = 4f;
-        private GeoCoordinate _viewpoint = new GeoCoordinate(0, 0);
+        private GeoCoordinate _viewpoint = new GeoCoordinate();
         private double _heading;
         private int _viewWidth;
         private int _viewHeight;
