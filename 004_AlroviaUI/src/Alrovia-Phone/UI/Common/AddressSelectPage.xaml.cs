@@ -283,7 +283,7 @@ namespace Alrovia.UI.Addressing
         {
             if (allowToUser) 
             {
-                if (LocationProvider.Default.Status == LocationingStatus.Valid)
+                if (LocationProvider.Default.Status == LocationingStatus.OK)
                 {
                     ContinueSelectCurrentLocationAction();
                 }
