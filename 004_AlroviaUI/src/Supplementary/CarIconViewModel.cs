@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Xml.Linq;
 using System.Collections.ObjectModel;
@@ -15,6 +14,7 @@ using Alrovia.Foundation.IO;
 using Windows.Storage;
 using Alrovia.Service;
 using Alrovia.Foundation;
+using User = Alrovia.Service.User;
 
 namespace Alrovia.UI.Settings
 {

@@ -7,7 +7,6 @@ namespace Alrovia.UI.About
     using System.Windows.Controls;
     using Alrovia.Foundation.Locationing;
     using Alrovia.Foundation.Network;
-    using Alrovia.Foundation.Device;
     using Alrovia.Service.User;
 
     public partial class DiagnosticToolsPage : AlroviaPhonePage, IDisposable

@@ -2,10 +2,8 @@ using System;
 using System.Windows.Controls;
 using System.IO.IsolatedStorage;
 using Alrovia.Service;
-using Alrovia.Service.NTS.Data;
 
 using Microsoft.Phone.Tasks;
-using Alrovia.Foundation.Utilities;
 
 namespace Alrovia.UI
 {

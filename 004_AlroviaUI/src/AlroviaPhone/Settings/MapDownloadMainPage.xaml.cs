@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -12,6 +11,7 @@ using Alrovia.Service;
 
 using Windows.System;
 using Alrovia.UI.Application;
+using App = System.Windows.Application;
 using Alrovia.Foundation.Network;
 
 

@@ -5,11 +5,9 @@ using System.Windows.Documents;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Alrovia.UI.Application;
-using Alrovia.UI.Extensions;
 using Alrovia.UI.Controls;
 using Alrovia.Service;
 using Alrovia.Service.Help;
-using Alrovia.Service.Login;
 using System.Collections.Generic;
 using Alrovia.Foundation.Network;
 

@@ -1,7 +1,6 @@
 using System;
 using Alrovia.Foundation.Primitives;
 using System.Device.Location;
-using Alrovia.Foundation.Network.Reverser;
 using Microsoft.Phone.Controls;
 using System.Windows;
 

@@ -1,12 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Alrovia.UI;
-using Alrovia.UI.Services;
 using Alrovia.UI.Application;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Alrovia.UI.Services;
 using Alrovia.UI.Application;
 using Alrovia.Service.User;
 

@@ -108,7 +108,12 @@ namespace Alrovia.UI.Settings
 
         Navigation,
 
-        Lockscreen
+        Lockscreen,
+
+        /// <summary>
+        /// the default too: the item is among the rows of the page it was opened from (CurrentSettings)
+        /// </summary>
+        None = Settings
     }
 
     public enum SettingsToType

@@ -168,7 +168,7 @@ namespace Alrovia.UI.RatingMe
         private void AddRatingStarElement()
         {
             this._starPanel = new StackPanel();
-            this._starPanel.Orientation = Orientation.Horizontal;
+            this._starPanel.Orientation = System.Windows.Controls.Orientation.Horizontal;
             this._starPanel.Margin = new Thickness(24, 22, 24, 6);
             for (int i = 0; i < StarCount; i++)
             {

@@ -2,8 +2,6 @@ using System.ComponentModel;
 
 using Alrovia.UI.Application;
 using Alrovia.Service;
-using Alrovia.Service.Login;
-using Alrovia.Service.Analytic;
 
 using Microsoft.Phone.Controls;
 

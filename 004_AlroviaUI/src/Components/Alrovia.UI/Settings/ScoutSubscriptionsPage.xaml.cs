@@ -7,9 +7,6 @@ using System.Windows.Media;
 using Alrovia.UI.Application;
 using Alrovia.Service;
 using Alrovia.Service.User;
-using Alrovia.Service.UserProfile;
-using Alrovia.Service.Analytic;
-using Alrovia.Service.Onboarding;
 
 using Alrovia.Foundation;
 using Alrovia.Foundation.IO;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using Alrovia.UI.Application;
 using Alrovia.Service;
 using Alrovia.Service.Map;
-using Alrovia.Service.UserProfile;
 using Alrovia.Service.User;
 using System.Windows;
 

@@ -14,7 +14,6 @@ namespace Alrovia.UI.Settings
     using Alrovia.Foundation.Network;
     using Alrovia.Service;
     using Alrovia.Service.User;
-    using Alrovia.Service.Common;
     using Alrovia.UI.Application;
     using Alrovia.UI.Controls;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Alrovia.Service.Help;
 using Alrovia.Service;
-using Windows.Globalization;
 namespace Alrovia.UI.RatingMe
 {
     public class FeedbackForRatingViewModel

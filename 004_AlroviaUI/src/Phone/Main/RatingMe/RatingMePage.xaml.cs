@@ -7,26 +7,13 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Alrovia.UI.Settings;
 using System.Windows.Input;
-using Alrovia.UI.Data.UserProfile;
-using Alrovia.UI.Data.DatabaseAccess;
-using Alrovia.UI.PushUri;
-using Alrovia.Service.Account;
-using Alrovia.Service.Preference;
-using Alrovia.UI.LocationSearch;
 using System.ComponentModel;
-using Alrovia.Service.Poi;
 using KontagentLib;
 using Alrovia.UI.Application;
 using Alrovia.Service.Help;
-using Microsoft.Phone.Maps.Services;
-using Microsoft.Phone.Maps.Controls;
 using System.Device.Location;
-using Alrovia.UI.MapRoute;
 using Alrovia.UI.Home;
-using Alrovia.Service.Alrovia.AteMq;
 using Alrovia.Service.User;
-using Alrovia.UI.Log;
-using Alrovia.UI.Phone.Utils;
 
 namespace Alrovia.UI.RatingMe
 {

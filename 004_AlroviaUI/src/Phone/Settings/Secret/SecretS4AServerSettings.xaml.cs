@@ -1,11 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Alrovia.UI.Application;
-using Alrovia.UI.Location;
 
 namespace Alrovia.UI.Settings.Secret
 {

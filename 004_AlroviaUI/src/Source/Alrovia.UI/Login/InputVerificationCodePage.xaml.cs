@@ -6,10 +6,6 @@ using Microsoft.Phone.Shell;
 using Alrovia.UI.Application;
 using Alrovia.UI.Controls;
 using Alrovia.Service;
-using Alrovia.Service.NavSDK;
-using Alrovia.Service.NavSDK.Primitives;
-using Alrovia.Service.Login;
-using Alrovia.Service.Primitives;
 using Alrovia.Service.User;
 
 using KontagentLib;

@@ -1,19 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using Alrovia.Resource.Manager;
-using Alrovia.Model;
 using Alrovia.Service;
 using Alrovia.Service.User;
-using Alrovia.Service.ESP;
 using Alrovia.Service.Search;
-using Alrovia.Service.Purchase;
 using Alrovia.UI.Application;
-using Alrovia.UI.Application.Logging;
-using Alrovia.Service.GPS;
-using Alrovia.UI.Location;
 
-using Microsoft.Xna.Framework.Input;
 using Microsoft.Phone.Controls;
 
 using System.Windows;
@@ -21,14 +13,6 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 
-using Alrovia.UI.Base;
-using Alrovia.UI.Service;
-using Alrovia.UI.Session;
-using Alrovia.UI.Widget;
-using Alrovia.UI.Application.UserData;
-using Alrovia.Service.Session;
-using Alrovia.Service.Ads;
-using Alrovia.Application.Startpage;
 
 using System.Windows.Media;
 using System.Threading.Tasks; using KontagentLib;

@@ -38,7 +38,7 @@ namespace Alrovia.UI.Settings
             }            
         }
 
-        public static List<string> FromMergedValue(string mergedValue)
+        public static List<string> FromMergedValue(this string mergedValue)
         {
             List<string> list = new List<string>();
             if (string.IsNullOrEmpty(mergedValue))
@@ -69,7 +69,7 @@ namespace Alrovia.UI.Settings
             return list;
         }
 
-        public static string ToMergedValue(IList<string> valueList)
+        public static string ToMergedValue(this IList<string> valueList)
         {
             int result = 0;
             int value = 0;
@@ -86,9 +86,9 @@ namespace Alrovia.UI.Settings
 
                 result |= value;
             }
-            if (!hasNone)
+            if (hasNone)
             {
-                result |= Convert.ToInt32(RouteAvoid.TRAFFIC);
+                result &= ~Convert.ToInt32(RouteAvoid.TRAFFIC);
             } 
 
             return result.ToString();

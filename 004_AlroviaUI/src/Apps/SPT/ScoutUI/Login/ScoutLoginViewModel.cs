@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Alrovia.Service;
 using Alrovia.Service.User;
 using Alrovia.UI.Application;
-using Alrovia.UI.Properties;
 
 namespace Alrovia.UI.Login
 {

@@ -16,6 +16,7 @@ using Alrovia.UI.Feedback;
 using Alrovia.UI.Login;
 using Alrovia.UI.Purchase;
 using GestureEventArgs = System.Windows.Input.GestureEventArgs;
+using LoginType = Alrovia.UI.Login.LoginType;
 
 namespace Alrovia.UI.Settings
 {
@@ -486,13 +487,13 @@ namespace Alrovia.UI.Settings
 
                 case SettingsViewModel.SCOUT_ACCOUNT_ID:
                 {
-                    SettingsViewModel.Current.GoToGlobalLoginPage(Alrovia.UI.Login.EntranceType.CreateScoutEmailAccount);
+                    SettingsViewModel.Current.GoToGlobalLoginPage(EntranceType.CreateScoutEmailAccount);
                     break;
                 }
 
                 case SettingsViewModel.LOGIN_WITH_SCOUT_EMAIL_ACCOUNT:
                 {
-                    SettingsViewModel.Current.GoToGlobalLoginPage(Alrovia.UI.Login.EntranceType.LoginWithExistingScoutEmailAccountOrPtnAccount);
+                    SettingsViewModel.Current.GoToGlobalLoginPage(EntranceType.LoginWithExistingScoutEmailAccountOrPtnAccount);
                     break;
                 }
 
@@ -649,7 +650,7 @@ namespace Alrovia.UI.Settings
                 return;
             }
 
-            SettingsViewModel.Current.GoToGlobalLoginPage(Alrovia.UI.Login.EntranceType.CreateScoutEmailAccount);
+            SettingsViewModel.Current.GoToGlobalLoginPage(EntranceType.CreateScoutEmailAccount);
         }
         
         private void OnExistingUser_Tap(Object sender, GestureEventArgs e)
@@ -659,7 +660,7 @@ namespace Alrovia.UI.Settings
                 return;
             }
 
-            SettingsViewModel.Current.GoToGlobalLoginPage(Alrovia.UI.Login.EntranceType.LoginWithExistingScoutEmailAccountOnly);
+            SettingsViewModel.Current.GoToGlobalLoginPage(EntranceType.LoginWithExistingScoutEmailAccountOnly);
         }
 
         public void RefreshItem()
