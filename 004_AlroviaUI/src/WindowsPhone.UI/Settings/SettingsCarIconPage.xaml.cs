@@ -44,6 +44,10 @@ namespace Alrovia.UI.Settings
         #region Events Handler
         private void OnListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            foreach (var item in _viewModel.CarIconListItems)
+            {
+                item.ItemSelected = false;
+            }
             _viewModel.CarIconListItems[CarIconList.SelectedIndex].ItemSelected = true;
         }
         #endregion

@@ -738,7 +738,13 @@ namespace Alrovia.UI.Settings
             pageInfo.PageUri = PageUri.TwoBoxPage;
             pageInfo.Title = StringResource.GetString("IDS_SETTINGS");
             pageInfo.SecondTitle = StringResource.GetString(isHome ? "IDS_HOME_ADDRESS" : "IDS_WORK_ADDRESS");
+            pageInfo.FromType = FromPageType.Settings;
             AddressSelectMediator.Current.AppendPage(pageInfo);
+            POI current = isHome ? User.Current.Home : User.Current.Work;
+            if (current != null)
+            {
+                AddressSelectMediator.Current.AddressSelected = current;
+            }
             AddressSelectMediator.Current.POISelectCompleted += (object sender, EventArgs e) =>
             {
                 POI address = AddressSelectMediator.Current.AddressSelected;

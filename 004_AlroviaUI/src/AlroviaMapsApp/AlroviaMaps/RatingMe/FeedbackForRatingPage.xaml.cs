@@ -202,6 +202,7 @@ namespace Alrovia.UI.RatingMe
                     }
                 }
             }
+            this._viewModel.StarLevel = number + 1;
         }
 
         private void AddEmailElement()
