@@ -1,6 +1,6 @@
 // Stand-in for System.Windows.Controls.ItemsControl, Selector, ListBox and ListBoxItem: the items
 // are those added or those of ItemsSource (followed while it changes); the item template is kept
-// for whoever shows the items; selecting (SelectedIndex/SelectedItem) raises SelectionChanged.
+// for whoever shows the items; selecting (SelectedIndex/SelectedItem, or a tap on an item) raises SelectionChanged.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -218,6 +218,21 @@ namespace System.Windows.Controls.Primitives
         protected virtual void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             if (SelectionChanged != null) SelectionChanged(this, e);
+        }
+
+        /// <summary>A tap on an item (an element of it) selects the item before the list's own Tap handlers run.</summary>
+        internal override void OnTapCore(System.Windows.Input.GestureEventArgs e)
+        {
+            for (var element = e.OriginalSource as UIElement; element != null && element != this; element = element.ParentElement as UIElement)
+            {
+                int index = Items.IndexOf(ItemContainerGenerator.ItemFromContainer(element));
+                if (index >= 0)
+                {
+                    Select(index);
+                    break;
+                }
+            }
+            base.OnTapCore(e);
         }
 
         /// <summary>The items changed: the selection follows its item, and is cleared (raising

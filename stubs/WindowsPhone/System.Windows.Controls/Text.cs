@@ -162,6 +162,9 @@ namespace System.Windows.Documents
     {
         public TextDecorationCollection TextDecorations { get; set; }
 
+        /// <summary>The inlines holding this one (told when its text changes).</summary>
+        internal InlineCollection Owner;
+
         internal abstract string PlainText { get; }
     }
 
@@ -170,7 +173,18 @@ namespace System.Windows.Documents
     {
         public Run() { }
 
-        public string Text { get; set; }
+        private string _text;
+
+        /// <summary>The run's text; a change shows in the text block holding it.</summary>
+        public string Text
+        {
+            get { return _text; }
+            set
+            {
+                _text = value;
+                if (Owner != null && Owner.Changed != null) Owner.Changed();
+            }
+        }
 
         internal override string PlainText { get { return Text ?? string.Empty; } }
     }
@@ -205,8 +219,8 @@ namespace System.Windows.Documents
 
         internal string Text { get { return string.Concat(this.Select(i => i.PlainText)); } }
 
-        protected override void InsertItem(int index, Inline item) { base.InsertItem(index, item); if (Changed != null) Changed(); }
-        protected override void SetItem(int index, Inline item) { base.SetItem(index, item); if (Changed != null) Changed(); }
+        protected override void InsertItem(int index, Inline item) { base.InsertItem(index, item); item.Owner = this; if (Changed != null) Changed(); }
+        protected override void SetItem(int index, Inline item) { base.SetItem(index, item); item.Owner = this; if (Changed != null) Changed(); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); if (Changed != null) Changed(); }
         protected override void ClearItems() { base.ClearItems(); if (Changed != null) Changed(); }
     }

@@ -86,6 +86,7 @@ namespace Alrovia.UI.Settings
             };
             PhoneTextBox textBox = new PhoneTextBox() 
             { 
+                Name = item.Id.ToString(),
                 Text = item.Preference.CurrentValue,
                 Background = System.Windows.Application.Current.Resources["locSecondaryBackGroundBrush"] as Brush,
             };
