@@ -100,6 +100,25 @@ namespace System.Windows.Controls
             OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
+        /// <summary>A list selected in code while its ItemsSource is a binding not set: the binding is
+        /// applied once, from the data context (as the phone had done when the page was laid out).</summary>
+        internal void RealizeBoundItems()
+        {
+            System.Windows.Data.BindingBase written;
+            var binding = ItemsSource == null && _items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
+            if (binding == null) return;
+            object value = binding.Source ?? DataContext;
+            if (binding.Path != null && !string.IsNullOrEmpty(binding.Path.Path))
+            {
+                foreach (var name in binding.Path.Path.Split('.'))
+                {
+                    var property = value == null ? null : value.GetType().GetProperty(name);
+                    value = property == null ? null : property.GetValue(value, null);
+                }
+            }
+            if (value is IEnumerable) ItemsSource = (IEnumerable)value;
+        }
+
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
 
         internal override IEnumerable<DependencyObject> ChildElements { get { return _items.OfType<UIElement>(); } }
@@ -196,6 +215,7 @@ namespace System.Windows.Controls.Primitives
 
         private void Select(int index)
         {
+            RealizeBoundItems();
             if (index < -1 || index >= Items.Count) throw new ArgumentOutOfRangeException("index");
             if (index == _selectedIndex) return;
             var removed = new List<object>();

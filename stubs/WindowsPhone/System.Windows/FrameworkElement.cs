@@ -111,9 +111,18 @@ namespace System.Windows
         public event SizeChangedEventHandler SizeChanged;
         public event EventHandler LayoutUpdated;
 
+        private bool _isLaidOut;
+
+        /// <summary>Loaded; the first time, the layout pass that gives the element its size follows
+        /// (SizeChanged once, with the size it holds).</summary>
         internal override void OnLoadedCore()
         {
             if (Loaded != null) Loaded(this, new RoutedEventArgs { OriginalSource = this });
+            if (!_isLaidOut)
+            {
+                _isLaidOut = true;
+                if (SizeChanged != null) SizeChanged(this, new SizeChangedEventArgs { OriginalSource = this, NewSize = RenderSize });
+            }
         }
 
         internal override void OnUnloadedCore()

@@ -4,27 +4,22 @@ using System.Windows.Controls;
 namespace Alrovia.UI.Controls
 {
     /// <summary>
-    /// A text that can be bound and placed as the content of other controls (a marquee)
+    /// A text that can be bound and placed as the content of other controls (a marquee): its text is its content
     /// </summary>
     public class TextBlockEx : ContentControl
     {
-        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TextBlockEx), new PropertyMetadata(string.Empty, OnTextChanged));
+        public static readonly DependencyProperty TextProperty = ContentProperty;
 
         public string Text
         {
             get
             {
-                return (string)GetValue(TextProperty);
+                return Content as string;
             }
             set
             {
-                SetValue(TextProperty, value);
+                Content = value;
             }
-        }
-
-        private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((TextBlockEx)d).Content = e.NewValue;
         }
     }
 }
