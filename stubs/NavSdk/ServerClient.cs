@@ -49,6 +49,12 @@ namespace Tn.NavSdk
                 Add(query, "lat", Number(request.NearPoi.Location.Latitude));
                 Add(query, "lon", Number(request.NearPoi.Location.Longitude));
             }
+            else if (Engine.CurrentPosition != null)
+            {
+                // no place to search near: the engine searches near the device, where the app last said it is
+                Add(query, "lat", Number(Engine.CurrentPosition.Latitude));
+                Add(query, "lon", Number(Engine.CurrentPosition.Longitude));
+            }
             Add(query, "offset", request.FirstResultIndex.ToString(CultureInfo.InvariantCulture));
             Add(query, "count", request.MaxNumberOfResults.ToString(CultureInfo.InvariantCulture));
             Add(query, "sort", Sorts[(int)request.SortBy]);
