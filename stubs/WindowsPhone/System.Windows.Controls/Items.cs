@@ -73,6 +73,7 @@ namespace System.Windows.Controls
             var newNotifier = e.NewValue as INotifyCollectionChanged;
             if (newNotifier != null) newNotifier.CollectionChanged += OnSourceChanged;
             Mirror();
+            if (e.NewValue != null) FollowBoundSource();
         }
 
         private void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -104,9 +105,17 @@ namespace System.Windows.Controls
         /// applied once, from the data context (as the phone had done when the page was laid out).</summary>
         internal void RealizeBoundItems()
         {
+            if (ItemsSource != null || _items.Count != 0) return;
+            var value = BoundItems();
+            if (value is IEnumerable) ItemsSource = (IEnumerable)value;
+        }
+
+        /// <summary>The value the ItemsSource binding reads from its source (null: no binding).</summary>
+        private object BoundItems()
+        {
             System.Windows.Data.BindingBase written;
-            var binding = ItemsSource == null && _items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
-            if (binding == null) return;
+            var binding = Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
+            if (binding == null) return null;
             object value = binding.Source ?? DataContext;
             if (binding.Path != null && !string.IsNullOrEmpty(binding.Path.Path))
             {
@@ -116,7 +125,31 @@ namespace System.Windows.Controls
                     value = property == null ? null : property.GetValue(value, null);
                 }
             }
-            if (value is IEnumerable) ItemsSource = (IEnumerable)value;
+            return value;
+        }
+
+        private System.ComponentModel.INotifyPropertyChanged _boundSource;
+
+        /// <summary>Once the bound items are shown, the binding is followed: when its source says the
+        /// bound property changed, the items are read again.</summary>
+        private void FollowBoundSource()
+        {
+            System.Windows.Data.BindingBase written;
+            var binding = Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
+            var source = binding == null ? null : (binding.Source ?? DataContext) as System.ComponentModel.INotifyPropertyChanged;
+            if (source == _boundSource) return;
+            if (_boundSource != null) _boundSource.PropertyChanged -= OnBoundSourceChanged;
+            _boundSource = source;
+            if (_boundSource != null) _boundSource.PropertyChanged += OnBoundSourceChanged;
+        }
+
+        private void OnBoundSourceChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            var binding = Bindings["ItemsSource"] as System.Windows.Data.Binding;
+            string first = binding == null || binding.Path == null || binding.Path.Path == null ? "" : binding.Path.Path.Split('.')[0];
+            if (!string.IsNullOrEmpty(e.PropertyName) && e.PropertyName != first) return;
+            var value = BoundItems() as IEnumerable;
+            if (value != ItemsSource) ItemsSource = value;
         }
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }

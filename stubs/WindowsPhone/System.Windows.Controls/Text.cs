@@ -90,14 +90,20 @@ namespace System.Windows.Controls
         public event TextChangedEventHandler TextChanged;
         public event RoutedEventHandler SelectionChanged;
 
+        private bool _isTextChangedPending;
+
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
             if (e.Property == TextProperty)
             {
                 if (SelectionStart > Text.Length) SelectionStart = Text.Length;
+                // changes made before TextChanged is raised are told once, with the text they left
+                if (_isTextChangedPending) return;
+                _isTextChangedPending = true;
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    _isTextChangedPending = false;
                     if (TextChanged != null) TextChanged(this, new TextChangedEventArgs { OriginalSource = this });
                 }));
             }

@@ -25,10 +25,20 @@ namespace Alrovia.UI.Search
             set;
         }
 
+        private SuggestionResult _searchSuggestionResult;
+
         public SuggestionResult SearchSuggestionResult
         {
-            get;
-            set;
+            get
+            {
+                return _searchSuggestionResult;
+            }
+
+            set
+            {
+                _searchSuggestionResult = value;
+                this.OnPropertyChanged("SearchSuggestionResult");
+            }
         }
 
         public string SearchKeyword
