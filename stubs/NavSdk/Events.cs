@@ -896,7 +896,8 @@ namespace Tn.NavSdk.Events.CX
         public bool getFullyDownloaded() { return FullyDownloaded; }
         public bool getCurrentlyScheduledForDownload() { return CurrentlyScheduledForDownload; }
         public bool getUpgradeAvailable() { return UpgradeAvailable; }
-        public float getPercentDownloaded() { return PercentDownloaded; }
+        /// <summary>The part downloaded, from 0 to 1 (kept here in percent).</summary>
+        public float getPercentDownloaded() { return PercentDownloaded / 100f; }
     }
 
     public class DownloadableMapRegionsRequest { }
@@ -940,7 +941,8 @@ namespace Tn.NavSdk.Events.CX
         internal MapRegionErrorCode StatusCode;
 
         public int getCurrentBytesPerSecond() { return CurrentBytesPerSecond; }
-        public float getPercentDownloaded() { return PercentDownloaded; }
+        /// <summary>The part downloaded, from 0 to 1 (kept here in percent).</summary>
+        public float getPercentDownloaded() { return PercentDownloaded / 100f; }
         public MapRegionErrorCode getStatusCode() { return StatusCode; }
     }
 

@@ -68,6 +68,7 @@ namespace Alrovia.UI.RatingMe
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
             this.NavigationService.Navigate(new Uri(PageUri.HomePage, UriKind.Relative));
+            e.Cancel = true;
             base.OnBackKeyPress(e);
         }
 
