@@ -50,7 +50,8 @@ namespace Tn.NavSdk
                 Add(query, "lon", Number(request.NearPoi.Location.Longitude));
             }
             Add(query, "offset", request.FirstResultIndex.ToString(CultureInfo.InvariantCulture));
-            Add(query, "count", request.MaxNumberOfResults.ToString(CultureInfo.InvariantCulture));
+            // no count asked: the engine's own page size
+            Add(query, "count", request.MaxNumberOfResults > 0 ? request.MaxNumberOfResults.ToString(CultureInfo.InvariantCulture) : null);
             Add(query, "sort", Sorts[(int)request.SortBy]);
 
             JsonElement answer = Get(PoiSearchService, query);
