@@ -45,6 +45,12 @@ namespace Tn.NavSdk.Services.CX
                 try
                 {
                     pois = ServerClient.SearchPois(request, out total);
+                    if (pois.Count == 0 && request.SearchType == SearchType.General && !string.IsNullOrEmpty(request.QueryString))
+                    {
+                        // a one-box search that names no place may name an address: the addresses it fits
+                        pois = ServerClient.Geocode(new Address { FormattedAddress = request.QueryString });
+                        total = pois.Count;
+                    }
                 }
                 catch (Exception e)
                 {
