@@ -38,7 +38,8 @@ namespace System.Device.Location
     }
 
     /// <summary>
-    /// Reports ALROVIA_GPS when started. Events are raised through the synchronization context the
+    /// Reports ALROVIA_GPS when started, and again every second while started (as the phone's GPS
+    /// keeps reporting its readings). Events are raised through the synchronization context the
     /// watcher was made on (the UI thread's, as on the phone), or at once where there is none.
     /// </summary>
     public class GeoCoordinateWatcher : IDisposable
@@ -46,6 +47,7 @@ namespace System.Device.Location
         private const string EnvironmentSetting = "ALROVIA_GPS";
 
         private readonly SynchronizationContext _context = SynchronizationContext.Current;
+        private Timer _readings;
 
         public GeoCoordinateWatcher() : this(GeoPositionAccuracy.Default) { }
 
@@ -75,22 +77,19 @@ namespace System.Device.Location
                 return;
             }
             SetStatus(GeoPositionStatus.Ready);
-            Position = new GeoPosition<GeoCoordinate>(DateTimeOffset.Now, fix);
-            var position = Position;
-            Raise(() =>
-            {
-                var handler = PositionChanged;
-                if (handler != null) handler(this, new GeoPositionChangedEventArgs<GeoCoordinate>(position));
-            });
+            Report(fix);
+            if (_readings == null) _readings = new Timer(_ => Report(fix), null, 1000, 1000);
         }
 
         public void Stop()
         {
+            StopReadings();
             SetStatus(GeoPositionStatus.Disabled);
         }
 
         public void Dispose()
         {
+            StopReadings();
             Status = GeoPositionStatus.Disabled;
             PositionChanged = null;
             StatusChanged = null;
@@ -118,6 +117,23 @@ namespace System.Device.Location
                 var handler = StatusChanged;
                 if (handler != null) handler(this, new GeoPositionStatusChangedEventArgs(status));
             });
+        }
+
+        private void Report(GeoCoordinate fix)
+        {
+            Position = new GeoPosition<GeoCoordinate>(DateTimeOffset.Now, fix);
+            var position = Position;
+            Raise(() =>
+            {
+                var handler = PositionChanged;
+                if (handler != null) handler(this, new GeoPositionChangedEventArgs<GeoCoordinate>(position));
+            });
+        }
+
+        private void StopReadings()
+        {
+            if (_readings != null) _readings.Dispose();
+            _readings = null;
         }
 
         private void Raise(Action raise)

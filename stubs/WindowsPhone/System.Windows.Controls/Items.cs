@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Markup;
 
 namespace System.Windows.Controls
@@ -63,6 +64,17 @@ namespace System.Windows.Controls
         public ItemsPanelTemplate ItemsPanel { get; set; }
         public string DisplayMemberPath { get; set; }
         public Style ItemContainerStyle { get; set; }
+
+        /// <summary>An ItemsSource written as a binding (not applied) gets the bound items, read from the
+        /// DataContext, when the app's code selects an item of the list (as it would find them on the phone).</summary>
+        internal void RealizeBoundItems()
+        {
+            BindingBase written;
+            var binding = ItemsSource == null && Items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as Binding : null;
+            if (binding == null || binding.ElementName != null || binding.RelativeSource != null) return;
+            var items = Binding.ReadPath(binding.Source ?? DataContext, binding.Path != null ? binding.Path.Path : null) as IEnumerable;
+            if (items != null) ItemsSource = items;
+        }
 
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
@@ -196,6 +208,7 @@ namespace System.Windows.Controls.Primitives
 
         private void Select(int index)
         {
+            if (index >= Items.Count) RealizeBoundItems();
             if (index < -1 || index >= Items.Count) throw new ArgumentOutOfRangeException("index");
             if (index == _selectedIndex) return;
             var removed = new List<object>();

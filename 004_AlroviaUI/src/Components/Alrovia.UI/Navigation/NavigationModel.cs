@@ -769,6 +769,7 @@ namespace Alrovia.UI.Navigation
                 {
                     _navigationService.GotBetterRoute -= betterRoute;
                     _navigationService.GotError -= error;
+                    result.Error.Message = e.ErrorString;
                     if ((e.ErrorString == null) || (e.ErrorString.Length <= 0))
                     {
                         result.Error.Message = ConvertNavigationErrorToString(e.ErrorCode);
@@ -822,6 +823,7 @@ namespace Alrovia.UI.Navigation
                 {
                     _navigationService.GotBetterRoute -= getBetterRoute;
                     _navigationService.GotError -= error;
+                    result.Error.Message = e.ErrorString;
                     if ((e.ErrorString == null) || (e.ErrorString.Length <= 0))
                     {
                         result.Error.Message = ConvertNavigationErrorToString(e.ErrorCode);
