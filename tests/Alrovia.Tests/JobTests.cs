@@ -1,0 +1,277 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using AlroviaServer;
+using Xunit;
+
+namespace Alrovia.Tests
+{
+    /// <summary>
+    /// A phone running Scout from its start, as a person uses it: the phone shell (stubs/PhoneShell, built beside the
+    /// tests) as a child process with its own isolated store, the back-end stand-in in-process on a free loopback port.
+    /// </summary>
+    internal sealed class Phone : IDisposable
+    {
+        private static readonly string ShellDll = Path.Combine(AppContext.BaseDirectory, "PhoneShell.dll");
+        private readonly string _home = Path.Combine(Path.GetTempPath(), "scout-job-" + Guid.NewGuid().ToString("N"));
+
+        public BackEnd Server { get; }
+
+        /// <param name="backEndUp">False: nothing listens on the port the phone's settings name.</param>
+        public Phone(bool backEndUp = true)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            if (backEndUp)
+            {
+                Server = new BackEnd(DataSet.Load(Path.Combine(AppContext.BaseDirectory, "data")), Store.Open(null));
+                Server.Start(port);
+            }
+
+            // The settings changed on the phone, which the app reads after the ones it ships: the back end's port. On Linux
+            // the store is $XDG_DATA_HOME/IsolatedStorage/<any random dir>/<any random dir>/Url.<hash of the program's path>/AppFiles.
+            var hash = typeof(IsolatedStorageFile).Assembly.GetType("System.Security.IdentityHelper")
+                .GetMethod("GetNormalizedUriHash", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { new Uri(ShellDll) });
+            string store = Path.Combine(_home, "IsolatedStorage", "aaaaaaaa.aaa", "bbbbbbbb.bbb", "Url." + hash, "AppFiles");
+            Directory.CreateDirectory(store);
+            File.WriteAllText(Path.Combine(store, "AppSettings.xml"),
+                "<settings><data name=\"AccessServer.Port\"><value>" + port + "</value></data></settings>");
+        }
+
+        /// <summary>Starts Scout, gives it the commands (one a line), then quits. What the phone showed after each command,
+        /// by command ("back #2" for the second back; the start's under ""); no command fails and nothing throws on the UI thread.</summary>
+        public Dictionary<string, string> Run(string commands)
+        {
+            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory
+            };
+            foreach (var arg in new[] { ShellDll, "--timeout", "30" }) start.ArgumentList.Add(arg);
+            start.Environment["XDG_DATA_HOME"] = start.Environment["HOME"] = _home;
+            start.Environment["ALROVIA_GPS"] = "37.3861,-122.0839";
+            using (var shell = Process.Start(start))
+            {
+                shell.ErrorDataReceived += (s, e) => { };
+                shell.BeginErrorReadLine();
+                var output = shell.StandardOutput.ReadToEndAsync();
+                shell.StandardInput.Write(commands.Trim().Replace("\r", "") + "\nquit\n");
+                shell.StandardInput.Close();
+                if (!shell.WaitForExit(240000)) shell.Kill(true);
+                string text = output.Result.Replace("\r", "");
+                Assert.True(shell.HasExited && shell.ExitCode == 0, "the shell did not end well:\n" + text);
+                Assert.DoesNotMatch(new Regex("^!! |^Unhandled exception", RegexOptions.Multiline), text);
+                var seen = new Dictionary<string, string>();
+                foreach (var step in ("\n" + text).Split("\n> "))
+                {
+                    int end = step.IndexOf('\n');
+                    string command = step.StartsWith("\n") ? "" : step.Substring(0, end < 0 ? step.Length : end);
+                    seen[seen.ContainsKey(command) ? command + " #" + (seen.Keys.Count(k => k.StartsWith(command + " #")) + 2) : command] = step;
+                }
+                return seen;
+            }
+        }
+
+        public void Dispose()
+        {
+            if (Server != null) Server.Stop();
+            try
+            {
+                Directory.Delete(_home, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
+    /// <summary>Each job of the app from its start, through the phone shell, as a person does it.</summary>
+    public class JobTests
+    {
+        private const string SignUp = "tap allow\ntap New user\ntype txbBoxEmailAccount bo@example.com\ntype PasswordBox secret1\ntap DoneBtn\ntap no\n";
+
+        private static Dictionary<string, string> Run(string commands)
+        {
+            using (var phone = new Phone()) return phone.Run(commands);
+        }
+
+        [Fact]
+        public void NewUserLandsAndReadsTheTermsAndThePrivacyPolicy()
+        {
+            var seen = Run("tap deny\ntap Terms and Conditions\nback\ntap privacy policy\nback");
+            Assert.Contains("== page: Alrovia.UI.Application.ScoutLandingPage", seen[""]);
+            Assert.Contains("message: Allow Scout to use your location?", seen[""]);
+            Assert.Contains("== page: Alrovia.UI.Application.TermsPage", seen["tap Terms and Conditions"]);
+            Assert.Contains("TextBlock PageTitle: terms and conditions", seen["tap Terms and Conditions"]);
+            Assert.Contains("TextBlock PageTitle: privacy policy", seen["tap privacy policy"]);
+            Assert.Contains("== page: Alrovia.UI.Application.ScoutLandingPage", seen["back #2"]);
+        }
+
+        [Fact]
+        public void NewUserWithTheBackEndDownIsToldTheServerCannotBeReached()
+        {
+            using (var phone = new Phone(backEndUp: false))
+            {
+                var seen = phone.Run("tap deny\ntap New user");
+                Assert.Contains("message: The server cannot be reached. Please try again later.", seen["tap New user"]);
+                Assert.Contains("== page: Alrovia.UI.Application.ScoutLandingPage", seen["tap New user"]);
+            }
+        }
+
+        [Fact]
+        public void SignUpCreatesTheAccountAndOpensHome()
+        {
+            using (var phone = new Phone())
+            {
+                var seen = phone.Run(SignUp);
+                Assert.Contains("== page: Alrovia.UI.Login.CreateAccountPage", seen["tap New user"]);
+                Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["tap DoneBtn"]);
+                Assert.Contains("ListBox lbxCategory [1]: Coffee", seen["tap no"]);
+                Assert.Contains(phone.Server.Store.Accounts, account => account.Email == "bo@example.com");
+            }
+        }
+
+        [Fact]
+        public void RouteStyleChosenInSettingsStays()
+        {
+            var seen = Run(SignUp + "tap settings\ntap Maps & navigation\ntap Route settings\ntap Walking\nback\ntap Route settings");
+            Assert.Contains("ListPickerItem: Fastest (selected)", seen["tap Route settings"]);
+            Assert.Contains("ListPickerItem: Walking (selected)", seen["tap Route settings #2"]);
+        }
+
+        [Fact]
+        public void DistanceUnitsChosenInSettingsShow()
+        {
+            var seen = Run(SignUp + "tap settings\ntap Maps & navigation\ntap Distance units\ntap Miles\nback");
+            Assert.Contains("RadioButton: Kilometers [on]", seen["tap Distance units"]);
+            Assert.Contains("RadioButton: Miles [on]", seen["tap Miles"]);
+            Assert.Contains("TextBlock: Miles", seen["back"]);
+        }
+
+        [Fact]
+        public void ProfileNameIsSavedAndShown()
+        {
+            var seen = Run(SignUp + "tap settings\ntap Name\ntype 25 Ada\ntype 26 Lovelace\nback\ntap ok");
+            Assert.Contains("message: Save your changes?", seen["back"]);
+            Assert.Contains("TextBlock: Ada Lovelace", seen["tap ok"]);
+        }
+
+        [Fact]
+        public void CarIconChosenIsShownInSettings()
+        {
+            var seen = Run(SignUp + "tap settings\ntap Car icons\nselect CarIconList 6\nback");
+            Assert.Contains("TextBlock: Arrow", seen["tap settings"]);
+            Assert.Contains("TextBlock: Monster Truck", seen["back"]);
+        }
+
+        [Fact]
+        public void PurchaseIsRefused()
+        {
+            var seen = Run(SignUp + "tap settings\ntap Get premium features: voice commands, traffic cameras and more.\ntap Voice commands, one month\ntap AcceptBtn");
+            Assert.Contains("== page: Alrovia.UI.Purchase.UpsellPage", seen["tap Get premium features: voice commands, traffic cameras and more."]);
+            Assert.Contains("== page: Alrovia.UI.Purchase.PurchaseConfirmPage", seen["tap Voice commands, one month"]);
+            Assert.Contains("message: Purchases can't be made on this server", seen["tap AcceptBtn"]);
+        }
+
+        [Fact]
+        public void AccountShowsNoSubscriptions()
+        {
+            var seen = Run(SignUp + "tap account");
+            Assert.Contains("== page: Alrovia.UI.Settings.ScoutAccountDetailPage", seen["tap account"]);
+            Assert.Contains("TextBlock SubscriptionDescriptionTxb: You have no subscriptions.", seen["tap account"]);
+            Assert.DoesNotContain("message:", seen["tap account"]);
+        }
+
+        [Fact]
+        public void AboutShowsTheAppAndItsMapData()
+        {
+            var seen = Run(SignUp + "menu 0");
+            Assert.Contains("== page: Alrovia.UI.About.AboutPage", seen["menu 0"]);
+            Assert.Contains("TextBlock: Scout", seen["menu 0"]);
+            Assert.Contains("Alrovia stand-in data", seen["menu 0"]);
+        }
+
+        [Fact]
+        public void HelpShowsTheSupportInformation()
+        {
+            var seen = Run(SignUp + "tap settings\ntap Help");
+            Assert.Contains("== page: Alrovia.UI.About.SupportInfoPage", seen["tap Help"]);
+            // the blank page first, then the support information the service holds
+            var pages = Regex.Matches(seen["tap Help"], @"^browser: (\d+) characters of HTML", RegexOptions.Multiline);
+            Assert.True(pages.Count == 2 && int.Parse(pages[1].Groups[1].Value) > int.Parse(pages[0].Groups[1].Value), seen["tap Help"]);
+        }
+
+        [Fact]
+        public void FeedbackIsSent()
+        {
+            using (var phone = new Phone())
+            {
+                var seen = phone.Run(SignUp + "tap feedback\ntap Search\nappbar 0");
+                Assert.Contains("CheckBox: Search [on]", seen["tap Search"]);
+                Assert.Contains("message: Thank you for your feedback.", seen["appbar 0"]);
+                Assert.Single(phone.Server.Store.Feedback);
+            }
+        }
+
+        [Fact]
+        public void MapRegionDownloads()
+        {
+            var seen = Run(SignUp + "tap download maps\ntap CA_BAY\nappbar 0\nback");
+            Assert.Contains("TextBlock: CA_BAY\n  TextBlock: available", seen["tap download maps"]);
+            Assert.Contains("TextBlock RegionSize: Download size: 176M", seen["tap CA_BAY"]);
+            Assert.Contains("TextBlock DownloadingStatusTextBlock: Downloading", seen["appbar 0"]);
+            Assert.Matches(@"TextBlock: CA_BAY\n  TextBlock: (downloading \d+%|downloaded)\n", seen["back"]);
+        }
+
+        [Fact]
+        public void CommuteReportsNeedThePurchase()
+        {
+            // the licence check in force: the account's features need a purchase (the data set's), so the upsell shows
+            var seen = Run(SignUp + "tap settings\ntap Alerts & warnings\ntap Commute reports");
+            Assert.Contains("== page: Alrovia.UI.Purchase.UpsellPage", seen["tap Commute reports"]);
+        }
+
+        [Fact]
+        public void VoiceCommandsNeedThePurchase()
+        {
+            var seen = Run(SignUp + "tap Turn on voice commands: say where you want to go.");
+            Assert.Contains("== page: Alrovia.UI.Purchase.UpsellPage", seen["tap Turn on voice commands: say where you want to go."]);
+        }
+
+        [Fact]
+        public void CategorySearchListsPlacesByDistanceAndShowsTheirDetail()
+        {
+            var seen = Run(SignUp + "tap Coffee\ntap Castro Coffee House");
+            Assert.Contains("== page: Alrovia.UI.Search.POIListPage", seen["tap Coffee"]);
+            Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House | 241 CASTRO ST, MOUNTAIN VIEW, CA 94041 | 938m", seen["tap Coffee"]);
+            Assert.Contains("ListBox POIResultList [1]: 2 | Murphy Street Coffee", seen["tap Coffee"]);
+            Assert.Contains("== page: Alrovia.UI.Search.POIDetailsMainPage", seen["tap Castro Coffee House"]);
+            Assert.Contains("TextBlock PhoneNumber: (650) 555-0141", seen["tap Castro Coffee House"]);
+        }
+
+        [Fact]
+        public void AddressIsSharedToAPhoneNumber()
+        {
+            using (var phone = new Phone())
+            {
+                var seen = phone.Run(SignUp + "tap Coffee\ntap Castro Coffee House\nappbar 2\ntap Enter phone number\ntype PhoneNo 4155551234\ntap OkBtn\nappbar 0");
+                Assert.Contains("TextBlock PageTitle: share address", seen["appbar 2"]);
+                Assert.Contains("ListBox ContactList [0]: (415) 555-1234", seen["tap OkBtn"]);
+                Assert.Contains("message: The address has been shared.", seen["appbar 0"]);
+                Assert.Contains(phone.Server.Store.Shares, share => share.To == "4155551234");
+            }
+        }
+    }
+}
