@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Markup;
 
 namespace System.Windows.Controls
@@ -64,6 +65,17 @@ namespace System.Windows.Controls
         public string DisplayMemberPath { get; set; }
         public Style ItemContainerStyle { get; set; }
 
+        /// <summary>An ItemsSource written as a binding (not applied) gets the bound items, read from the
+        /// DataContext, when the app's code selects an item of the list (as it would find them on the phone).</summary>
+        internal void RealizeBoundItems()
+        {
+            BindingBase written;
+            var binding = ItemsSource == null && Items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as Binding : null;
+            if (binding == null || binding.ElementName != null || binding.RelativeSource != null) return;
+            var items = Binding.ReadPath(binding.Source ?? DataContext, binding.Path != null ? binding.Path.Path : null) as IEnumerable;
+            if (items != null) ItemsSource = items;
+        }
+
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
@@ -101,31 +113,12 @@ namespace System.Windows.Controls
             OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
-        /// <summary>A list selected in code while its ItemsSource is a binding not set: the binding is
-        /// applied once, from the data context (as the phone had done when the page was laid out).</summary>
-        internal void RealizeBoundItems()
-        {
-            if (ItemsSource != null || _items.Count != 0) return;
-            var value = BoundItems();
-            if (value is IEnumerable) ItemsSource = (IEnumerable)value;
-        }
-
         /// <summary>The value the ItemsSource binding reads from its source (null: no binding).</summary>
         private object BoundItems()
         {
             System.Windows.Data.BindingBase written;
             var binding = Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
-            if (binding == null) return null;
-            object value = binding.Source ?? DataContext;
-            if (binding.Path != null && !string.IsNullOrEmpty(binding.Path.Path))
-            {
-                foreach (var name in binding.Path.Path.Split('.'))
-                {
-                    var property = value == null ? null : value.GetType().GetProperty(name);
-                    value = property == null ? null : property.GetValue(value, null);
-                }
-            }
-            return value;
+            return binding == null ? null : System.Windows.Data.Binding.ReadPath(binding.Source ?? DataContext, binding.Path != null ? binding.Path.Path : null);
         }
 
         private System.ComponentModel.INotifyPropertyChanged _boundSource;
@@ -248,7 +241,7 @@ namespace System.Windows.Controls.Primitives
 
         private void Select(int index)
         {
-            RealizeBoundItems();
+            if (index >= Items.Count) RealizeBoundItems();
             if (index < -1 || index >= Items.Count) throw new ArgumentOutOfRangeException("index");
             if (index == _selectedIndex) return;
             var removed = new List<object>();
