@@ -1,12 +1,11 @@
 // Stand-in for System.Windows.Controls.ItemsControl, Selector, ListBox and ListBoxItem: the items
 // are those added or those of ItemsSource (followed while it changes); the item template is kept
-// for whoever shows the items; selecting (SelectedIndex/SelectedItem) raises SelectionChanged.
+// for whoever shows the items; selecting (SelectedIndex/SelectedItem, or a tap on an item) raises SelectionChanged.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Controls.Primitives;
-using System.Windows.Data;
 using System.Windows.Markup;
 
 namespace System.Windows.Controls
@@ -65,17 +64,6 @@ namespace System.Windows.Controls
         public string DisplayMemberPath { get; set; }
         public Style ItemContainerStyle { get; set; }
 
-        /// <summary>An ItemsSource written as a binding (not applied) gets the bound items, read from the
-        /// DataContext, when the app's code selects an item of the list (as it would find them on the phone).</summary>
-        internal void RealizeBoundItems()
-        {
-            BindingBase written;
-            var binding = ItemsSource == null && Items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as Binding : null;
-            if (binding == null || binding.ElementName != null || binding.RelativeSource != null) return;
-            var items = Binding.ReadPath(binding.Source ?? DataContext, binding.Path != null ? binding.Path.Path : null) as IEnumerable;
-            if (items != null) ItemsSource = items;
-        }
-
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
@@ -110,6 +98,25 @@ namespace System.Windows.Controls
         internal virtual void OnItemsChanged()
         {
             OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        /// <summary>A list selected in code while its ItemsSource is a binding not set: the binding is
+        /// applied once, from the data context (as the phone had done when the page was laid out).</summary>
+        internal void RealizeBoundItems()
+        {
+            System.Windows.Data.BindingBase written;
+            var binding = ItemsSource == null && _items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
+            if (binding == null) return;
+            object value = binding.Source ?? DataContext;
+            if (binding.Path != null && !string.IsNullOrEmpty(binding.Path.Path))
+            {
+                foreach (var name in binding.Path.Path.Split('.'))
+                {
+                    var property = value == null ? null : value.GetType().GetProperty(name);
+                    value = property == null ? null : property.GetValue(value, null);
+                }
+            }
+            if (value is IEnumerable) ItemsSource = (IEnumerable)value;
         }
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
@@ -208,7 +215,7 @@ namespace System.Windows.Controls.Primitives
 
         private void Select(int index)
         {
-            if (index >= Items.Count) RealizeBoundItems();
+            RealizeBoundItems();
             if (index < -1 || index >= Items.Count) throw new ArgumentOutOfRangeException("index");
             if (index == _selectedIndex) return;
             var removed = new List<object>();
@@ -231,6 +238,21 @@ namespace System.Windows.Controls.Primitives
         protected virtual void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             if (SelectionChanged != null) SelectionChanged(this, e);
+        }
+
+        /// <summary>A tap on an item (an element of it) selects the item before the list's own Tap handlers run.</summary>
+        internal override void OnTapCore(System.Windows.Input.GestureEventArgs e)
+        {
+            for (var element = e.OriginalSource as UIElement; element != null && element != this; element = element.ParentElement as UIElement)
+            {
+                int index = Items.IndexOf(ItemContainerGenerator.ItemFromContainer(element));
+                if (index >= 0)
+                {
+                    Select(index);
+                    break;
+                }
+            }
+            base.OnTapCore(e);
         }
 
         /// <summary>The items changed: the selection follows its item, and is cleared (raising
