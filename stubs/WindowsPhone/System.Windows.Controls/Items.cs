@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Controls.Primitives;
-using System.Windows.Data;
 using System.Windows.Markup;
 
 namespace System.Windows.Controls
@@ -65,17 +64,6 @@ namespace System.Windows.Controls
         public string DisplayMemberPath { get; set; }
         public Style ItemContainerStyle { get; set; }
 
-        /// <summary>An ItemsSource written as a binding (not applied) gets the bound items, read from the
-        /// DataContext, when the app's code selects an item of the list (as it would find them on the phone).</summary>
-        internal void RealizeBoundItems()
-        {
-            BindingBase written;
-            var binding = ItemsSource == null && Items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as Binding : null;
-            if (binding == null || binding.ElementName != null || binding.RelativeSource != null) return;
-            var items = Binding.ReadPath(binding.Source ?? DataContext, binding.Path != null ? binding.Path.Path : null) as IEnumerable;
-            if (items != null) ItemsSource = items;
-        }
-
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
@@ -85,7 +73,6 @@ namespace System.Windows.Controls
             var newNotifier = e.NewValue as INotifyCollectionChanged;
             if (newNotifier != null) newNotifier.CollectionChanged += OnSourceChanged;
             Mirror();
-            if (e.NewValue != null) FollowBoundSource();
         }
 
         private void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -113,36 +100,23 @@ namespace System.Windows.Controls
             OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
-        /// <summary>The value the ItemsSource binding reads from its source (null: no binding).</summary>
-        private object BoundItems()
+        /// <summary>A list selected in code while its ItemsSource is a binding not set: the binding is
+        /// applied once, from the data context (as the phone had done when the page was laid out).</summary>
+        internal void RealizeBoundItems()
         {
             System.Windows.Data.BindingBase written;
-            var binding = Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
-            return binding == null ? null : System.Windows.Data.Binding.ReadPath(binding.Source ?? DataContext, binding.Path != null ? binding.Path.Path : null);
-        }
-
-        private System.ComponentModel.INotifyPropertyChanged _boundSource;
-
-        /// <summary>Once the bound items are shown, the binding is followed: when its source says the
-        /// bound property changed, the items are read again.</summary>
-        private void FollowBoundSource()
-        {
-            System.Windows.Data.BindingBase written;
-            var binding = Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
-            var source = binding == null ? null : (binding.Source ?? DataContext) as System.ComponentModel.INotifyPropertyChanged;
-            if (source == _boundSource) return;
-            if (_boundSource != null) _boundSource.PropertyChanged -= OnBoundSourceChanged;
-            _boundSource = source;
-            if (_boundSource != null) _boundSource.PropertyChanged += OnBoundSourceChanged;
-        }
-
-        private void OnBoundSourceChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            var binding = Bindings["ItemsSource"] as System.Windows.Data.Binding;
-            string first = binding == null || binding.Path == null || binding.Path.Path == null ? "" : binding.Path.Path.Split('.')[0];
-            if (!string.IsNullOrEmpty(e.PropertyName) && e.PropertyName != first) return;
-            var value = BoundItems() as IEnumerable;
-            if (value != ItemsSource) ItemsSource = value;
+            var binding = ItemsSource == null && _items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
+            if (binding == null) return;
+            object value = binding.Source ?? DataContext;
+            if (binding.Path != null && !string.IsNullOrEmpty(binding.Path.Path))
+            {
+                foreach (var name in binding.Path.Path.Split('.'))
+                {
+                    var property = value == null ? null : value.GetType().GetProperty(name);
+                    value = property == null ? null : property.GetValue(value, null);
+                }
+            }
+            if (value is IEnumerable) ItemsSource = (IEnumerable)value;
         }
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
@@ -241,7 +215,7 @@ namespace System.Windows.Controls.Primitives
 
         private void Select(int index)
         {
-            if (index >= Items.Count) RealizeBoundItems();
+            RealizeBoundItems();
             if (index < -1 || index >= Items.Count) throw new ArgumentOutOfRangeException("index");
             if (index == _selectedIndex) return;
             var removed = new List<object>();
