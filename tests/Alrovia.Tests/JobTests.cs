@@ -7,7 +7,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using AlroviaServer;
 using Xunit;
 
@@ -48,8 +50,9 @@ namespace Alrovia.Tests
                 "<settings><data name=\"AccessServer.Port\"><value>" + port + "</value></data></settings>");
         }
 
-        /// <summary>Starts Scout, gives it the commands (one a line), then quits. What the phone showed after each command,
-        /// by command ("back #2" for the second back; the start's under ""); no command fails and nothing throws on the UI thread.</summary>
+        /// <summary>Starts Scout, gives it the commands (one a line; "wait": the phone's own time passes, 3 s from the start
+        /// of the command before), then quits. What the phone showed after each command, by command ("back #2" for the
+        /// second back; the start's under ""); no command fails and nothing throws on the UI thread.</summary>
         public Dictionary<string, string> Run(string commands)
         {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
@@ -62,15 +65,32 @@ namespace Alrovia.Tests
             foreach (var arg in new[] { ShellDll, "--timeout", "30" }) start.ArgumentList.Add(arg);
             start.Environment["XDG_DATA_HOME"] = start.Environment["HOME"] = _home;
             start.Environment["ALROVIA_GPS"] = "37.3861,-122.0839";
-            using (var shell = Process.Start(start))
+            var output = new StringBuilder();
+            using (var shell = new Process { StartInfo = start })
             {
+                shell.OutputDataReceived += (s, e) => { lock (output) output.Append(e.Data).Append('\n'); };
                 shell.ErrorDataReceived += (s, e) => { };
+                shell.Start();
+                shell.BeginOutputReadLine();
                 shell.BeginErrorReadLine();
-                var output = shell.StandardOutput.ReadToEndAsync();
-                shell.StandardInput.Write(commands.Trim().Replace("\r", "") + "\nquit\n");
+                int sent = 0;
+                foreach (var line in (commands.Trim() + "\nquit").Replace("\r", "").Split('\n'))
+                {
+                    if (line != "wait")
+                    {
+                        shell.StandardInput.WriteLine(line);
+                        shell.StandardInput.Flush();
+                        sent++;
+                        continue;
+                    }
+                    for (var until = DateTime.UtcNow.AddMinutes(2); Echoed(output) < sent && !shell.HasExited && DateTime.UtcNow < until;) Thread.Sleep(50);
+                    Thread.Sleep(3000);
+                }
                 shell.StandardInput.Close();
-                if (!shell.WaitForExit(240000)) shell.Kill(true);
-                string text = output.Result.Replace("\r", "");
+                if (shell.WaitForExit(240000)) shell.WaitForExit();
+                else shell.Kill(true);
+                string text;
+                lock (output) text = output.ToString();
                 Assert.True(shell.HasExited && shell.ExitCode == 0, "the shell did not end well:\n" + text);
                 Assert.DoesNotMatch(new Regex("^!! |^Unhandled exception", RegexOptions.Multiline), text);
                 var seen = new Dictionary<string, string>();
@@ -82,6 +102,12 @@ namespace Alrovia.Tests
                 }
                 return seen;
             }
+        }
+
+        /// <summary>How many commands the shell has begun (it writes each one before what it gives).</summary>
+        private static int Echoed(StringBuilder output)
+        {
+            lock (output) return Regex.Matches(output.ToString(), "^> ", RegexOptions.Multiline).Count;
         }
 
         public void Dispose()
@@ -152,12 +178,12 @@ namespace Alrovia.Tests
         }
 
         [Fact]
-        public void DistanceUnitsChosenInSettingsShow()
+        public void DistanceUnitsChosenInSettingsShowInTheSearchResults()
         {
-            var seen = Run(SignUp + "tap settings\ntap Maps & navigation\ntap Distance units\ntap Miles\nback");
+            var seen = Run(SignUp + "tap settings\ntap Maps & navigation\ntap Distance units\ntap Miles\nback\nback\nback\ntap Coffee");
             Assert.Contains("RadioButton: Kilometers [on]", seen["tap Distance units"]);
-            Assert.Contains("RadioButton: Miles [on]", seen["tap Miles"]);
             Assert.Contains("TextBlock: Miles", seen["back"]);
+            Assert.Contains("| Castro Coffee House | 241 CASTRO ST, MOUNTAIN VIEW, CA 94041 | 0.58mi", seen["tap Coffee"]);
         }
 
         [Fact]
@@ -272,6 +298,52 @@ namespace Alrovia.Tests
                 Assert.Contains("message: The address has been shared.", seen["appbar 0"]);
                 Assert.Contains(phone.Server.Store.Shares, share => share.To == "4155551234");
             }
+        }
+
+        [Fact]
+        public void HomeAddressIsSetUpAndItsTimeShown()
+        {
+            using (var phone = new Phone())
+            {
+                var seen = phone.Run(SignUp + "tap set up home\ntype Address 500 Castro St\nappbar 0");
+                Assert.Contains("TextBlock: home address", seen["tap set up home"]);
+                Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["appbar 0"]);
+                Assert.Contains("TextBlock: time to home", seen["appbar 0"]);
+                Assert.Contains(phone.Server.Store.Users, user => user.Home != null);
+            }
+        }
+
+        [Fact]
+        public void AddressIsAddedToFavouritesAndShown()
+        {
+            var seen = Run(SignUp + "tap my faves\nappbar 1\ntap address\ntype Address 500 Castro St\nappbar 0\ntype NameTxb Office\ntap SaveBtn\ntap Office");
+            Assert.Contains("TextBox NameTxb: 500 Castro St", seen["appbar 0"]);
+            Assert.Contains("ListBox lbxFavorites [0]: Office | 500 Castro St, Mountain View, CA 94041", seen["tap SaveBtn"]);
+            Assert.Contains("== page: Alrovia.UI.Addressing.AddressDetailedPage", seen["tap Office"]);
+            Assert.Contains("TextBlock: Mountain View, CA 94041", seen["tap Office"]);
+            Assert.Contains("TextBlock DeleteTxb: remove from favorites", seen["tap Office"]);
+        }
+
+        [Fact]
+        public void PlaceIsSavedAsFavourite()
+        {
+            var seen = Run(SignUp + "tap Coffee\ntap Castro Coffee House\ntap save as favorite\nback\nback\ntap my faves");
+            Assert.Contains("TextBlock: remove from favorites", seen["tap save as favorite"]);
+            Assert.Contains("ListBox lbxFavorites [0]: Castro Coffee House | 241 Castro St, Mountain View, CA 94041", seen["tap my faves"]);
+        }
+
+        [Fact]
+        public void RouteToAPlaceIsPlannedAndGuided()
+        {
+            // the route and the guidance wait for the phone's position (a reading a second): "wait", then a look (a tap on a label)
+            var seen = Run(SignUp + "tap Coffee\ntap Castro Coffee House\nappbar 0\nwait\ntap tblMapProvider\ntap drive\nwait\ntap RemainDistTxb");
+            Assert.Contains("== page: Alrovia.UI.Navigation.RoutePlanningPage", seen["appbar 0"]);
+            Assert.Contains("TextBlock: 241 Castro St, Mountain View, CA 94041", seen["appbar 0"]);
+            int routes = Regex.Matches(seen["tap tblMapProvider"], "^  TextBlock: 0.9km$", RegexOptions.Multiline).Count;
+            Assert.InRange(routes, 1, 3);
+            Assert.Contains("== page: Alrovia.UI.Navigation.DynamicNavigationPage", seen["tap drive"]);
+            Assert.Contains("TextBlock: Head to destination", seen["tap RemainDistTxb"]);
+            Assert.Contains("TextBlock RemainDistTxb: ", seen["tap RemainDistTxb"]);
         }
     }
 }
