@@ -345,5 +345,15 @@ namespace Alrovia.Tests
             Assert.Contains("TextBlock: Head to destination", seen["tap RemainDistTxb"]);
             Assert.Contains("TextBlock RemainDistTxb: ", seen["tap RemainDistTxb"]);
         }
+
+        [Fact]
+        public void VoiceCommandWhileGuidedSearchesTheWords()
+        {
+            var seen = Run(SignUp + "tap Coffee\ntap Castro Coffee House\nappbar 0\nwait\ntap drive\nappbar 0\nsay find coffee\nwait\ntap PageIndicator");
+            Assert.Contains("TextBlock SayCommandTxb: Say a command", seen["appbar 0 #2"]);
+            Assert.Contains("== page: Alrovia.UI.Search.POIListPage", seen["tap PageIndicator"]);
+            Assert.Contains("PhoneTextBox SearchBox: coffee", seen["tap PageIndicator"]);
+            Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["tap PageIndicator"]);
+        }
     }
 }
