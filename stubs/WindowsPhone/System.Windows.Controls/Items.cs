@@ -73,6 +73,7 @@ namespace System.Windows.Controls
             var newNotifier = e.NewValue as INotifyCollectionChanged;
             if (newNotifier != null) newNotifier.CollectionChanged += OnSourceChanged;
             Mirror();
+            if (e.NewValue != null) FollowBoundSource();
         }
 
         private void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -117,6 +118,35 @@ namespace System.Windows.Controls
                 }
             }
             if (value is IEnumerable) ItemsSource = (IEnumerable)value;
+        }
+
+        private System.ComponentModel.INotifyPropertyChanged _boundSource;
+
+        /// <summary>Once the bound items are shown, the binding is followed: when its source says the
+        /// bound property changed, the items are read again.</summary>
+        private void FollowBoundSource()
+        {
+            System.Windows.Data.BindingBase written;
+            var binding = Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
+            var source = binding == null ? null : (binding.Source ?? DataContext) as System.ComponentModel.INotifyPropertyChanged;
+            if (source == _boundSource) return;
+            if (_boundSource != null) _boundSource.PropertyChanged -= OnBoundSourceChanged;
+            _boundSource = source;
+            if (_boundSource != null) _boundSource.PropertyChanged += OnBoundSourceChanged;
+        }
+
+        private void OnBoundSourceChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            var binding = Bindings["ItemsSource"] as System.Windows.Data.Binding;
+            string path = binding == null || binding.Path == null || binding.Path.Path == null ? "" : binding.Path.Path;
+            if (!string.IsNullOrEmpty(e.PropertyName) && e.PropertyName != path.Split('.')[0]) return;
+            object value = binding.Source ?? DataContext;
+            foreach (var name in path.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var property = value == null ? null : value.GetType().GetProperty(name);
+                value = property == null ? null : property.GetValue(value, null);
+            }
+            if (value != ItemsSource) ItemsSource = value as IEnumerable;
         }
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
