@@ -1,6 +1,6 @@
 // Stand-in for System.Windows.Controls.ItemsControl, Selector, ListBox and ListBoxItem: the items
 // are those added or those of ItemsSource (followed while it changes); the item template is kept
-// for whoever shows the items; selecting (SelectedIndex/SelectedItem) raises SelectionChanged.
+// for whoever shows the items; selecting (SelectedIndex/SelectedItem, or a tap on an item) raises SelectionChanged.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -73,6 +73,7 @@ namespace System.Windows.Controls
             var newNotifier = e.NewValue as INotifyCollectionChanged;
             if (newNotifier != null) newNotifier.CollectionChanged += OnSourceChanged;
             Mirror();
+            if (e.NewValue != null) FollowBoundSource();
         }
 
         private void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -98,6 +99,54 @@ namespace System.Windows.Controls
         internal virtual void OnItemsChanged()
         {
             OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        /// <summary>A list selected in code while its ItemsSource is a binding not set: the binding is
+        /// applied once, from the data context (as the phone had done when the page was laid out).</summary>
+        internal void RealizeBoundItems()
+        {
+            System.Windows.Data.BindingBase written;
+            var binding = ItemsSource == null && _items.Count == 0 && Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
+            if (binding == null) return;
+            object value = binding.Source ?? DataContext;
+            if (binding.Path != null && !string.IsNullOrEmpty(binding.Path.Path))
+            {
+                foreach (var name in binding.Path.Path.Split('.'))
+                {
+                    var property = value == null ? null : value.GetType().GetProperty(name);
+                    value = property == null ? null : property.GetValue(value, null);
+                }
+            }
+            if (value is IEnumerable) ItemsSource = (IEnumerable)value;
+        }
+
+        private System.ComponentModel.INotifyPropertyChanged _boundSource;
+
+        /// <summary>Once the bound items are shown, the binding is followed: when its source says the
+        /// bound property changed, the items are read again.</summary>
+        private void FollowBoundSource()
+        {
+            System.Windows.Data.BindingBase written;
+            var binding = Bindings.TryGetValue("ItemsSource", out written) ? written as System.Windows.Data.Binding : null;
+            var source = binding == null ? null : (binding.Source ?? DataContext) as System.ComponentModel.INotifyPropertyChanged;
+            if (source == _boundSource) return;
+            if (_boundSource != null) _boundSource.PropertyChanged -= OnBoundSourceChanged;
+            _boundSource = source;
+            if (_boundSource != null) _boundSource.PropertyChanged += OnBoundSourceChanged;
+        }
+
+        private void OnBoundSourceChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            var binding = Bindings["ItemsSource"] as System.Windows.Data.Binding;
+            string path = binding == null || binding.Path == null || binding.Path.Path == null ? "" : binding.Path.Path;
+            if (!string.IsNullOrEmpty(e.PropertyName) && e.PropertyName != path.Split('.')[0]) return;
+            object value = binding.Source ?? DataContext;
+            foreach (var name in path.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var property = value == null ? null : value.GetType().GetProperty(name);
+                value = property == null ? null : property.GetValue(value, null);
+            }
+            if (value != ItemsSource) ItemsSource = value as IEnumerable;
         }
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
@@ -196,6 +245,7 @@ namespace System.Windows.Controls.Primitives
 
         private void Select(int index)
         {
+            RealizeBoundItems();
             if (index < -1 || index >= Items.Count) throw new ArgumentOutOfRangeException("index");
             if (index == _selectedIndex) return;
             var removed = new List<object>();
@@ -218,6 +268,21 @@ namespace System.Windows.Controls.Primitives
         protected virtual void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             if (SelectionChanged != null) SelectionChanged(this, e);
+        }
+
+        /// <summary>A tap on an item (an element of it) selects the item before the list's own Tap handlers run.</summary>
+        internal override void OnTapCore(System.Windows.Input.GestureEventArgs e)
+        {
+            for (var element = e.OriginalSource as UIElement; element != null && element != this; element = element.ParentElement as UIElement)
+            {
+                int index = Items.IndexOf(ItemContainerGenerator.ItemFromContainer(element));
+                if (index >= 0)
+                {
+                    Select(index);
+                    break;
+                }
+            }
+            base.OnTapCore(e);
         }
 
         /// <summary>The items changed: the selection follows its item, and is cleared (raising

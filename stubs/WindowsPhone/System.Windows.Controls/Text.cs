@@ -90,14 +90,20 @@ namespace System.Windows.Controls
         public event TextChangedEventHandler TextChanged;
         public event RoutedEventHandler SelectionChanged;
 
+        private bool _isTextChangedPending;
+
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
             if (e.Property == TextProperty)
             {
                 if (SelectionStart > Text.Length) SelectionStart = Text.Length;
+                // changes made before TextChanged is raised are told once, with the text they left
+                if (_isTextChangedPending) return;
+                _isTextChangedPending = true;
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    _isTextChangedPending = false;
                     if (TextChanged != null) TextChanged(this, new TextChangedEventArgs { OriginalSource = this });
                 }));
             }
@@ -162,6 +168,9 @@ namespace System.Windows.Documents
     {
         public TextDecorationCollection TextDecorations { get; set; }
 
+        /// <summary>The inlines holding this one (told when its text changes).</summary>
+        internal InlineCollection Owner;
+
         internal abstract string PlainText { get; }
     }
 
@@ -170,7 +179,18 @@ namespace System.Windows.Documents
     {
         public Run() { }
 
-        public string Text { get; set; }
+        private string _text;
+
+        /// <summary>The run's text; a change shows in the text block holding it.</summary>
+        public string Text
+        {
+            get { return _text; }
+            set
+            {
+                _text = value;
+                if (Owner != null && Owner.Changed != null) Owner.Changed();
+            }
+        }
 
         internal override string PlainText { get { return Text ?? string.Empty; } }
     }
@@ -205,8 +225,8 @@ namespace System.Windows.Documents
 
         internal string Text { get { return string.Concat(this.Select(i => i.PlainText)); } }
 
-        protected override void InsertItem(int index, Inline item) { base.InsertItem(index, item); if (Changed != null) Changed(); }
-        protected override void SetItem(int index, Inline item) { base.SetItem(index, item); if (Changed != null) Changed(); }
+        protected override void InsertItem(int index, Inline item) { base.InsertItem(index, item); item.Owner = this; if (Changed != null) Changed(); }
+        protected override void SetItem(int index, Inline item) { base.SetItem(index, item); item.Owner = this; if (Changed != null) Changed(); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); if (Changed != null) Changed(); }
         protected override void ClearItems() { base.ClearItems(); if (Changed != null) Changed(); }
     }

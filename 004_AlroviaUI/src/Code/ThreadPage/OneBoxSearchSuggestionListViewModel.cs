@@ -25,10 +25,20 @@ namespace Alrovia.UI.Search
             set;
         }
 
+        private SuggestionResult _searchSuggestionResult;
+
         public SuggestionResult SearchSuggestionResult
         {
-            get;
-            set;
+            get
+            {
+                return _searchSuggestionResult;
+            }
+
+            set
+            {
+                _searchSuggestionResult = value;
+                this.OnPropertyChanged("SearchSuggestionResult");
+            }
         }
 
         public string SearchKeyword
@@ -73,7 +83,7 @@ namespace Alrovia.UI.Search
             InitializeData();
         }
 
-        public async void UpdateSuggestionListAsync(string keyword)
+        public async void UpdateSuggestionListAsync(string keyword = "")
         {
             this.SuggesListBackgroundBrush = System.Windows.Application.Current.Resources["locSecondaryBackGroundBrush"] as SolidColorBrush;
             if (_queryString != keyword)

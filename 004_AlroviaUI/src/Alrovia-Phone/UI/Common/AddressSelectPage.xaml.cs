@@ -9,12 +9,10 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Alrovia.Service;
 using Alrovia.Service.Addressing;
-using Alrovia.Service.Configuration;
 using Alrovia.Foundation.Locationing;
 using Alrovia.Foundation.Network;
 using Alrovia.Foundation.Primitives;
 using Alrovia.Service.User;
-using Alrovia.Service.Settings;
 using Alrovia.UI.Application;
 using KontagentLib;
 
@@ -285,7 +283,7 @@ namespace Alrovia.UI.Addressing
         {
             if (allowToUser) 
             {
-                if (LocationProvider.Default.Status == LocationingStatus.Valid)
+                if (LocationProvider.Default.Status == LocationingStatus.OK)
                 {
                     ContinueSelectCurrentLocationAction();
                 }
