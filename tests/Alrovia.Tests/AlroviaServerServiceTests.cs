@@ -102,6 +102,18 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void FirstHomeUpdateSendsTheHomeAfterTheFullFetch()
+        {
+            AlroviaService.UserProfile.UserId = "home-service-user";
+            new FavoriteRecentHelper().SetFetchAllStopsFlag(false);
+            User.Current.Home = Place("800 California St", 37.3876, -122.0834);
+            Assert.True(User.Current.UpdateHomeAsync().Result.IsSuccessful);
+            var fetch = new FavoriteRecentHelper();
+            fetch.FetchAllStops();
+            Assert.Equal(37.3876, fetch.HomeAddress.Address.Location.Latitude, 3);
+        }
+
+        [Fact]
         public void ShareFeedbackWeatherCommuteAndDetailsAnswerFromTheDataSet()
         {
             Assert.True(ShareService.SharePoiAsync(new List<string> { "4085550123" }, Place("Jade Garden", 37.3926, -122.07945)).Result.IsSuccessful);

@@ -411,7 +411,7 @@ namespace Alrovia.Service.User
                     return taskResult;
                 }
                 // only need return sync all result.
-                if (helper != null)
+                if (helper != null && Home == null)
                 {
                     return helper.ResultStatus;
                 }
@@ -472,7 +472,7 @@ namespace Alrovia.Service.User
                     return taskResult;
                 }
                 // only need return sync all result.
-                if (helper != null)
+                if (helper != null && Work == null)
                 {
                     return helper.ResultStatus;
                 }
