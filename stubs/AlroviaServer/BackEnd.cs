@@ -1,7 +1,7 @@
 // Stands in for the Alrovia back-end servers as a whole: one HTTP listener on the loopback address. A POST is a
 // C-server request as the app's HttpCServerRequest sends it (the user profile frame, then the request frame),
 // answered by its action id with the action id and the protobuf answer; a GET under /engine/ is the navigation
-// engine's call (JSON); a GET under /pages/ is a page the app opens in the browser.
+// engine's call (JSON); a GET under /v1/ is the share-ETA server's; a GET under /pages/ is a page the app opens in the browser.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -97,6 +97,13 @@ namespace AlroviaServer
                 {
                     type = "application/json";
                     answer = Encoding.UTF8.GetBytes(EngineEndpoints.Answer(this, path.Substring(7), request.QueryString));
+                }
+                else if (path.StartsWith("v1/", StringComparison.Ordinal))
+                {
+                    type = "text/plain";
+                    string text = ShareEtaEndpoints.Answer(this, path.Substring(3), request.QueryString);
+                    status = text == null ? 404 : 200;
+                    answer = Encoding.UTF8.GetBytes(text ?? "no such service: " + path);
                 }
                 else if (path.StartsWith("pages/", StringComparison.Ordinal))
                 {

@@ -1,5 +1,5 @@
 // Stands in for the back end's web pages the app opens in the browser: about, terms, privacy, forgotten
-// password, and a POI's reviews (the review link of PoiDetails20).
+// password, a POI's reviews (the review link of PoiDetails20), and a shared ETA's short link.
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -17,6 +17,11 @@ namespace AlroviaServer
             if (server.Data.Resources.Pages.TryGetValue(name, out text))
             {
                 return Html(name, "<p>" + WebUtility.HtmlEncode(text) + "</p>");
+            }
+            if (name.StartsWith("eta/"))
+            {
+                string eta = ShareEtaEndpoints.Page(server, name.Substring(4));
+                return eta == null ? null : Html("ETA", eta);
             }
             long id;
             if (name.StartsWith("reviews/") && long.TryParse(name.Substring(8), out id))

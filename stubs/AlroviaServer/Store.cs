@@ -1,5 +1,5 @@
 // Stands in for the back end's databases: the accounts, and what each user syncs up (preferences, home and work,
-// favourites, recents, commute alerts), the shares, feedback and reports received, the billboard ads each navigation
+// favourites, recents, commute alerts), the shares and shared ETAs, feedback and reports received, the billboard ads each navigation
 // session had; in memory, and kept in a file under the data folder when the program gives one, so that a round trip
 // (and a restart) shows them.
 using System;
@@ -25,6 +25,8 @@ namespace AlroviaServer
         [ProtoMember(8)] public List<ProtoProperty> Codes { get; set; } = new List<ProtoProperty>();
         /// <summary>The billboard ads each navigation session has had: key the user and the session, value how many.</summary>
         [ProtoMember(9)] public List<ProtoProperty> AdSessions { get; set; } = new List<ProtoProperty>();
+        /// <summary>The shared ETAs: the place of each short link, with the latest ETA its session sent.</summary>
+        [ProtoMember(10)] public List<SharedEta> Etas { get; set; } = new List<SharedEta>();
 
         private string _file;
 
@@ -133,6 +135,20 @@ namespace AlroviaServer
         [ProtoMember(3)] public ProtoStopPoiWrapper Item { get; set; }
         [ProtoMember(4)] public bool Delivered { get; set; }
         [ProtoMember(5)] public long Time { get; set; }
+    }
+
+    [ProtoContract]
+    public class SharedEta
+    {
+        [ProtoMember(1)] public string Session { get; set; }
+        [ProtoMember(2)] public string Place { get; set; }
+        [ProtoMember(3)] public string Address { get; set; }
+        [ProtoMember(4)] public string Location { get; set; }
+        [ProtoMember(5)] public string From { get; set; }
+        [ProtoMember(6)] public string Status { get; set; }
+        [ProtoMember(7)] public long Eta { get; set; }
+        [ProtoMember(8)] public string Position { get; set; }
+        [ProtoMember(9)] public long Time { get; set; }
     }
 
     [ProtoContract]

@@ -268,6 +268,15 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void ShareEtaShortLinkShowsTheLatestEta()
+        {
+            var http = new System.Net.Http.HttpClient();
+            string link = http.GetStringAsync(_server.BaseUrl + "v1/tinyurl?token=&dt=" + Uri.EscapeDataString("1 Main St@37.39,-122.08") + "&name=Home&context=shareETA&timestamps=1").Result;
+            http.GetStringAsync(_server.BaseUrl + "v1/shareETA?session=" + link.Substring(link.LastIndexOf('/') + 1) + "&name=Friend&status=DRIVING&eta=600&lat=37.38&lon=-122.08").Wait();
+            Assert.Contains("Friend: DRIVING, arriving in 10 min", http.GetStringAsync(link).Result);
+        }
+
+        [Fact]
         public void ShareFeedbackWeatherCommuteAndDetailsAnswerFromTheDataSet()
         {
             var share = new ProtoShareAddressReq { label = "Lunch", stop = Stop(37.3926, -122.07945, "Jade Garden") };
