@@ -107,6 +107,11 @@ namespace Alrovia.UI.Application
 
         public Task CopyPreloadStaticAudioTask { get; set; }
 
+        /// <summary>
+        /// Keeps the app's live tile showing the ETAs home and to work, each minute while the app runs
+        /// </summary>
+        public UIETAHelper ETAHelper { get; private set; }
+
         #endregion
 
         public AlroviaApplication(ApplicationCode appCode)
@@ -119,6 +124,8 @@ namespace Alrovia.UI.Application
             IsLoginCompleted = false;
             IsTombtonedResumed = false;
             CopyPreloadStaticAudioTask = Task.FromResult(0);
+            ETAHelper = new UIETAHelper();
+            ETAHelper.Initialize();
 
             InitializeLicensingTask = StorePurchase.InitializeLicensing();
             InitializeAppSettingsTask = Task.Run(() => InitializeAppSettings());
@@ -196,6 +203,11 @@ namespace Alrovia.UI.Application
                 AlroviaService.UserProfile.DeviceID = Convert.ToBase64String((byte[])Microsoft.Phone.Info.DeviceExtendedProperties.GetValue("DeviceUniqueId"));
                 AlroviaService.UserProfile.Save();
             }
+            // the product the profile names (and ProductInfo takes): this app, at its assembly's version
+            System.Version version = GetType().Assembly.GetName().Version;
+            AlroviaService.UserProfile.Product = ApplicationCode.ToString();
+            AlroviaService.UserProfile.Version = version.ToString(3);
+            AlroviaService.UserProfile.BuildNumber = version.Revision.ToString();
             StorageFolders.Locale = AlroviaService.UserProfile.Locale;
             if (!string.IsNullOrEmpty(AlroviaService.UserProfile.GuideTone))
             {
@@ -203,6 +215,7 @@ namespace Alrovia.UI.Application
             }
 
             User.Current.LoadAllUserInfo();
+            ETAHelper.StartETAUpdateTimer();
 
             LoginSession.Current = new LoginSession();
             if (User.Current.isLoginWithEmail)
