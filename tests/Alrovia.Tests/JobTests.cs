@@ -170,6 +170,18 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void SignUpWithoutAValidEmailIsRefused()
+        {
+            using (var phone = new Phone())
+            {
+                var seen = phone.Run(SignUp.Replace("bo@example.com", "bo").Replace("tap no\n", ""));
+                Assert.Contains("message: Enter a valid e-mail address.", seen["tap DoneBtn"]);
+                Assert.Contains("== page: Alrovia.UI.Login.CreateAccountPage", seen["tap DoneBtn"]);
+                Assert.DoesNotContain(phone.Server.Store.Accounts, account => account.Email != null);
+            }
+        }
+
+        [Fact]
         public void RouteStyleChosenInSettingsStays()
         {
             var seen = Run(SignUp + "tap settings\ntap Maps & navigation\ntap Route settings\ntap Walking\nback\ntap Route settings");
