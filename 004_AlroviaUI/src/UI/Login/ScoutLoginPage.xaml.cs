@@ -1,0 +1,151 @@
+using System;
+using System.Windows.Navigation;
+using Alrovia.UI.Application;
+using Alrovia.UI.Controls;
+using Alrovia.UI.Settings;
+
+namespace Alrovia.UI.Login
+{
+    using User = Alrovia.Service.User;
+
+    /// <summary>
+    /// Logs an existing user in with the e-mail and password of the Scout account
+    /// </summary>
+	public partial class ScoutLoginPage : AlroviaPhonePage
+	{
+		private ScoutCreateAccountViewModel _viewModel;
+
+		public ScoutLoginPage() : base()
+		{
+			this.InitializeComponent();
+
+			this._viewModel = new ScoutCreateAccountViewModel();
+			this.DataContext = this._viewModel;
+
+            this.PageTitle.Text = StringResource.GetString("IDS_SIGN_IN");
+            this.tbEmailAccount.Text = StringResource.GetString("IDS_MESSAGE_LOGIN_EMAIL_ADDRESS");
+            this.tbPassword.Text = StringResource.GetString("IDS_MESSAGE_LOGIN_PASSWORD");
+            this.DoneBtn.Content = StringResource.GetString("IDS_DONE");
+        }
+
+        public void OnDoneBtn_Click(object sender, EventArgs e)
+        {
+            InputDown();
+        }
+
+        public async void InputDown()
+        {
+            if (string.IsNullOrEmpty(this.txbBoxEmailAccount.Text) || !UIHelper.IsValidEmail(this.txbBoxEmailAccount.Text))
+            {
+                this.Focus();
+                this.ShowMessagePopup(StringResource.GetString("IDS_MESSAGE_LOGIN_INVALID_EMAIL"), "", null);
+                return;
+            }
+            else if (string.IsNullOrEmpty(this.PasswordBox.Password) || this.PasswordBox.Password.Length < 4 || this.PasswordBox.Password.Length > 128)
+            {
+                this.Focus();
+                this.ShowMessagePopup(StringResource.GetString("IDS_MESSAGE_LOGIN_CREATE_ACCOUNT_INVALID_EMAIL_PASSWORD"), "", null);
+                return;
+            }
+
+            // the credential the user had, kept again when this login fails
+            string tempUsername = User.User.Current.Credential.Username;
+            string tempPassword = User.User.Current.Credential.Password;
+            string tempGlobalUserId = User.User.Current.Credential.GlobalUserId;
+            User.CredentialType tempCredentialType = User.User.Current.Credential.Type;
+            User.LoginType tempLoginType = User.User.Current.Credential.LoginType;
+
+            User.User.Current.GlobalAccount = this.txbBoxEmailAccount.Text;
+            User.User.Current.GlobalPassword = this.PasswordBox.Password;
+            User.User.Current.Credential.Clear();
+            User.User.Current.Credential.Username = User.User.Current.GlobalAccount;
+            User.User.Current.Credential.Password = User.User.Current.GlobalPassword;
+
+            this.ShowLoadingPopup(string.Empty, true);
+            Service.AsyncOperationResult result = await User.User.Current.LoginWithEmailAsync();
+            if (!result.IsSuccessful)
+            {
+                User.User.Current.Credential.Username = tempUsername;
+                User.User.Current.Credential.Password = tempPassword;
+                User.User.Current.Credential.GlobalUserId = tempGlobalUserId;
+                User.User.Current.Credential.Type = tempCredentialType;
+                User.User.Current.Credential.LoginType = tempLoginType;
+                User.User.Current.SaveCredential();
+            }
+            this.HideLoadingPopup();
+            this.AsyncOperationCompleted(result);
+        }
+
+        public override void OnServiceSucceed(object sender, Service.AsyncOperationResult e)
+        {
+            if (LoginSession.Current == null)
+            {
+                LoginSession.Current = new LoginSession();
+            }
+            LoginSession.Current.LoginType = LoginType.LoginWithEmail;
+
+            if (SettingsSession.Current != null
+                && (SettingsSession.Current.ToType == SettingsToType.LoginWithEmailOnly || SettingsSession.Current.ToType == SettingsToType.LoginWithEmailOrPTN))
+            {
+                if (SettingsSession.Current.LoginWithEmailOrPtnCompleted != null)
+                {
+                    SettingsSession.Current.LoginWithEmailOrPtnCompleted(this, null);
+                }
+                this.NavigationService.GoBack();
+            }
+            else if (AlroviaApplication.Current.EntryPath.Command != null)
+            {
+                AlroviaApplication.Current.EntryPath.Command.Execute();
+            }
+        }
+
+        public override void OnServiceErrorOccurred(object sender, Service.AsyncOperationResult e)
+        {
+            if (e.Error.Id == Foundation.Network.NetworkRequestError.ConnectFailed.ToString()
+                || e.Error.Id == Foundation.Network.NetworkRequestError.CreateContext.ToString())
+            {
+                e.Error.Message = StringResource.GetString("IDS_ERROR_CANNOT_CONNECT_TO_SERVER");
+            }
+            else if (e.Error.Id == "1")//"1"  LoginRequestIdError
+            {
+                e.Error.Message = StringResource.GetString("IDS_ERROR_LOGIN_REQUEST_ID_ERROR");
+            }
+            else if (e.Error.Id == "22" || e.Error.Id == "23")//"22" EmailPasswordError, "23" EmailNotFound
+            {
+                e.Error.Message = StringResource.GetString("IDS_ERROR_LOGIN_EMAIL_PASSWORD_ERROR");
+            }
+            else if (e.Error.Id == Foundation.Network.NetworkRequestError.Cancelled.ToString())
+            {
+                return;
+            }
+            if (e.Error.Message == String.Empty)
+            {
+                e.Error.Message = e.Error.Id;
+            }
+            CustomMessagePopupParams customMessageBoxParams = new CustomMessagePopupParams()
+            {
+                IsFullScreen = false,
+                IsLeftButtonEnabled = true,
+                LeftButtonContent = StringResource.GetString("IDS_OK")
+            };
+
+            this.ShowMessagePopup(e.Error.Message, "", customMessageBoxParams);
+        }
+
+        public override void OnLoadContent(NavigationEventArgs e)
+        {
+            base.OnLoadContent(e);
+            this._viewModel.OnLoad();
+        }
+
+        protected override void OnKeyDown(System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == System.Windows.Input.Key.Enter)
+            {
+                this.InputDown();
+            }
+            base.OnKeyDown(e);
+        }
+
+	}
+}
