@@ -182,6 +182,20 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void ExistingUserSignsInWithTheAccountsPassword()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Server.Store.Change(() => { phone.Server.Store.Accounts.Add(new Account { UserId = "u1", Email = "ada@example.com", Password = "secret1" }); return 0; });
+                var seen = phone.Run("tap allow\ntap Existing user\ntype txbBoxEmailAccount ada@example.com\ntype PasswordBox wrong99\ntap DoneBtn\n"
+                    + "tap ok\ntype PasswordBox secret1\ntap DoneBtn");
+                Assert.Contains("TextBlock PageTitle: sign in", seen["tap Existing user"]);
+                Assert.Contains("message: The e-mail address or the password is not right.", seen["tap DoneBtn"]);
+                Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["tap DoneBtn #2"]);
+            }
+        }
+
+        [Fact]
         public void RouteStyleChosenInSettingsStays()
         {
             var seen = Run(SignUp + "tap settings\ntap Maps & navigation\ntap Route settings\ntap Walking\nback\ntap Route settings");
