@@ -370,6 +370,8 @@ namespace Alrovia.Tests
             Assert.Contains("== page: Alrovia.UI.Navigation.DynamicNavigationPage", seen["tap drive"]);
             Assert.Contains("TextBlock: Head to destination", seen["tap RemainDistTxb"]);
             Assert.Contains("TextBlock RemainDistTxb: ", seen["tap RemainDistTxb"]);
+            // the distance to the next turn in the user's units: metric by default
+            Assert.Matches("TextBlock DistUnitTxb: k?m\n", seen["tap RemainDistTxb"]);
         }
 
         [Fact]

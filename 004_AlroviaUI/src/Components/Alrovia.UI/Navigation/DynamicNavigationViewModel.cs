@@ -665,7 +665,7 @@ namespace Alrovia.UI.Navigation
             string distToNextTurn = string.Empty;
             string distUnit = string.Empty;
             bool isMetric = User.Current.Preferences.DistanceUnit == MeasurementUnit.Metric;
-            NavigationDisplayHelper.ConvertMeterToDisplayDistance(isMetric, _model.DistanceToNextTurn, out distToNextTurn, out distUnit);
+            NavigationDisplayHelper.ConvertMeterToDisplayDistance(!isMetric, _model.DistanceToNextTurn, out distToNextTurn, out distUnit);
             DistToNextTurn = distToNextTurn;
 
             if (StringResource.GetString("IDS_FEET") == distUnit)
@@ -998,7 +998,7 @@ namespace Alrovia.UI.Navigation
                 ArrivalText = StringResource.GetString("IDS_DISTANCE").ToUpper();
                 string distance = string.Empty;
                 string unit = string.Empty;
-                if (User.Current.Preferences.DistanceUnit == MeasurementUnit.Metric)
+                if (User.Current.Preferences.DistanceUnit != MeasurementUnit.Metric)
                 {
                     NavigationDisplayHelper.ConvertMeterToDisplayDistance(true, _model.MetersToDestination, out distance, out unit);
                 }
@@ -1045,7 +1045,7 @@ namespace Alrovia.UI.Navigation
             string distToIncident = string.Empty;
             string unit = string.Empty;
             bool isMetric = User.Current.Preferences.DistanceUnit == MeasurementUnit.Metric;
-            NavigationDisplayHelper.ConvertMeterToDisplayDistance(isMetric, _model.CurrentIncidentDistance, out distToIncident, out unit);
+            NavigationDisplayHelper.ConvertMeterToDisplayDistance(!isMetric, _model.CurrentIncidentDistance, out distToIncident, out unit);
             if (StringResource.GetString("IDS_FEET") == unit)
             {
                 unit = StringResource.GetString("IDS_FT");
@@ -1372,7 +1372,7 @@ namespace Alrovia.UI.Navigation
             string unit = string.Empty;
 
             bool isMetric = Alrovia.Service.User.User.Current.Preferences.DistanceUnit == Alrovia.Service.User.MeasurementUnit.Metric;
-            Alrovia.UI.Navigation.NavigationDisplayHelper.ConvertMeterToDisplayDistance(isMetric, dist, out movetotext, out unit);
+            Alrovia.UI.Navigation.NavigationDisplayHelper.ConvertMeterToDisplayDistance(!isMetric, dist, out movetotext, out unit);
 
             VBBDist = movetotext;
             VBBDistUnit = unit;
