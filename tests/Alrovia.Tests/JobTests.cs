@@ -331,10 +331,12 @@ namespace Alrovia.Tests
         {
             using (var phone = new Phone())
             {
-                var seen = phone.Run(SignUp + "tap set up home\ntype Address 500 Castro St\nappbar 0");
+                // the time to home comes once the phone's position is read: "wait", then a look (a tap on a label)
+                const string look = "tap Map data: the Alrovia stand-in's own small data set";
+                var seen = phone.Run(SignUp + "tap set up home\ntype Address 500 Castro St\nappbar 0\nwait\n" + look);
                 Assert.Contains("TextBlock: home address", seen["tap set up home"]);
                 Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["appbar 0"]);
-                Assert.Contains("TextBlock: time to home", seen["appbar 0"]);
+                Assert.Contains("TextBlock: time to home", seen[look]);
                 Assert.Contains(phone.Server.Store.Users, user => user.Home != null);
             }
         }
