@@ -24,7 +24,18 @@ namespace Alrovia.Tests
 
         public ScoutStartTests(BackEndFixture fixture) => _fixture = fixture;
 
-        private static void Settle() => Assert.True(Deployment.Current.Dispatcher.WaitUntilIdle(TimeSpan.FromSeconds(20)));
+        // as the phone shell waits: the UI thread idle, and no async method begun on it still awaiting its work
+        private static void Settle()
+        {
+            var dispatcher = Deployment.Current.Dispatcher;
+            var deadline = DateTime.UtcNow.AddSeconds(20);
+            do
+            {
+                Assert.True(dispatcher.WaitUntilIdle(TimeSpan.FromSeconds(20)));
+                System.Threading.Thread.Sleep(100);
+            }
+            while ((dispatcher.PendingOperations > 0 || !dispatcher.WaitUntilIdle(TimeSpan.Zero)) && DateTime.UtcNow < deadline);
+        }
 
         [Fact]
         public void NewUserLandsOnTheScoutLandingPageWithTheServiceLocatorLoaded()
