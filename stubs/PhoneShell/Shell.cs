@@ -3,8 +3,9 @@
 // app's first page; after each step it waits for the UI thread to settle (idle, no async handler
 // awaiting, bounded) and prints the page shown with its texts - bindings read from the data context
 // at print time, list items through their item templates - then the open popups and the application
-// bar. It takes the user's commands one a line: tap X, type X TEXT, select X INDEX, appbar INDEX,
-// menu INDEX, say TEXT, back, quit.
+// bar. It takes the user's commands one a line: tap X, type X TEXT, select X INDEX, enter X, hold X,
+// appbar INDEX, menu INDEX, say TEXT, gps LAT,LON, wait SECONDS, back, quit (X in double quotes
+// where it has spaces and more follows).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,7 +86,11 @@ namespace PhoneShell
                 if (Echo) output.WriteLine("> " + line);
                 string word = line.Split(' ')[0];
                 if (word == "quit") break;
-                error = OnUIThread(() => Execute(word, line.Substring(word.Length).Trim()));
+                string rest = line.Substring(word.Length).Trim();
+                double seconds;
+                if (word == "wait") error = double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0 ? Pass(seconds) : "usage: wait SECONDS";
+                else if (word == "hold") error = Hold(Unquote(rest));
+                else error = OnUIThread(() => Execute(word, rest));
                 if (error != null) output.WriteLine("!! " + error);
                 Step(output);
             }
@@ -241,6 +246,51 @@ namespace PhoneShell
 
         #region Commands
 
+        /// <summary>The phone's time passes (the UI thread runs its timers meanwhile).</summary>
+        private static string Pass(double seconds)
+        {
+            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+            return null;
+        }
+
+        /// <summary>Press and hold as on the phone: ManipulationStarted, the Hold gesture a second later,
+        /// then ManipulationCompleted.</summary>
+        private string Hold(string x)
+        {
+            if (x.Length == 0) return "usage: hold X";
+            Shown shown = null;
+            string error = OnUIThread(() =>
+            {
+                string missing = Find(x, out shown);
+                if (missing == null) shown.Element.PerformManipulation(true);
+                return missing;
+            });
+            if (error != null || shown.Element == null) return error;
+            Settle();
+            Pass(1.1);
+            return OnUIThread(() =>
+            {
+                shown.Element.PerformHold();
+                shown.Element.PerformManipulation(false);
+                return null;
+            });
+        }
+
+        /// <summary>The command's target: in double quotes, else the whole text.</summary>
+        private static string Unquote(string x)
+        {
+            return x.Length > 1 && x.StartsWith("\"") && x.EndsWith("\"") ? x.Substring(1, x.Length - 2) : x;
+        }
+
+        /// <summary>Splits off the command's first argument: in double quotes when it has spaces, else its first word.</summary>
+        private static string Target(string rest, out string tail)
+        {
+            int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : -1;
+            string x = end > 0 ? rest.Substring(1, end - 1) : rest.Split(' ')[0];
+            tail = rest.Substring(end > 0 ? end + 1 : x.Length).TrimStart();
+            return x;
+        }
+
         private string Execute(string word, string rest)
         {
             Shown shown;
@@ -249,6 +299,7 @@ namespace PhoneShell
             switch (word)
             {
                 case "tap":
+                    rest = Unquote(rest);
                     if (rest.Length == 0) return "usage: tap X";
                     if ((error = Find(rest, out shown)) != null) return error;
                     if (shown.List != null) return TapItem(shown.List, shown.Index, shown.Element);
@@ -258,8 +309,8 @@ namespace PhoneShell
                     return null;
 
                 case "type":
-                    string name = rest.Split(' ')[0];
-                    string text = rest.Substring(name.Length).TrimStart();
+                    string text;
+                    string name = Target(rest, out text);
                     if (name.Length == 0) return "usage: type X TEXT";
                     if ((error = Find(name, out shown)) != null) return error;
                     var passwordBox = shown.Element as PasswordBox;
@@ -285,7 +336,7 @@ namespace PhoneShell
                 case "select":
                     int space = rest.LastIndexOf(' ');
                     if (space < 0 || !int.TryParse(rest.Substring(space + 1), out index)) return "usage: select X INDEX";
-                    if ((error = Find(rest.Substring(0, space).Trim(), out shown)) != null) return error;
+                    if ((error = Find(Unquote(rest.Substring(0, space).Trim()), out shown)) != null) return error;
                     var selector = shown.Element as Selector;
                     if (selector == null) return rest.Substring(0, space).Trim() + " is no list";
                     RealizeItems(selector);
@@ -307,6 +358,20 @@ namespace PhoneShell
                     item.PerformClick();
                     return null;
 
+                case "enter":
+                    if (rest.Length == 0) return "usage: enter X";
+                    if ((error = Find(Unquote(rest), out shown)) != null) return error;
+                    shown.Element.PerformKey(System.Windows.Input.Key.Enter);
+                    return null;
+
+                case "gps":
+                    string[] parts = rest.Split(',');
+                    double latitude, longitude;
+                    if (parts.Length != 2 || !double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out latitude)
+                        || !double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out longitude)) return "usage: gps LAT,LON";
+                    System.Device.Location.GeoCoordinateWatcher.Move(new System.Device.Location.GeoCoordinate(latitude, longitude));
+                    return null;
+
                 case "say":
                     return Microphone.Speak(rest) ? null : "the microphone is not listening";
 
@@ -315,7 +380,7 @@ namespace PhoneShell
                     return null;
 
                 default:
-                    return "unknown command: " + word + " (tap X, type X TEXT, select X INDEX, appbar INDEX, menu INDEX, say TEXT, back, quit)";
+                    return "unknown command: " + word + " (tap X, type X TEXT, select X INDEX, enter X, hold X, appbar INDEX, menu INDEX, say TEXT, gps LAT,LON, wait SECONDS, back, quit)";
             }
         }
 
@@ -439,6 +504,8 @@ namespace PhoneShell
             var s = new Shown { Element = element, List = list, Index = index };
             Describe(s);
             shown.Add(s);
+            var header = FindProperty(element.GetType(), "Header");
+            if (header != null && header.GetValue(element, null) is UIElement) Walk((UIElement)header.GetValue(element, null), shown, list, index);
             var items = element as ItemsControl;
             if (items != null)
             {

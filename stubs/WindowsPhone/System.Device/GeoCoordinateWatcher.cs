@@ -39,12 +39,14 @@ namespace System.Device.Location
 
     /// <summary>
     /// Reports ALROVIA_GPS when started, and again every second while started (as the phone's GPS
-    /// keeps reporting its readings). Events are raised through the synchronization context the
+    /// keeps reporting its readings); after the shell's `gps` (Move), the new position at the next reading. Events are raised through the synchronization context the
     /// watcher was made on (the UI thread's, as on the phone), or at once where there is none.
     /// </summary>
     public class GeoCoordinateWatcher : IDisposable
     {
         private const string EnvironmentSetting = "ALROVIA_GPS";
+
+        private static GeoCoordinate s_fix = ReadFix();
 
         private readonly SynchronizationContext _context = SynchronizationContext.Current;
         private Timer _readings;
@@ -70,7 +72,7 @@ namespace System.Device.Location
 
         public void Start(bool suppressPermissionPrompt)
         {
-            GeoCoordinate fix = ReadFix();
+            GeoCoordinate fix = s_fix;
             if (fix == null)
             {
                 SetStatus(GeoPositionStatus.NoData);
@@ -78,7 +80,13 @@ namespace System.Device.Location
             }
             SetStatus(GeoPositionStatus.Ready);
             Report(fix);
-            if (_readings == null) _readings = new Timer(_ => Report(fix), null, 1000, 1000);
+            if (_readings == null) _readings = new Timer(_ => Report(s_fix), null, 1000, 1000);
+        }
+
+        /// <summary>The phone moves: the readings from now on are at the position. Stand-in's own: the shell's `gps`.</summary>
+        public static void Move(GeoCoordinate position)
+        {
+            s_fix = position;
         }
 
         public void Stop()

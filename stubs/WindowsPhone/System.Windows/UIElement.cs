@@ -219,11 +219,17 @@ namespace System.Windows
         internal virtual void OnGotFocusCore(RoutedEventArgs e) { }
         internal virtual void OnLostFocusCore(RoutedEventArgs e) { }
 
-        internal void RaiseManipulation(ManipulationStartedEventArgs started, ManipulationDeltaEventArgs delta, ManipulationCompletedEventArgs completed)
+        /// <summary>A touch on this element starts (started) or ends: ManipulationStarted or ManipulationCompleted
+        /// bubbles up the tree until handled. Stand-in's own: called by the phone shell.</summary>
+        public void PerformManipulation(bool started)
         {
-            if (started != null && ManipulationStarted != null) ManipulationStarted(this, started);
-            if (delta != null && ManipulationDelta != null) ManipulationDelta(this, delta);
-            if (completed != null && ManipulationCompleted != null) ManipulationCompleted(this, completed);
+            var begun = new ManipulationStartedEventArgs { OriginalSource = this, ManipulationContainer = this };
+            var ended = new ManipulationCompletedEventArgs { OriginalSource = this, ManipulationContainer = this };
+            for (var e = this; e != null && !begun.Handled && !ended.Handled; e = e.ParentElement as UIElement)
+            {
+                if (started && e.ManipulationStarted != null) e.ManipulationStarted(e, begun);
+                if (!started && e.ManipulationCompleted != null) e.ManipulationCompleted(e, ended);
+            }
         }
 
         internal void RaiseDoubleTap(GestureEventArgs e)
