@@ -1,6 +1,7 @@
 // Stand-in for Windows.ApplicationModel.Store, the phone's store and in-app purchases. There is no
-// store here, so the answer is always unpaid: no product licence is active, the listing holds no
-// products and a purchase request fails. Only a test may change that, through SetLicenseForTesting.
+// store here, so the answer is always unpaid: the listing holds the app's products, no product licence
+// is active and a purchase request is refused as an unpaid payment is. Only a test may change that,
+// through SetLicenseForTesting.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -37,7 +38,12 @@ namespace Windows.ApplicationModel.Store
 
     public static class CurrentApp
     {
-        private static readonly Dictionary<string, ProductListing> _listings = new Dictionary<string, ProductListing>();
+        // The app's in-app products, keyed by the SOC codes of the back end's Store offers.
+        private static readonly Dictionary<string, ProductListing> _listings = new Dictionary<string, ProductListing>
+        {
+            { "SCOUT_VOICE_1M", new ProductListing { ProductId = "SCOUT_VOICE_1M", ProductType = ProductType.Consumable } },
+            { "SCOUT_PREMIUM_1Y", new ProductListing { ProductId = "SCOUT_PREMIUM_1Y", ProductType = ProductType.Consumable } }
+        };
         private static readonly Dictionary<string, ProductLicense> _licenses = new Dictionary<string, ProductLicense>();
         private static readonly LicenseInformation _licenseInformation =
             new LicenseInformation { ProductLicenses = new ReadOnlyDictionary<string, ProductLicense>(_licenses) };
@@ -53,13 +59,17 @@ namespace Windows.ApplicationModel.Store
             }
         }
 
-        /// <summary>Fails unless a test made the product's licence active; then it answers with its receipt.</summary>
+        /// <summary>
+        /// The payment is refused unless a test made the product's licence active: the answer is then the app's
+        /// receipt, holding no receipt of the product, and no licence is given.
+        /// </summary>
         public static Task<string> RequestProductPurchaseAsync(string productId, bool includeReceipt)
         {
+            Console.WriteLine("store: purchase request for " + productId);
             if (!IsLicenseActive(productId))
             {
-                Console.WriteLine("store: purchase of " + productId + " failed: there is no store here");
-                return Task.FromException<string>(new InvalidOperationException("The purchase of " + productId + " failed: there is no store here."));
+                Console.WriteLine("store: the payment for " + productId + " was refused");
+                return Task.FromResult(includeReceipt ? Receipt(null) : string.Empty);
             }
             return Task.FromResult(includeReceipt ? Receipt(productId) : string.Empty);
         }
@@ -103,10 +113,11 @@ namespace Windows.ApplicationModel.Store
             }
         }
 
+        /// <summary>The app's receipt, holding the product's receipt when a product is named.</summary>
         private static string Receipt(string productId)
         {
-            return "<Receipt Version=\"1.0\" ReceiptDate=\"" + DateTime.UtcNow.ToString("o") + "\"><ProductReceipt ProductId=\""
-                + productId + "\" PurchaseDate=\"" + DateTime.UtcNow.ToString("o") + "\" /></Receipt>";
+            return "<Receipt Version=\"1.0\" ReceiptDate=\"" + DateTime.UtcNow.ToString("o") + "\">" + (productId == null ? string.Empty
+                : "<ProductReceipt ProductId=\"" + productId + "\" PurchaseDate=\"" + DateTime.UtcNow.ToString("o") + "\" />") + "</Receipt>";
         }
     }
 }
