@@ -340,6 +340,7 @@ namespace AlroviaServer
                     offerPrice = offer.Price,
                     offerCurrency = offer.Currency,
                     needCancelSubscription = offer.Cancellable,
+                    billingSourceType = offer.BillingSourceType,
                     userid = call.Profile.userId,
                     ptn = call.Profile.min
                 });

@@ -272,6 +272,7 @@ namespace AlroviaServer
         public double Price { get; set; }
         public string Currency { get; set; }
         public bool Cancellable { get; set; }
+        public string BillingSourceType { get; set; }
     }
 
     public class Upgrade

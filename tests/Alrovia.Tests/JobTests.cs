@@ -231,10 +231,16 @@ namespace Alrovia.Tests
         [Fact]
         public void PurchaseIsRefused()
         {
-            var seen = Run(SignUp + "tap settings\ntap Get premium features: voice commands, traffic cameras and more.\ntap Voice commands, one month\ntap AcceptBtn");
-            Assert.Contains("== page: Alrovia.UI.Purchase.UpsellPage", seen["tap Get premium features: voice commands, traffic cameras and more."]);
+            const string upgrade = "tap Get premium features: voice commands, traffic cameras and more.";
+            var seen = Run(SignUp + "tap settings\n" + upgrade + "\ntap Voice commands, one month\ntap AcceptBtn\ntap ok\nback\nback\n" + upgrade);
+            // the Store holds no licence of the app's products: restoring finds nothing to sync
+            Assert.Contains("== page: Alrovia.UI.Purchase.UpsellPage", seen[upgrade]);
+            Assert.DoesNotContain("message:", seen[upgrade]);
             Assert.Contains("== page: Alrovia.UI.Purchase.PurchaseConfirmPage", seen["tap Voice commands, one month"]);
-            Assert.Contains("message: Purchases can't be made on this server", seen["tap AcceptBtn"]);
+            // the offer is billed through the Store, which refuses the payment; the feature stays locked
+            Assert.Contains("store: purchase request for SCOUT_VOICE_1M", seen["tap AcceptBtn"]);
+            Assert.Contains("message: The payment failed (WP0x001).", seen["tap AcceptBtn"]);
+            Assert.Contains("== page: Alrovia.UI.Purchase.UpsellPage", seen[upgrade + " #2"]);
         }
 
         [Fact]

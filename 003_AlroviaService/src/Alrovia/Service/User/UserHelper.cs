@@ -1133,6 +1133,7 @@ namespace Alrovia.Service.User
                 option.Price = offer.offerPrice.ToString(CultureInfo.InvariantCulture);
                 option.Currency = offer.offerCurrency ?? string.Empty;
                 option.HasCancelOption = offer.needCancelSubscription;
+                option.BillingSourceType = offer.billingSourceType ?? string.Empty;
                 option.OptionLan = (int)User.Current.Preferences.Language;
                 result.PurchaseOptions.Add(option);
             }

@@ -66,11 +66,19 @@ namespace com.alrovia.framework.protocol {
       set { _userid = value; }
     }
 
+    [global::ProtoBuf.ProtoMemberAttribute(9, IsRequired = false, Name=@"billingSourceType", DataFormat = global::ProtoBuf.DataFormat.Default)]
+    [global::System.ComponentModel.DefaultValue("")]
+    public string billingSourceType {
+      get { return _billingSourceType; }
+      set { _billingSourceType = value; }
+    }
+
     private string _purchasedOfferName = "";
     private string _offerCurrency = "";
     private string _offerCode = "";
     private string _ptn = "";
     private string _userid = "";
+    private string _billingSourceType = "";
     private global::ProtoBuf.IExtension extensionObject;
     global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
       => global::ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing);
