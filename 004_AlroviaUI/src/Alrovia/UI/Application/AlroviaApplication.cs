@@ -29,10 +29,12 @@ namespace Alrovia.UI.Application
         private const string AppSettingsFile = "AppSettings.xml";
 
         /// <summary>
-        /// The static audio the app ships, copied into the store at the first start
+        /// The static audio the app ships, one clip a file (Assets/Audio/&lt;id&gt;.mp3), copied into the store at the first start:
+        /// the guidance prompts, the voice command replies, the speech beep, the speed warnings and the traffic reports
         /// </summary>
-        private const string PreloadStaticAudioFile = "Assets/Audio/StaticAudio.bin";
-        private const string StaticAudioFile = "StaticAudio.bin";
+        private const string PreloadStaticAudioFolder = "Assets/Audio/";
+        private static readonly int[] PreloadStaticAudioIDs = { 0, 30, 60, 121, 126, 140, 141, 154, 158, 225, 227, 228, 229, 230, 231,
+            515, 520, 525, 530, 535, 540, 545, 550, 555, 560, 565, 570, 575, 580, 585, 600, 603 };
 
         #endregion
 
@@ -163,15 +165,24 @@ namespace Alrovia.UI.Application
             StringResource.LoadIsolatedStorageResource(settings.Language);
         }
 
+        /// <summary>
+        /// Puts each clip the app ships that the store lacks where StaticAudioID reads it: the static audio of the settings'
+        /// language and guide tone (the service's storage folders are not set yet when this starts)
+        /// </summary>
         public async Task CopyPreloadStaticAudioAsync()
         {
+            AppSettings settings = Settings;
             await Task.Run(() =>
             {
-                byte[] data = null;
-                IsolatedStorageFileEx.LoadBufferFromFile(StaticAudioFile, out data);
-                if (data == null)
+                string staticAudios = @"application\" + settings.Language + @"\audios\" + settings.Tone + @"\static\";
+                foreach (int id in PreloadStaticAudioIDs)
                 {
-                    IsolatedStorageFileEx.CopyResFile(PreloadStaticAudioFile, StaticAudioFile);
+                    byte[] data = null;
+                    IsolatedStorageFileEx.LoadBufferFromFile(staticAudios + id + ".mp3", out data);
+                    if (data == null)
+                    {
+                        IsolatedStorageFileEx.CopyResFile(PreloadStaticAudioFolder + id + ".mp3", staticAudios + id + ".mp3");
+                    }
                 }
             });
         }
