@@ -41,7 +41,7 @@ namespace Alrovia.Foundation.Media
         AddToPlaylist = 1,     // Add the audio to playing list.
         File = 2,              // Audio the navigation engine asks to play.
         UvPrompt = 3,          // Speech recognition prompt.
-        NowAndReset = 4,       // Play now, after what is playing.
+        NowAndReset = 4,       // Play now, the playlist reset.
         Single = 5,            // A single audio, alone.
         Overlap = 6,           // Play over what is playing.
         UserPlay = 7,          // Audio the user asked for.

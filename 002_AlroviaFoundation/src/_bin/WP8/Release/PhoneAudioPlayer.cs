@@ -327,6 +327,9 @@ namespace Alrovia.Foundation.Media
             switch (option)
             {
                 case AudioPlayOption.AddToPlaylist:
+                case AudioPlayOption.File:
+                case AudioPlayOption.Overlap:
+                case AudioPlayOption.Asynchronous:
                     _playlist.Enqueue(track);                    
                     CheckIfPlayerValid();
                     if (BackgroundAudioPlayer.Instance.PlayerState != PlayState.Playing &&
@@ -337,6 +340,7 @@ namespace Alrovia.Foundation.Media
                     break;
                 case AudioPlayOption.UvPrompt:
                 case AudioPlayOption.ClearPlaylist:
+                default:
                     CheckIfPlayerValid();
                     if (BackgroundAudioPlayer.Instance.PlayerState == PlayState.Playing)
                         Stop();
