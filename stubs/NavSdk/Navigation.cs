@@ -49,6 +49,10 @@ namespace Tn.NavSdk.Services.CX
         // A stop is reached within this many metres.
         internal const double ArrivalRadiusMeters = 30;
         internal const int MaxRouteChoices = 3;
+        // A turn is announced within this many metres. The prompts' static clips, numbers as the app's StaticAudioID:
+        // continue (guidance starts), up ahead (a turn), your destination has arrived.
+        internal const double TurnPromptMeters = 200;
+        private const int ClipContinue = 0, ClipUpAhead = 154, ClipArrived = 126;
 
         // Error numbers, as the app's NavigationErrorCode.
         private const int RouteGenerationFailed = 1, NoBetterRouteFound = 2, DestinationTooClose = 6, OriginInvalid = 7, RouteNameInvalid = 8;
@@ -60,6 +64,7 @@ namespace Tn.NavSdk.Services.CX
         private static int _planCount;
         private static RouteModel _active;
         private static int _nextStop;
+        private static int _announcedStop;
 
         public static void addListener(NavigationListener listener)
         {
@@ -96,6 +101,7 @@ namespace Tn.NavSdk.Services.CX
                 foreach (RouteComputationMode mode in Choices(request.Nav.ComputationMode))
                 {
                     RouteModel route = new RouteModel("route" + _planCount + "-" + (plan.Routes.Count + 1), stops, mode);
+                    route.Nav = request.Nav;
                     _routes[route.Name] = route;
                     plan.Routes.Add(route.Summary(0));
                 }
@@ -137,7 +143,9 @@ namespace Tn.NavSdk.Services.CX
                 }
                 _active = route;
                 _nextStop = 1;
+                _announcedStop = 0;
                 _listeners.Raise(l => l.onNavigateUsingRouteResponse(new NavigateUsingRouteResponse { RouteName = route.Name }));
+                AudioPlayerServiceProxy.PlayClip(route.Nav, ClipContinue);
                 if (Engine.CurrentPosition != null)
                 {
                     ReportProgress(Engine.CurrentPosition);
@@ -270,7 +278,13 @@ namespace Tn.NavSdk.Services.CX
             _listeners.Raise(l => l.onNavigationStatus(status));
             if (arrived)
             {
+                AudioPlayerServiceProxy.PlayClip(route.Nav, ClipArrived);
                 _active = null;
+            }
+            else if (toStop <= TurnPromptMeters && _announcedStop < _nextStop)
+            {
+                _announcedStop = _nextStop;
+                AudioPlayerServiceProxy.PlayClip(route.Nav, ClipUpAhead);
             }
         }
 
@@ -343,6 +357,8 @@ namespace Tn.NavSdk.Services.CX
         public readonly List<Location> Stops;
         public readonly double SpeedKmh;
         public readonly double[] Legs;
+        // The parameters it was planned with (where the prompts' clips are).
+        public NavigationParameters Nav;
 
         public RouteModel(string name, List<Location> stops, RouteComputationMode mode)
         {

@@ -3,6 +3,7 @@
 // as the recognised command.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using Tn.NavSdk.Events.CX;
@@ -50,6 +51,17 @@ namespace Tn.NavSdk.Services.CX
             if (request.State == AudioPlayState.AUDIO_STATE_1)
             {
                 Engine.Post(DigitalSpeechRecognitionServiceProxy.StartRecording);
+            }
+        }
+
+        // A guidance prompt: the static clip of that number in the folder and format the navigation parameters name (a path
+        // as the phone writes it), when voice prompts for directions are on and the clip is there.
+        internal static void PlayClip(NavigationParameters nav, int clip)
+        {
+            string file = Path.Combine(nav.AudioFilePath.Replace('\\', Path.DirectorySeparatorChar), clip + "." + nav.AudioFileFormat);
+            if (nav.VoicePromptsForDirectionsEnabled && File.Exists(file))
+            {
+                _listeners.Raise(l => l.onPlayAudio(new PlayAudio { FileName = file }));
             }
         }
     }

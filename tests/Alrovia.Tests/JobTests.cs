@@ -385,5 +385,13 @@ namespace Alrovia.Tests
             Assert.Contains("PhoneTextBox SearchBox: coffee", seen["tap PageIndicator"]);
             Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["tap PageIndicator"]);
         }
+
+        [Fact]
+        public void GuidanceStartsWithItsPrompt()
+        {
+            // the engine asks the app to play its start prompt, a static clip the app put in its store at the first start
+            var seen = Run(SignUp + "tap Coffee\ntap Castro Coffee House\nappbar 0\nwait\ntap drive\nwait");
+            Assert.Matches(@"audio: playing file://.*/application/en_US/audios/1/static/0\.mp3\n", seen["tap drive"]);
+        }
     }
 }
