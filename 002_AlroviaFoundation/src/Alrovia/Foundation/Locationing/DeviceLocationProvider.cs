@@ -66,9 +66,9 @@ namespace Alrovia.Foundation.Locationing
                 return;
             }
 
-            if (Status != LocationingStatus.OK)
+            if (Status != LocationingStatus.Active)
             {
-                OnStatusChanged(LocationingStatus.OK);
+                OnStatusChanged(LocationingStatus.Active);
             }
             OnLocationUpdated(e.Position);
         }

@@ -13,7 +13,7 @@ namespace Alrovia.Foundation.Locationing
 
         public override void Start()
         {
-            OnStatusChanged(LocationingStatus.OK);
+            OnStatusChanged(LocationingStatus.Active);
             OnLocationUpdated(new GeoPosition<GeoCoordinate>(DateTimeOffset.Now, new GeoCoordinate(DefaultLat, DefaultLon)));
         }
 

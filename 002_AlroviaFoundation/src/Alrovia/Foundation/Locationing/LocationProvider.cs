@@ -6,6 +6,7 @@ namespace Alrovia.Foundation.Locationing
     /// <summary>
     /// Where the device is: the last position known, the locationing status, and events when they change.
     /// Default is the provider the application chose at start.
+    /// Status: Ready until started (ready to start), Active while fixes come, Stopped once stopped.
     /// </summary>
     public abstract class LocationProvider
     {
@@ -24,7 +25,7 @@ namespace Alrovia.Foundation.Locationing
         protected LocationProvider()
         {
             LastKnown = new GeoPosition<GeoCoordinate>(DateTimeOffset.MinValue, new GeoCoordinate());
-            Status = LocationingStatus.Stopped;
+            Status = LocationingStatus.Ready;
         }
 
         public abstract void Start();

@@ -40,7 +40,7 @@ namespace Alrovia.Foundation.Locationing
 
             _client = new TcpClient();
             TcpClient client = _client;
-            OnStatusChanged(LocationingStatus.Ready);
+            OnStatusChanged(LocationingStatus.Initializing);
             Task.Run(async () =>
             {
                 try
@@ -57,9 +57,9 @@ namespace Alrovia.Foundation.Locationing
                                 && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
                                 && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon))
                             {
-                                if (Status != LocationingStatus.OK)
+                                if (Status != LocationingStatus.Active)
                                 {
-                                    OnStatusChanged(LocationingStatus.OK);
+                                    OnStatusChanged(LocationingStatus.Active);
                                 }
                                 OnLocationUpdated(new GeoPosition<GeoCoordinate>(DateTimeOffset.Now, new GeoCoordinate(lat, lon)));
                             }
