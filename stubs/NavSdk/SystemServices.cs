@@ -105,10 +105,10 @@ namespace Tn.NavSdk.Services.CX
 
     public static class LocationServiceProxy
     {
-        // Each position the phone reports; guidance follows it.
+        // Each position the phone reports; guidance follows it. An unknown position (not a number) is no position.
         public static void locationUpdated(LocationUpdatedRequest request)
         {
-            if (request.Location == null)
+            if (request.Location == null || double.IsNaN(request.Location.Latitude) || double.IsNaN(request.Location.Longitude))
             {
                 return;
             }
