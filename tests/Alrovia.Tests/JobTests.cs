@@ -385,5 +385,19 @@ namespace Alrovia.Tests
             Assert.Contains("PhoneTextBox SearchBox: coffee", seen["tap PageIndicator"]);
             Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["tap PageIndicator"]);
         }
+
+        [Fact]
+        public void ReturningUserSearchesFromThePhonesPosition()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Run(SignUp);
+                // the second start on the same phone: the user is signed in, and the position service starts with the app
+                var seen = phone.Run("tap Coffee");
+                Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House | 241 CASTRO ST, MOUNTAIN VIEW, CA 94041 | 938m", seen["tap Coffee"]);
+                Assert.Contains("ListBox POIResultList [1]: 2 | Murphy Street Coffee | 150 S MURPHY AVE, SUNNYVALE, CA 94086 | 4.87km", seen["tap Coffee"]);
+                Assert.Contains("ListBox POIResultList [2]: 3 | University Cafe | 271 UNIVERSITY AVE, PALO ALTO, CA 94301 | 9.63km", seen["tap Coffee"]);
+            }
+        }
     }
 }
