@@ -10,6 +10,7 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Alrovia.Foundation.IO;
 using Alrovia.Service;
+using Alrovia.Service.Logging;
 using Alrovia.Service.User;
 using Alrovia.UI.Login;
 
@@ -178,7 +179,8 @@ namespace Alrovia.UI.Application
 
         /// <summary>
         /// Starts the service on the settings: the user of the phone, the service and its access server,
-        /// the page uris of this app, and the service locator (the one kept, then the server's)
+        /// the page uris of this app, and the service locator (the one kept, then the server's);
+        /// once the server's parameters are in, the usage logs they filter
         /// </summary>
         public void InitializeAlroviaService()
         {
@@ -240,6 +242,7 @@ namespace Alrovia.UI.Application
                 if (task.Result.IsSuccessful)
                 {
                     AlroviaService.UpdateServiceLocatorToSDK();
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => MISLogService.InitMISLogFilter());
                 }
             });
         }
@@ -395,6 +398,26 @@ namespace Alrovia.UI.Application
         }
 
         private bool _isActivatedFromTombstone = false;
+
+        #endregion
+
+        #region Deactivation and closing
+
+        /// <summary>
+        /// The app's PhoneApplicationService tells when the app is deactivated: the usage logs not yet sent are kept
+        /// </summary>
+        protected void OnApplicationDeactivated(object sender, DeactivatedEventArgs e)
+        {
+            MISLogService.SaveMISLogs();
+        }
+
+        /// <summary>
+        /// The app's PhoneApplicationService tells when the app is closed: the usage logs not yet sent are kept
+        /// </summary>
+        protected void OnApplicationClosing(object sender, ClosingEventArgs e)
+        {
+            MISLogService.SaveMISLogs();
+        }
 
         #endregion
     }
