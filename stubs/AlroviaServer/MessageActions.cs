@@ -98,7 +98,7 @@ namespace AlroviaServer
         }
 
         /// <summary>
-        /// Counts the reports; each report's keys and values must pair up.
+        /// Keeps the reports; each report's keys and values must pair up.
         /// </summary>
         private static object MisReporting(Call call, ProtoMISReportingReq req)
         {
@@ -110,7 +110,7 @@ namespace AlroviaServer
             }
             return call.Store.Change(() =>
             {
-                call.Store.MisReports += req.misReport.Count + req.adsReport.Count;
+                call.Store.MisReports.Add(req);
                 return resp;
             });
         }

@@ -20,7 +20,8 @@ namespace AlroviaServer
         [ProtoMember(4)] public List<ProtoFeedbackSaveReq> Feedback { get; set; } = new List<ProtoFeedbackSaveReq>();
         [ProtoMember(5)] public List<Report> Reports { get; set; } = new List<Report>();
         [ProtoMember(6, IsRequired = true)] public long LastId { get; set; } = 100000;
-        [ProtoMember(7)] public int MisReports { get; set; }
+        /// <summary>The usage-log (MIS) reports received, each as the app sent it.</summary>
+        [ProtoMember(7)] public List<ProtoMISReportingReq> MisReports { get; set; } = new List<ProtoMISReportingReq>();
         /// <summary>The verification codes sent by SMS: key the phone number, value the code.</summary>
         [ProtoMember(8)] public List<ProtoProperty> Codes { get; set; } = new List<ProtoProperty>();
         /// <summary>The billboard ads each navigation session has had: key the user and the session, value how many.</summary>
