@@ -399,5 +399,26 @@ namespace Alrovia.Tests
                 Assert.Contains("ListBox POIResultList [2]: 3 | University Cafe | 271 UNIVERSITY AVE, PALO ALTO, CA 94301 | 9.63km", seen["tap Coffee"]);
             }
         }
+
+        [Fact]
+        public void UsageLogsReachTheBackEndAndThoseLeftAtQuitGoAtTheNextStart()
+        {
+            using (var phone = new Phone())
+            {
+                // each log the back end keeps: its type (attribute 10001) and when the app wrote it (10003, ms since 1970)
+                Func<List<(string Type, long Time)>> kept = () => phone.Server.Store.MisReports
+                    .SelectMany(r => r.misReport.Select(m => (m.key, m.data)).Concat(r.adsReport.Select(a => (a.key, a.data))))
+                    .Select(l => (l.data[l.key.IndexOf(10001)], long.Parse(l.data[l.key.IndexOf(10003)]))).ToList();
+                // the first run ends on the dashboard: its house-ad log waits for the next report when the app quits
+                phone.Run(SignUp);
+                Assert.DoesNotContain(kept(), l => l.Type == "850");
+                long restart = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                phone.Run("tap Coffee\ntap Castro Coffee House\nappbar 0\nwait\ntap tblMapProvider\ntap drive\nwait");
+                var logs = kept();
+                Assert.Contains(logs, l => l.Type == "850" && l.Time < restart);
+                // the search (751) and its list (700), the place's details (701), the drive there (703) and its route (730)
+                foreach (var type in new[] { "751", "700", "701", "703", "730" }) Assert.Contains(logs, l => l.Type == type);
+            }
+        }
     }
 }
