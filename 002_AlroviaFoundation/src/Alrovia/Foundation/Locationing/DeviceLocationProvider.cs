@@ -66,9 +66,10 @@ namespace Alrovia.Foundation.Locationing
                 return;
             }
 
-            if (Status != LocationingStatus.OK)
+            if (Status != LocationingStatus.Active)
             {
-                OnStatusChanged(LocationingStatus.OK);
+                OnStatusChanged(LocationingStatus.OK); // a fix came (the pages' OnGotGPS), and fixes keep coming
+                OnStatusChanged(LocationingStatus.Active);
             }
             OnLocationUpdated(e.Position);
         }

@@ -40,7 +40,7 @@ namespace Alrovia.Foundation.Locationing
 
             _client = new TcpClient();
             TcpClient client = _client;
-            OnStatusChanged(LocationingStatus.Ready);
+            OnStatusChanged(LocationingStatus.Initializing);
             Task.Run(async () =>
             {
                 try
@@ -57,9 +57,10 @@ namespace Alrovia.Foundation.Locationing
                                 && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
                                 && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon))
                             {
-                                if (Status != LocationingStatus.OK)
+                                if (Status != LocationingStatus.Active)
                                 {
-                                    OnStatusChanged(LocationingStatus.OK);
+                                    OnStatusChanged(LocationingStatus.OK); // a fix came (the pages' OnGotGPS), and fixes keep coming
+                                    OnStatusChanged(LocationingStatus.Active);
                                 }
                                 OnLocationUpdated(new GeoPosition<GeoCoordinate>(DateTimeOffset.Now, new GeoCoordinate(lat, lon)));
                             }
