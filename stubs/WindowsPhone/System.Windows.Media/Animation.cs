@@ -209,7 +209,7 @@ namespace System.Windows.Media.Animation
                 }
                 try
                 {
-                    if (value != null && !property.PropertyType.IsInstanceOfType(value)) value = Convert.ChangeType(value, property.PropertyType);
+                    if (value != null && !property.PropertyType.IsInstanceOfType(value)) value = value is string ? XamlLoader.ConvertText((string)value, property.PropertyType) : Convert.ChangeType(value, property.PropertyType);
                     property.SetValue(owner, value, null);
                 }
                 catch (Exception) { }
