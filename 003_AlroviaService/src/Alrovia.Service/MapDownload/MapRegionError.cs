@@ -26,7 +26,7 @@ namespace Alrovia.Service.MapDownload
         MapRegionError_MetaDataNotReady = 4,
 
         Success = 0,
-        Unknown = MapRegionError_UnknownError,
+        Unknown = Success,
         NetworkWiFiRequired = MapRegionError_MustUseWiFi,
         InsufficientSpace = MapRegionError_NotEnoughDiskSpace,
         MetaDataNotReady = MapRegionError_MetaDataNotReady,
