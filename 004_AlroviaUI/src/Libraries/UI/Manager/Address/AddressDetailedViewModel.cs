@@ -527,7 +527,7 @@ namespace Alrovia.UI.Addressing
                         if (User.Current != null
                             && User.Current.Favorites != null)
                         {
-                            FavoritesExtension.EditFavorite(User.Current.Favorites, args.OrginFavorite);
+                            FavoritesExtension.EditFavorite(User.Current.Favorites, User.Current.Favorites.SelectMany(category => category.Items).FirstOrDefault(item => item.Id == _syncableItemId));
                         }
                         this.Initialize();
                     }
