@@ -28,7 +28,7 @@ namespace Alrovia.UI.Addressing
         private string _detailType;
         private string _distance;
         private bool _isPhoneVisible;
-        private string _phoneNumber;
+        private string _phoneNumber = String.Empty;
         private string _addFavoriteIcon;
         private string _addFavoriteText;
         private Action<bool> _appBarUpdated; /* used to indicate page to change the appbar content */
