@@ -385,5 +385,27 @@ namespace Alrovia.Tests
             Assert.Contains("PhoneTextBox SearchBox: coffee", seen["tap PageIndicator"]);
             Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["tap PageIndicator"]);
         }
+
+        [Fact]
+        public void DashboardShowsTheStreetCityAndWeatherOfThePosition()
+        {
+            // the phone's position reverse-geocoded, and the weather of its city (68°F in the data set) in the user's units
+            var seen = Run(SignUp + "wait 3");
+            Assert.Contains("TextBlock: Mountain View\n  TextBlock: 455 W El Camino Real\n  TextBlock: 20°\n", seen["wait 3"]);
+        }
+
+        [Fact]
+        public void FavouriteRenamedOnItsPageIsKept()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Run(SignUp + "tap my faves\nappbar 1\ntap address\ntype Address 500 Castro St\nappbar 0\ntype NameTxb Office\ntap SaveBtn\n"
+                    + "tap Office\ntap edit\ntype NameTxb Studio\ntap SaveBtn\nback\nwait");
+                // Scout starts again on the same phone: the list is read from the phone's store and synced with the back end
+                var seen = phone.Run("tap my faves");
+                Assert.Contains("ListBox lbxFavorites [0]: Studio | 500 Castro St, Mountain View, CA 94041", seen["tap my faves"]);
+                Assert.Contains(phone.Server.Store.Users, user => user.Favorites.Any(favorite => favorite.label == "Studio"));
+            }
+        }
     }
 }
