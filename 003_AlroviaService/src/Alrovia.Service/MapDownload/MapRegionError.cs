@@ -26,7 +26,7 @@ namespace Alrovia.Service.MapDownload
         MapRegionError_MetaDataNotReady = 4,
 
         Success = 0,
-        Unknown = MapRegionError_UnknownError,
+        Unknown = Success,
         NetworkWiFiRequired = MapRegionError_MustUseWiFi,
         InsufficientSpace = MapRegionError_NotEnoughDiskSpace,
         MetaDataNotReady = MapRegionError_MetaDataNotReady,
@@ -34,6 +34,6 @@ namespace Alrovia.Service.MapDownload
         NetworkChangeWiFiToMobile = 6,
 
         // the engine's name for an unknown error
-        UNKNOWN_ERROR_CODE = MapRegionError_UnknownError,
+        UNKNOWN_ERROR_CODE = Unknown,
     }
 }
