@@ -4,6 +4,7 @@
 //   Geocoding         ?address&street&city&state&zip&country     -> {"addresses": [POI...]}  best match first
 //   ReverseGeocoding  ?lat&lon                                   -> {"addresses": [POI...]}  nearest first
 //   MapRegions                                                   -> {"regions": [{id, name, description, sizeInBytes}]}
+//   TrafficIncidents                                             -> {"incidents": [{lat, lon, severity, type, delay, message}]}  the data set's
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -46,6 +47,10 @@ namespace AlroviaServer
                 case "MapRegions":
                     answer = new Dictionary<string, object> { { "regions", server.Data.Resources.Regions.Select(r => new Dictionary<string, object>
                         { { "id", r.Id }, { "name", r.Name }, { "description", r.Description }, { "sizeInBytes", r.SizeInBytes } }).ToList() } };
+                    break;
+                case "TrafficIncidents":
+                    answer = new Dictionary<string, object> { { "incidents", server.Data.Resources.Incidents.Select(i => new Dictionary<string, object>
+                        { { "lat", i.Lat }, { "lon", i.Lon }, { "severity", i.Severity }, { "type", i.Type }, { "delay", i.Delay }, { "message", i.Message } }).ToList() } };
                     break;
                 default:
                     throw new ArgumentException("no such engine service: " + service);

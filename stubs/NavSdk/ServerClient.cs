@@ -12,6 +12,9 @@
 //                     ->  {"addresses": [POI, ...]}                nearest first
 //   MapRegions        GET <url>
 //                     ->  {"regions": [{"id": "Western US", "name": "Western US", "description": "...", "sizeInBytes": 123}]}
+//   TrafficIncidents  GET <url>
+//                     ->  {"incidents": [{"lat": 37.38, "lon": -122.06, "severity": 1, "type": 2, "delay": 180, "message": "..."}]}
+//                         delay in seconds
 // POI: {"id": 42, "name": "...", "street": "...", "crossStreet": "...", "city": "...", "state": "CA", "county": "...",
 //       "country": "US", "zip": "94043", "formattedAddress": "...", "phone": "...", "url": "...", "description": "...",
 //       "rating": 4.5, "lat": 37.39, "lon": -122.08, "categories": [181, 595], "distance": 1234.5, "score": 0.9}
@@ -33,6 +36,7 @@ namespace Tn.NavSdk
         public const string GeocodingService = "Geocoding";
         public const string ReverseGeocodingService = "ReverseGeocoding";
         public const string MapRegionsService = "MapRegions";
+        public const string TrafficIncidentsService = "TrafficIncidents";
 
         private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         private static readonly string[] SearchTypes = { "general", "category", "suggest", "airport" };
@@ -101,6 +105,24 @@ namespace Tn.NavSdk
                 });
             }
             return regions;
+        }
+
+        public static List<Incident> Incidents()
+        {
+            List<Incident> incidents = new List<Incident>();
+            foreach (JsonElement item in Items(Get(TrafficIncidentsService, new List<KeyValuePair<string, string>>()), "incidents"))
+            {
+                incidents.Add(new Incident
+                {
+                    Id = (ulong)incidents.Count + 1,
+                    Location = new Location { Latitude = Real(item, "lat") ?? 0, Longitude = Real(item, "lon") ?? 0 },
+                    Severity = (int)(Real(item, "severity") ?? 0),
+                    Type = (int)(Real(item, "type") ?? 0),
+                    Delay = (int)(Real(item, "delay") ?? 0),
+                    Details = Text(item, "message") ?? string.Empty
+                });
+            }
+            return incidents;
         }
 
         // Throws when the service has no URL, the network is off, or the answer is not the JSON above.
@@ -213,6 +235,28 @@ namespace Tn.NavSdk
         private static string Number(double value)
         {
             return value.ToString("R", CultureInfo.InvariantCulture);
+        }
+    }
+
+    // A traffic incident the back end reports: where it is and how many seconds it holds up the road near it.
+    internal class Incident
+    {
+        public ulong Id;
+        public Location Location;
+        public int Severity, Type, Delay;
+        public string Details;
+
+        // As the engine reports it, with its distance from the position (none known: 0).
+        public TrafficIncidentInfo Info(Position position)
+        {
+            return new TrafficIncidentInfo
+            {
+                IncidentId = Id,
+                Incidentdetails = Details,
+                IncidentSeverity = Severity,
+                IncidentType = Type,
+                MetersToIncident = position == null ? 0 : (int)Math.Round(Engine.Distance(position.Latitude, position.Longitude, Location.Latitude, Location.Longitude))
+            };
         }
     }
 }
