@@ -68,6 +68,39 @@ namespace Tn.NavSdk
                 + Math.Cos(lat1 * Math.PI / 180) * Math.Cos(lat2 * Math.PI / 180) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
             return 2 * EarthRadiusMeters * Math.Asin(Math.Min(1, Math.Sqrt(a)));
         }
+
+        // Where on the line a-b a point is nearest: 0 at a, 1 at b (a flat frame, true enough over a few kilometres).
+        public static double Along(Location a, Location b, double lat, double lon)
+        {
+            double scale = Math.Cos(a.Latitude * Math.PI / 180);
+            double px = (lon - a.Longitude) * scale, py = lat - a.Latitude;
+            double bx = (b.Longitude - a.Longitude) * scale, by = b.Latitude - a.Latitude;
+            double length = bx * bx + by * by;
+            return length == 0 ? 0 : Math.Max(0, Math.Min(1, (px * bx + py * by) / length));
+        }
+
+        public static Location Between(Location a, Location b, double t)
+        {
+            return new Location { Latitude = a.Latitude + t * (b.Latitude - a.Latitude), Longitude = a.Longitude + t * (b.Longitude - a.Longitude) };
+        }
+
+        // Metres from a point to the line a-b.
+        public static double ToLine(Location a, Location b, double lat, double lon)
+        {
+            Location nearest = Between(a, b, Along(a, b, lat, lon));
+            return Distance(lat, lon, nearest.Latitude, nearest.Longitude);
+        }
+
+        // The point the given metres to the side of the line a-b at t, on the side away from the point (lat, lon).
+        public static Location Aside(Location a, Location b, double t, double lat, double lon, double meters)
+        {
+            double scale = Math.Cos(a.Latitude * Math.PI / 180);
+            double px = (lon - a.Longitude) * scale, py = lat - a.Latitude;
+            double bx = (b.Longitude - a.Longitude) * scale, by = b.Latitude - a.Latitude;
+            double step = (bx * py - by * px > 0 ? -1 : 1) * meters / (EarthRadiusMeters * Math.PI / 180) / Math.Sqrt(bx * bx + by * by);
+            Location foot = Between(a, b, t);
+            return new Location { Latitude = foot.Latitude + step * bx, Longitude = foot.Longitude - step * by / scale };
+        }
     }
 
     // The listeners registered with one service; callbacks are delivered on the engine thread.

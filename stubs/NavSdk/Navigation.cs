@@ -1,7 +1,9 @@
 // Stands in for the native navigation engine's routing and guidance: a route runs straight between its stops, its
 // length is the great-circle distance and its time that length at a fixed speed; guidance follows the reported positions.
+// Leaving the route re-plans it; the back end's incidents slow the legs near them, and avoiding one goes round it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Tn.NavSdk.Events;
 using Tn.NavSdk.Events.CX;
 
@@ -49,6 +51,9 @@ namespace Tn.NavSdk.Services.CX
         // A stop is reached within this many metres.
         internal const double ArrivalRadiusMeters = 30;
         internal const int MaxRouteChoices = 3;
+        // A position further than this from the route has left it; a road this near an incident is slowed by it.
+        internal const double OffRouteMeters = 200;
+        internal const double IncidentRadiusMeters = 500;
 
         // Error numbers, as the app's NavigationErrorCode.
         private const int RouteGenerationFailed = 1, NoBetterRouteFound = 2, DestinationTooClose = 6, OriginInvalid = 7, RouteNameInvalid = 8;
@@ -60,6 +65,8 @@ namespace Tn.NavSdk.Services.CX
         private static int _planCount;
         private static RouteModel _active;
         private static int _nextStop;
+        // The back end's incidents, read at each route plan.
+        internal static List<Incident> Incidents = new List<Incident>();
 
         public static void addListener(NavigationListener listener)
         {
@@ -76,6 +83,7 @@ namespace Tn.NavSdk.Services.CX
         {
             Engine.Post(() =>
             {
+                Incidents = ReadIncidents();
                 int error;
                 string text;
                 List<Location> stops = Stops(request.Nav, out error, out text);
@@ -169,7 +177,7 @@ namespace Tn.NavSdk.Services.CX
             });
         }
 
-        // The engine has no traffic feed: each leg flows at the route's own speed, with no delay and no incidents.
+        // Each leg at its speed, slower than the route's own by the delay of the incidents on it.
         public static void trafficDetail(TrafficDetailRequest request)
         {
             Engine.Post(() =>
@@ -180,17 +188,19 @@ namespace Tn.NavSdk.Services.CX
                     _listeners.Raise(l => l.onTrafficDetailError(CxError.Make<TrafficDetailError>(RouteNameInvalid, "No route is being navigated")));
                     return;
                 }
-                TrafficDetailResponse response = new TrafficDetailResponse();
+                TrafficDetailResponse response = new TrafficDetailResponse { TrafficDelayInSeconds = (uint)route.Delay(_nextStop - 1) };
                 for (int i = 0; i < route.Legs.Length; i++)
                 {
-                    response.TrafficDetails.Add(new TrafficDetail
+                    TrafficDetail detail = new TrafficDetail
                     {
-                        LegSpeed = (float)route.SpeedKmh,
+                        LegSpeed = (float)(route.Legs[i] / 1000 / ((route.Seconds(route.Legs[i]) + route.Delay(i, i + 1)) / 3600.0)),
                         LegFreeFlowSpeed = (float)route.SpeedKmh,
                         TotalLegDistanceInMeters = (int)Math.Round(route.Legs[i]),
                         DisplayStreetName = route.StreetName(i),
                         CurrentLeg = i == _nextStop - 1
-                    });
+                    };
+                    detail.Incidents.AddRange(route.Slowed[i].Select(incident => incident.Info(Engine.CurrentPosition)));
+                    response.TrafficDetails.Add(detail);
                 }
                 _listeners.Raise(l => l.onTrafficDetailResponse(response));
             });
@@ -213,16 +223,121 @@ namespace Tn.NavSdk.Services.CX
         {
         }
 
+        // A route around the incidents of the legs asked (none asked: of every leg ahead).
         public static void checkForBetterRoute(CheckForBetterRouteRequest request)
         {
-            Engine.Post(() => _listeners.Raise(l => l.onCheckForBetterRouteError(
-                CxError.Make<CheckForBetterRouteError>(NoBetterRouteFound, "No better route: the route runs straight between its stops"))));
+            Engine.Post(() =>
+            {
+                if (!AvoidLegs(leg => request.SegmentsToAvoid.Count == 0 || request.SegmentsToAvoid.Contains((uint)leg)))
+                {
+                    _listeners.Raise(l => l.onCheckForBetterRouteError(
+                        CxError.Make<CheckForBetterRouteError>(NoBetterRouteFound, "No better route: no incident on the route ahead to avoid")));
+                }
+            });
         }
 
+        // A route around the first incident ahead.
         public static void avoidIncidentAhead(AvoidIncidentAheadRequest request)
         {
-            Engine.Post(() => _listeners.Raise(l => l.onAvoidIncidentAheadError(
-                CxError.Make<AvoidIncidentAheadError>(NoBetterRouteFound, "No incident ahead"))));
+            Engine.Post(() =>
+            {
+                int first = _active == null ? -1 : LegsLeft().FirstOrDefault(leg => _active.Slowed[leg].Count > 0, -1);
+                if (!AvoidLegs(leg => leg == first))
+                {
+                    _listeners.Raise(l => l.onAvoidIncidentAheadError(CxError.Make<AvoidIncidentAheadError>(NoBetterRouteFound, "No incident ahead")));
+                }
+            });
+        }
+
+        // Engine thread: a new route from the position to the active route's remaining stops, through a detour point beside
+        // each incident on the legs avoided; the answer holds the active route and the new one. False: nothing to avoid.
+        private static bool AvoidLegs(Func<int, bool> avoided)
+        {
+            RouteModel route = _active;
+            Position here = Engine.CurrentPosition;
+            if (route == null || here == null || !LegsLeft().Any(leg => avoided(leg) && route.Slowed[leg].Count > 0))
+            {
+                return false;
+            }
+            RouteModel better = Replan(here, leg => !avoided(leg) ? new List<Location>() : route.Slowed[leg].Select(incident =>
+            {
+                Location a = route.Stops[leg], b = route.Stops[leg + 1], at = incident.Location;
+                return Engine.Aside(a, b, Engine.Along(a, b, at.Latitude, at.Longitude), at.Latitude, at.Longitude, 2 * IncidentRadiusMeters);
+            }).ToList());
+            RouteChoices choices = new RouteChoices();
+            choices.Routes.Add(route.Summary(_nextStop - 1));
+            choices.Routes.Add(better.Summary(0));
+            _listeners.Raise(l => l.onCheckForBetterRouteResponse(new CheckForBetterRouteResponse { PossibleRoutes = choices }));
+            return true;
+        }
+
+        // The active route's legs from the current one.
+        private static IEnumerable<int> LegsLeft()
+        {
+            return Enumerable.Range(_nextStop - 1, _active.Legs.Length - _nextStop + 1);
+        }
+
+        // Engine thread: a route from the position through the detours of each leg left to the active route's remaining stops, kept by name.
+        private static RouteModel Replan(Position position, Func<int, List<Location>> detours)
+        {
+            RouteModel route = _active;
+            List<Location> stops = new List<Location> { new Location { Latitude = position.Latitude, Longitude = position.Longitude } };
+            List<Location> waypoints = new List<Location>();
+            for (int leg = _nextStop - 1; leg < route.Legs.Length; leg++)
+            {
+                stops.AddRange(detours(leg));
+                if (route.Waypoints.Contains(route.Stops[leg + 1]))
+                {
+                    stops.Add(route.Stops[leg + 1]);
+                    waypoints.Add(route.Stops[leg + 1]);
+                }
+            }
+            _planCount++;
+            RouteModel replanned = new RouteModel("route" + _planCount + "-1", stops, route.Mode, waypoints);
+            _routes[replanned.Name] = replanned;
+            return replanned;
+        }
+
+        // Engine thread: the position is followed to the remaining leg it is nearest; further from it than OffRouteMeters,
+        // the route is planned again from there and raised as a deviation.
+        private static void FollowOrReroute(Position position)
+        {
+            RouteModel route = _active;
+            int nearest = LegsLeft().OrderBy(leg => route.ToLeg(leg, position)).First();
+            if (route.ToLeg(nearest, position) <= OffRouteMeters)
+            {
+                _nextStop = nearest + 1;
+                return;
+            }
+            _active = Replan(position, leg => new List<Location>());
+            _nextStop = 1;
+            RouteSummary summary = _active.Summary(0);
+            _listeners.Raise(l => l.onNavigationDeviation(new NavigationDeviation { NewRoute = summary }));
+        }
+
+        // Engine thread: the incidents on the legs left, each with its distance from the position.
+        private static void ReportIncidentsAhead(Position position)
+        {
+            if (_active != null)
+            {
+                TrafficIncidentsAhead ahead = new TrafficIncidentsAhead();
+                ahead.Incidents.AddRange(LegsLeft().SelectMany(leg => _active.Slowed[leg]).Select(incident => incident.Info(position)));
+                _listeners.Raise(l => l.onTrafficIncidentsAhead(ahead));
+            }
+        }
+
+        // The back end's incidents; none when it can't be asked (the roads then flow freely).
+        private static List<Incident> ReadIncidents()
+        {
+            try
+            {
+                return ServerClient.Incidents();
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("NavSdk: no traffic incidents: " + e.Message);
+                return new List<Incident>();
+            }
         }
 
         // Engine thread: a new position while navigating.
@@ -231,7 +346,9 @@ namespace Tn.NavSdk.Services.CX
             if (_active != null)
             {
                 _listeners.Raise(l => l.onVehiclePosition(new VehiclePosition { Heading = position.Heading, Speed = position.SpeedInMS }));
+                FollowOrReroute(position);
                 ReportProgress(position);
+                ReportIncidentsAhead(position);
             }
         }
 
@@ -261,7 +378,7 @@ namespace Tn.NavSdk.Services.CX
                 {
                     NextTurnIndex = _nextStop,
                     MetersToDestination = arrived ? 0 : (int)Math.Round(remaining),
-                    SecondsToDestination = arrived ? 0 : route.Seconds(remaining),
+                    SecondsToDestination = arrived ? 0 : route.Seconds(remaining) + route.Delay(_nextStop - 1),
                     MetersSinceLastManeuver = (int)Math.Round(Math.Max(0, route.Legs[_nextStop - 1] - toStop)),
                     MetersToNextManeuver = (int)Math.Round(toStop)
                 },
@@ -333,7 +450,8 @@ namespace Tn.NavSdk.Services.CX
         }
     }
 
-    // A straight route through its stops; turn i is the manoeuvre at stop i, followed by leg i.
+    // A straight route through its stops; turn i is the manoeuvre at stop i, followed by leg i. Where a driving route passes
+    // an incident, the stretch near it is a leg of its own (its ends are turn points, not stops), slowed by its delay.
     internal class RouteModel
     {
         // Turn types, numbers as the app's TurnType.
@@ -343,16 +461,57 @@ namespace Tn.NavSdk.Services.CX
         public readonly List<Location> Stops;
         public readonly double SpeedKmh;
         public readonly double[] Legs;
+        public readonly RouteComputationMode Mode;
+        // The stops asked for after the origin (the other points of Stops are turn points), and the incidents on each leg.
+        public readonly List<Location> Waypoints;
+        public readonly List<Incident>[] Slowed;
 
-        public RouteModel(string name, List<Location> stops, RouteComputationMode mode)
+        public RouteModel(string name, List<Location> stops, RouteComputationMode mode, List<Location> waypoints = null)
         {
             Name = name;
-            Stops = stops;
+            Mode = mode;
+            Waypoints = waypoints ?? stops.GetRange(1, stops.Count - 1);
+            Stops = new List<Location> { stops[0] };
+            List<List<Incident>> slowed = new List<List<Incident>> { new List<Incident>() };
             SpeedKmh = mode == RouteComputationMode.RCM_PEDESTRIAN ? NavigationServiceProxy.WalkingSpeedKmh : NavigationServiceProxy.DrivingSpeedKmh;
-            Legs = new double[stops.Count - 1];
+            for (int i = 0; i + 1 < stops.Count; i++)
+            {
+                Location a = stops[i], b = stops[i + 1];
+                double done = 0, length = Engine.Distance(a.Latitude, a.Longitude, b.Latitude, b.Longitude);
+                int slow = slowed.Count - 1;
+                IEnumerable<Incident> near = mode == RouteComputationMode.RCM_PEDESTRIAN ? new Incident[0] : NavigationServiceProxy.Incidents
+                    .Where(n => Engine.ToLine(a, b, n.Location.Latitude, n.Location.Longitude) <= NavigationServiceProxy.IncidentRadiusMeters);
+                foreach (Incident incident in near.OrderBy(n => Engine.Along(a, b, n.Location.Latitude, n.Location.Longitude)))
+                {
+                    // the stretch within the radius of the incident, t - half to t + half; one inside the stretch before slows that
+                    double t = Engine.Along(a, b, incident.Location.Latitude, incident.Location.Longitude);
+                    double off = Engine.ToLine(a, b, incident.Location.Latitude, incident.Location.Longitude);
+                    double half = Math.Sqrt(Math.Pow(NavigationServiceProxy.IncidentRadiusMeters, 2) - off * off) / Math.Max(length, 1);
+                    if (t + half > done)
+                    {
+                        if (t - half > done)
+                        {
+                            Stops.Add(Engine.Between(a, b, t - half));
+                            slowed.Add(new List<Incident>());
+                        }
+                        slow = slowed.Count - 1;
+                        done = Math.Min(1, t + half);
+                        if (done < 1)
+                        {
+                            Stops.Add(Engine.Between(a, b, done));
+                            slowed.Add(new List<Incident>());
+                        }
+                    }
+                    slowed[slow].Add(incident);
+                }
+                Stops.Add(b);
+                slowed.Add(new List<Incident>());
+            }
+            Slowed = slowed.ToArray();
+            Legs = new double[Stops.Count - 1];
             for (int i = 0; i < Legs.Length; i++)
             {
-                Legs[i] = Engine.Distance(stops[i].Latitude, stops[i].Longitude, stops[i + 1].Latitude, stops[i + 1].Longitude);
+                Legs[i] = Engine.Distance(Stops[i].Latitude, Stops[i].Longitude, Stops[i + 1].Latitude, Stops[i + 1].Longitude);
             }
         }
 
@@ -371,20 +530,33 @@ namespace Tn.NavSdk.Services.CX
             return (int)Math.Round(meters / (SpeedKmh / 3.6));
         }
 
+        // The seconds the incidents hold up the legs from the first to (not including) the last.
+        public int Delay(int first, int last = int.MaxValue)
+        {
+            return Slowed.Skip(first).Take(Math.Min(last, Legs.Length) - first).SelectMany(incidents => incidents).Sum(incident => incident.Delay);
+        }
+
+        public double ToLeg(int leg, Position position)
+        {
+            return Engine.ToLine(Stops[leg], Stops[leg + 1], position.Latitude, position.Longitude);
+        }
+
         public double DistanceTo(int stop, Position position)
         {
             return Engine.Distance(position.Latitude, position.Longitude, Stops[stop].Latitude, Stops[stop].Longitude);
         }
 
+        // Named after the stop the leg heads to.
         public string StreetName(int leg)
         {
-            return leg == Legs.Length - 1 ? "Head to destination" : "Head to stop " + (leg + 1);
+            int stop = Waypoints.FindIndex(waypoint => Stops.IndexOf(waypoint) > leg);
+            return stop == Waypoints.Count - 1 ? "Head to destination" : "Head to stop " + (stop + 1);
         }
 
         public RouteSummary Summary(int currentLeg)
         {
             double length = Length(Stops);
-            RouteSummary summary = new RouteSummary { RouteName = Name, TotalDistanceInMeters = (int)Math.Round(length), TotalTimeInSeconds = Seconds(length) };
+            RouteSummary summary = new RouteSummary { RouteName = Name, TotalDistanceInMeters = (int)Math.Round(length), TotalTimeInSeconds = Seconds(length) + Delay(0) };
             for (int i = 0; i < Stops.Count; i++)
             {
                 summary.Turns.Add(Turn(i, currentLeg));
@@ -397,7 +569,7 @@ namespace Tn.NavSdk.Services.CX
             bool last = stop == Stops.Count - 1;
             return new RouteTurn
             {
-                TurnType = stop == 0 ? TurnContinue : last ? TurnDestination : TurnWaypoint,
+                TurnType = stop == 0 || !Waypoints.Contains(Stops[stop]) ? TurnContinue : last ? TurnDestination : TurnWaypoint,
                 DisplayStreetName = last ? "Arrive" : StreetName(stop),
                 TotalLegDistanceInMeters = last ? 0 : (int)Math.Round(Legs[stop]),
                 CurrentLeg = stop == currentLeg,
