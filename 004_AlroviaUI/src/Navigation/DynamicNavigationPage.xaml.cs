@@ -86,6 +86,7 @@ namespace Alrovia.UI.Navigation
             _viewModel.NavigationDeviationUpdated += OnNavigationDeviationUpdated;
             _viewModel.RouteLoadFinished += OnRouteLoadFinished;
             _viewModel.DeviationFailed += OnDeviationFailed;
+            _viewModel.TrafficIncidentsAheadUpdated += OnTrafficIncidentsAheadUpdated;
 
             if(!AlroviaApplication.Current.IsGallaTo)
             {
@@ -824,6 +825,11 @@ namespace Alrovia.UI.Navigation
             if (e.NavigationMode == System.Windows.Navigation.NavigationMode.New)
             {
                 _viewModel.StartUpdateETA();
+                int billboardAdPollSeconds;
+                if (int.TryParse(AlroviaService.BillboadAdPollInterval, out billboardAdPollSeconds))
+                {
+                    RunEvery(TimeSpan.FromSeconds(billboardAdPollSeconds), GetBillBoardAds);
+                }
             }
         }
 
@@ -885,7 +891,7 @@ namespace Alrovia.UI.Navigation
                         NavigationResult result = await _viewModel.AvoidIncidentAheadAsync();
                         if (result.IsSuccessful)
                         {
-                            NavigationResult rlt = await _viewModel.DynamicNavigationAsync();
+                            NavigationResult rlt = await _viewModel.DynamicNavigationAsync(true);
                             if (rlt.IsSuccessful)
                             {
                                 NavigationService.Navigate(new Uri(PageUri.DynamicNavigationPage, UriKind.Relative));
@@ -945,6 +951,7 @@ namespace Alrovia.UI.Navigation
             _viewModel.LaneAssistInfoUpdated -= OnLaneAssistInfoUpdated;
             _viewModel.CurrentNavigationStatusUpdated -= OnCurrentNavigationStatusUpdated;
             _viewModel.NavigationDeviationUpdated -= OnNavigationDeviationUpdated;
+            _viewModel.TrafficIncidentsAheadUpdated -= OnTrafficIncidentsAheadUpdated;
 
             if ( MainMapControl != null )
             {
@@ -1202,6 +1209,18 @@ namespace Alrovia.UI.Navigation
 
                 MainMapControl.ZoomLevel = NAV_ZOOM_LEVEL;
                 MainMapControl.FollowVehicle(0f);
+            }
+        }
+
+        private void OnTrafficIncidentsAheadUpdated(object sender, EventArgs e)
+        {
+            if (_viewModel.IsIncident)
+            {
+                _viewModel.ShowIncidentInfo();
+            }
+            else
+            {
+                _viewModel.RestoreTrafficSummaryImage();
             }
         }
 
