@@ -1246,9 +1246,9 @@ namespace Alrovia.UI.Navigation
             return result;
         }
 
-        public async Task<NavigationResult> DynamicNavigationAsync()
+        public async Task<NavigationResult> DynamicNavigationAsync(bool isNewRoute = false)
         {
-            NavigationResult result = await _model.DynamicNavigationAsync(false);
+            NavigationResult result = await _model.DynamicNavigationAsync(isNewRoute);
             if (!result.IsSuccessful)
             {
                 if (result.Error.Id == NavigationErrorCode.NotAuthentized.ToString())
@@ -1256,7 +1256,7 @@ namespace Alrovia.UI.Navigation
                     var syncPurchaseResult = await User.Current.UpdateSsoTokenAsync();
                     if (syncPurchaseResult.UpdateSsoTokenStatus == UpdateSsoTokenStatus.None)
                     {
-                        result = await _model.DynamicNavigationAsync(false);
+                        result = await _model.DynamicNavigationAsync(isNewRoute);
                     }
                     else
                     {

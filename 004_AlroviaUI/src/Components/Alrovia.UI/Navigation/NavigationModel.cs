@@ -814,6 +814,7 @@ namespace Alrovia.UI.Navigation
                 {
                     _navigationService.GotBetterRoute -= getBetterRoute;
                     _navigationService.GotError -= error;
+                    BetterRoute = _navigationService.BetterRoute;
                     result.IsSuccessful = true;
 
                     handEvent.Set();
