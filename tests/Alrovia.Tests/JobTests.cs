@@ -385,5 +385,34 @@ namespace Alrovia.Tests
             Assert.Contains("PhoneTextBox SearchBox: coffee", seen["tap PageIndicator"]);
             Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["tap PageIndicator"]);
         }
+
+        // guided from Mountain View to Sunnyvale: the line passes the data set's incident on Central Expy
+        private const string GuidedToSunnyvale = SignUp + "tap Coffee\ntap Murphy Street Coffee\nappbar 0\nwait\ntap drive\nwait\n";
+
+        [Fact]
+        public void LeavingTheRouteReroutesAndGoingOnArrives()
+        {
+            // the phone is moved 1 km off the line, then to the destination
+            var seen = Run(GuidedToSunnyvale + "tap RemainDistTxb\ngps 37.3906,-122.057\nwait\ntap ArrivalTxb\ngps 37.3772,-122.0302\nwait\ntap DistUnitTxb");
+            Assert.Contains("TextBlock RemainDistTxb: 1.9", seen["tap RemainDistTxb"]);
+            Assert.Contains("TextBlockEx: Arrive", seen["tap ArrivalTxb"]);
+            Assert.Contains("TextBlock RemainDistTxb: 2.8", seen["tap ArrivalTxb"]);
+            Assert.Contains("TextBlock: Murphy Street Coffee", seen["tap DistUnitTxb"]);
+            Assert.Contains("menu 1: feedback", seen["tap DistUnitTxb"]);
+        }
+
+        [Fact]
+        public void IncidentOnTheRouteIsAvoidedByTheNewRoute()
+        {
+            // the stretch near the incident is a slow segment
+            var seen = Run(GuidedToSunnyvale + "appbar 1\nselect TrafficSummaryLbx 1\ntap TrafficSummaryLbx\ntap AvoidButton\ntap NewRouteBtn\nwait\nappbar 1");
+            Assert.Contains("ListBox TrafficSummaryLbx [1]: 12 | km/h | Head to destination | 0.8km", seen["appbar 1"]);
+            Assert.Contains("TextBlock: avg 12 km/h", seen["tap TrafficSummaryLbx"]);
+            Assert.Contains("ListBox lbxIncidents [0]: Slow traffic on Central Expy at Moffett Blvd", seen["tap TrafficSummaryLbx"]);
+            Assert.Contains("== page: Alrovia.UI.Navigation.RouteSelectionPage", seen["tap AvoidButton"]);
+            Assert.Contains("TextBlock: Adds 396m", seen["tap AvoidButton"]);
+            Assert.Contains("ListBox RouteSummaryLbx [0]: Head to destination | 5.3km", seen["appbar 1 #2"]);
+            Assert.DoesNotContain("12 | km/h", seen["appbar 1 #2"]);
+        }
     }
 }
