@@ -1,6 +1,7 @@
 // Stand-in for System.Windows.Controls.Control, ContentControl, UserControl and the element
 // collections: controls hold their colours, fonts and content; Focus moves the focus and raises
-// GotFocus/LostFocus; templates are kept, never applied.
+// LostFocus/GotFocus on the UI thread after it returns, as Silverlight does; templates are kept,
+// never applied.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -73,8 +74,11 @@ namespace System.Windows.Controls
             if (_focused == element) return true;
             var previous = _focused;
             _focused = element;
-            if (previous != null) previous.RaiseLostFocus();
-            element.RaiseGotFocus();
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                if (previous != null) previous.RaiseLostFocus();
+                element.RaiseGotFocus();
+            });
             return true;
         }
     }
