@@ -239,5 +239,12 @@ namespace System.Windows.Controls
 
     public class ItemsPresenter : FrameworkElement
     {
+        /// <summary>The list whose template holds it: its items are the presenter's children.</summary>
+        internal ItemsControl Owner;
+
+        internal override IEnumerable<DependencyObject> ChildElements
+        {
+            get { return Owner != null ? Owner.ChildElementsOfItems : Enumerable.Empty<DependencyObject>(); }
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for System.Windows.Controls.ItemsControl, Selector, ListBox and ListBoxItem: the items
 // are those added or those of ItemsSource (followed while it changes); the item template is kept
 // for whoever shows the items; selecting (SelectedIndex/SelectedItem, or a tap on an item) raises SelectionChanged.
+// A ListBox's template holds a ScrollViewer around its items, as the phone's does.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -151,7 +152,9 @@ namespace System.Windows.Controls
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
 
-        internal override IEnumerable<DependencyObject> ChildElements { get { return _items.OfType<UIElement>(); } }
+        internal override IEnumerable<DependencyObject> ChildElements { get { return ChildElementsOfItems; } }
+
+        internal IEnumerable<DependencyObject> ChildElementsOfItems { get { return _items.OfType<UIElement>(); } }
     }
 
     public sealed class ItemContainerGenerator
@@ -207,7 +210,18 @@ namespace System.Windows.Controls
 
     public class ListBox : Selector
     {
+        private readonly ScrollViewer _scrollViewer;
+
+        public ListBox()
+        {
+            _scrollViewer = new ScrollViewer { Content = new ItemsPresenter { Owner = this } };
+            Adopt(_scrollViewer);
+        }
+
         internal override ContentControl NewContainer() { return new ListBoxItem(); }
+
+        /// <summary>The template's root: the ScrollViewer, whose ItemsPresenter holds the items.</summary>
+        internal override IEnumerable<DependencyObject> ChildElements { get { return new[] { _scrollViewer }; } }
 
         public SelectionMode SelectionMode { get; set; }
 
