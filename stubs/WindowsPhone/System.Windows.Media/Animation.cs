@@ -209,7 +209,8 @@ namespace System.Windows.Media.Animation
                 }
                 try
                 {
-                    if (value != null && !property.PropertyType.IsInstanceOfType(value)) value = Convert.ChangeType(value, property.PropertyType);
+                    if (value is string && property.PropertyType.IsEnum) value = Enum.Parse(property.PropertyType, (string)value);
+                    else if (value != null && !property.PropertyType.IsInstanceOfType(value)) value = Convert.ChangeType(value, property.PropertyType);
                     property.SetValue(owner, value, null);
                 }
                 catch (Exception) { }
