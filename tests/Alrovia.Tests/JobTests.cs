@@ -260,9 +260,8 @@ namespace Alrovia.Tests
         {
             var seen = Run(SignUp + "tap settings\ntap Help");
             Assert.Contains("== page: Alrovia.UI.About.SupportInfoPage", seen["tap Help"]);
-            // the blank page first, then the support information the service holds
-            var pages = Regex.Matches(seen["tap Help"], @"^browser: (\d+) characters of HTML", RegexOptions.Multiline);
-            Assert.True(pages.Count == 2 && int.Parse(pages[1].Groups[1].Value) > int.Parse(pages[0].Groups[1].Value), seen["tap Help"]);
+            // the support information the service holds, its links shown
+            Assert.Contains("TextBlock: E-mail:\n  HyperlinkButton: support@scout.example", seen["tap Help"]);
         }
 
         [Fact]
