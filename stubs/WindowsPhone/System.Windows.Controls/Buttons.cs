@@ -1,6 +1,7 @@
 // Stand-in for System.Windows.Controls buttons (ButtonBase, Button, HyperlinkButton, ToggleButton,
 // CheckBox, RadioButton): a tap from the shell clicks them: Click is raised and the Command run;
-// toggles flip IsChecked and raise Checked/Unchecked; radio buttons of a group uncheck each other.
+// toggles flip IsChecked and raise Checked/Unchecked; radio buttons of a group uncheck each other;
+// a hyperlink then opens its NavigateUri in the browser (one line on standard output).
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls.Primitives;
@@ -138,6 +139,17 @@ namespace System.Windows.Controls
     {
         public Uri NavigateUri { get; set; }
         public string TargetName { get; set; }
+
+        /// <summary>After the Click handlers, the phone opens NavigateUri (its binding read from the data
+        /// context, as the phone had applied it) in the browser: one line on standard output.</summary>
+        protected override void OnClick()
+        {
+            base.OnClick();
+            System.Windows.Data.BindingBase written;
+            var binding = Bindings.TryGetValue("NavigateUri", out written) ? written as System.Windows.Data.Binding : null;
+            object uri = binding == null ? NavigateUri : System.Windows.Data.Binding.ReadPath(binding.Source ?? DataContext, binding.Path != null ? binding.Path.Path : null);
+            if (uri != null) Console.WriteLine("browser: " + uri);
+        }
     }
 
     public class CheckBox : ToggleButton
