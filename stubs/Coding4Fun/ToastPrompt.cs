@@ -1,15 +1,17 @@
 // Stand-in for Coding4Fun's ToastPrompt: shown, it prints one line on standard output (title and
-// message) and opens as a popup that can be tapped, until MillisecondsUntilHidden have passed.
+// message) and opens as a popup showing its title and message, until MillisecondsUntilHidden have
+// passed or it is tapped (its Tap handlers run as it closes).
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 
 namespace Coding4Fun.Phone.Controls
 {
-    public class ToastPrompt : Control
+    public class ToastPrompt : ContentControl
     {
         private Popup _popup;
         private DispatcherTimer _timer;
@@ -23,6 +25,7 @@ namespace Coding4Fun.Phone.Controls
         public void Show()
         {
             Console.WriteLine("toast: " + (string.IsNullOrEmpty(Title) ? "" : Title + ": ") + Message);
+            Content = new StackPanel { Children = { new TextBlock { Text = Title ?? "" }, new TextBlock { Text = Message ?? "" } } };
             _popup = new Popup { Child = this };
             _popup.IsOpen = true;
             if (MillisecondsUntilHidden > 0)
@@ -37,6 +40,11 @@ namespace Coding4Fun.Phone.Controls
         {
             if (_timer != null) _timer.Stop();
             if (_popup != null) _popup.IsOpen = false;
+        }
+
+        protected override void OnTap(GestureEventArgs e)
+        {
+            Hide();
         }
     }
 }
