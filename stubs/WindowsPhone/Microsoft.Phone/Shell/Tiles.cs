@@ -1,8 +1,11 @@
 // Stand-in for Microsoft.Phone.Shell.ShellTile, the tile data classes and ShellToast: the app's
-// Start tile (always there) and the tiles it pins; creating, updating or deleting a tile and
-// showing a toast print one line on standard output saying what the phone would show.
+// Start tile (always there) and the tiles it pins, which stay pinned between runs (their URIs kept
+// in the phone's store); creating, updating or deleting a tile and showing a toast print one line on
+// standard output saying what the phone would show.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.IsolatedStorage;
 using System.Linq;
 
 namespace Microsoft.Phone.Shell
@@ -68,7 +71,9 @@ namespace Microsoft.Phone.Shell
 
     public sealed class ShellTile
     {
-        private static readonly List<ShellTile> _tiles = new List<ShellTile> { new ShellTile(new Uri("/", UriKind.Relative)) };
+        private const string FileName = "__ShellTiles";
+
+        private static readonly List<ShellTile> _tiles = Load();
 
         private ShellTile(Uri navigationUri)
         {
@@ -98,6 +103,7 @@ namespace Microsoft.Phone.Shell
                     throw new InvalidOperationException("Tiles can only be created once: " + navigationUri.OriginalString);
                 }
                 _tiles.Add(new ShellTile(navigationUri));
+                Save();
             }
             Console.WriteLine("tile: pinned " + navigationUri.OriginalString + " (" + initialData.Describe() + ")");
         }
@@ -110,8 +116,40 @@ namespace Microsoft.Phone.Shell
         public void Delete()
         {
             if (NavigationUri.OriginalString == "/") throw new InvalidOperationException("The application tile cannot be deleted.");
-            lock (_tiles) _tiles.Remove(this);
+            lock (_tiles)
+            {
+                _tiles.Remove(this);
+                Save();
+            }
             Console.WriteLine("tile: removed " + NavigationUri.OriginalString);
+        }
+
+        /// <summary>The app's own tile, then those pinned in earlier runs (one URI a line in the phone's store).</summary>
+        private static List<ShellTile> Load()
+        {
+            var tiles = new List<ShellTile> { new ShellTile(new Uri("/", UriKind.Relative)) };
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                if (!store.FileExists(FileName)) return tiles;
+                using (var reader = new StreamReader(store.OpenFile(FileName, FileMode.Open, FileAccess.Read)))
+                {
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        if (line.Length > 0) tiles.Add(new ShellTile(new Uri(line, UriKind.RelativeOrAbsolute)));
+                    }
+                }
+            }
+            return tiles;
+        }
+
+        private static void Save()
+        {
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var writer = new StreamWriter(store.CreateFile(FileName)))
+            {
+                foreach (var tile in _tiles.Skip(1)) writer.WriteLine(tile.NavigationUri.OriginalString);
+            }
         }
     }
 
