@@ -4,8 +4,8 @@
 // awaiting, bounded) and prints the page shown with its texts - bindings read from the data context
 // at print time, list items through their item templates - then the open popups and the application
 // bar. It takes the user's commands one a line: tap X, type X TEXT, select X INDEX, enter X, hold X,
-// appbar INDEX, menu INDEX, say TEXT, gps LAT,LON, wait SECONDS, back, quit (X in double quotes
-// where it has spaces and more follows).
+// appbar INDEX, menu INDEX, say TEXT, gps LAT,LON, toast TITLE|TEXT|PARAM, wait SECONDS, back, quit
+// (X in double quotes where it has spaces and more follows).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -90,6 +90,7 @@ namespace PhoneShell
                 double seconds;
                 if (word == "wait") error = double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0 ? Pass(seconds) : "usage: wait SECONDS";
                 else if (word == "hold") error = Hold(Unquote(rest));
+                else if (word == "toast") error = Toast(rest);
                 else error = OnUIThread(() => Execute(word, rest));
                 if (error != null) output.WriteLine("!! " + error);
                 Step(output);
@@ -276,6 +277,14 @@ namespace PhoneShell
             });
         }
 
+        /// <summary>The push service delivers a toast to the app's open push channel, off the UI thread as on the phone.</summary>
+        private static string Toast(string rest)
+        {
+            string[] parts = rest.Split('|');
+            if (parts.Length != 3) return "usage: toast TITLE|TEXT|PARAM";
+            return Microsoft.Phone.Notification.HttpNotificationChannel.DeliverToast(parts[0], parts[1], parts[2]) ? null : "the app has no open push channel";
+        }
+
         /// <summary>The command's target: in double quotes, else the whole text.</summary>
         private static string Unquote(string x)
         {
@@ -380,7 +389,7 @@ namespace PhoneShell
                     return null;
 
                 default:
-                    return "unknown command: " + word + " (tap X, type X TEXT, select X INDEX, enter X, hold X, appbar INDEX, menu INDEX, say TEXT, gps LAT,LON, wait SECONDS, back, quit)";
+                    return "unknown command: " + word + " (tap X, type X TEXT, select X INDEX, enter X, hold X, appbar INDEX, menu INDEX, say TEXT, gps LAT,LON, toast TITLE|TEXT|PARAM, wait SECONDS, back, quit)";
             }
         }
 
