@@ -26,6 +26,9 @@ namespace Alrovia.Tests
 
         public BackEnd Server { get; }
 
+        /// <summary>The phone's store (the isolated store's AppFiles folder), where the user keeps the phone's contacts.</summary>
+        public string StoreFolder { get; }
+
         /// <param name="backEndUp">False: nothing listens on the port the phone's settings name.</param>
         public Phone(bool backEndUp = true)
         {
@@ -44,7 +47,7 @@ namespace Alrovia.Tests
             var hash = typeof(IsolatedStorageFile).Assembly.GetType("System.Security.IdentityHelper")
                 .GetMethod("GetNormalizedUriHash", BindingFlags.NonPublic | BindingFlags.Static)
                 .Invoke(null, new object[] { new Uri(ShellDll) });
-            string store = Path.Combine(_home, "IsolatedStorage", "aaaaaaaa.aaa", "bbbbbbbb.bbb", "Url." + hash, "AppFiles");
+            string store = StoreFolder = Path.Combine(_home, "IsolatedStorage", "aaaaaaaa.aaa", "bbbbbbbb.bbb", "Url." + hash, "AppFiles");
             Directory.CreateDirectory(store);
             File.WriteAllText(Path.Combine(store, "AppSettings.xml"),
                 "<settings><data name=\"AccessServer.Port\"><value>" + port + "</value></data></settings>");
@@ -383,6 +386,22 @@ namespace Alrovia.Tests
             Assert.Contains("== page: Alrovia.UI.Search.POIListPage", seen["tap PageIndicator"]);
             Assert.Contains("PhoneTextBox SearchBox: coffee", seen["tap PageIndicator"]);
             Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["tap PageIndicator"]);
+        }
+
+        [Fact]
+        public void ContactsAddressIsChosenFromThePhonesContactsAndPlanned()
+        {
+            using (var phone = new Phone())
+            {
+                File.WriteAllText(Path.Combine(phone.StoreFolder, "Contacts.txt"), "Bob Diaz|(408) 555-0199\nCara Wu||241 Castro St|Mountain View, CA 94041\n");
+                var seen = phone.Run(SignUp + "tap contacts\nback\ntap contacts\ntap Cara Wu");
+                // only the contacts with an address are listed; back leaves the chooser unanswered
+                Assert.Contains("ListBox Contacts [0]: Cara Wu", seen["tap contacts"]);
+                Assert.DoesNotContain("Bob Diaz", seen["tap contacts"]);
+                Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["back"]);
+                Assert.Contains("== page: Alrovia.UI.Navigation.RoutePlanningPage", seen["tap Cara Wu"]);
+                Assert.Contains("TextBlock: 241 Castro St, Mountain View, CA 94041", seen["tap Cara Wu"]);
+            }
         }
     }
 }

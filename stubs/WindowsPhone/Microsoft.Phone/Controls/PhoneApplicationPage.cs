@@ -2,6 +2,7 @@
 // page (application bar, page state, orientation, back key) and the app's root frame (the phone's
 // 480 x 800 screen, portrait). The hardware back key comes from the shell (PerformBackKey): the
 // page may cancel it, else the frame goes back, or the app ends when there is no page to go back to.
+// A launcher or chooser leaves the app and comes back to the page it left, as on the phone.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -98,6 +99,37 @@ namespace Microsoft.Phone.Controls
                 if (CanGoBack) GoBack();
                 else if (Application.Current != null) Application.Current.Terminate();
             }));
+        }
+
+        private Page _leftForTask;
+
+        /// <summary>A launcher or chooser takes the phone: the page shown is left (OnNavigatedFrom, to
+        /// app://external/) and the task's own page, when it has one, is shown. Stand-in's own: called
+        /// by Microsoft.Phone.Tasks.</summary>
+        internal void LeaveForTask(PhoneApplicationPage taskPage)
+        {
+            _leftForTask = Content as Page;
+            if (_leftForTask == null) return;
+            _leftForTask.CallNavigatedFrom(new NavigationEventArgs(null, new Uri("app://external/"), NavigationMode.New, false));
+            if (taskPage != null) Content = taskPage;
+        }
+
+        /// <summary>The task is done: the app comes back to the page it left, the task's answer (a
+        /// chooser's Completed) first, then the page's OnNavigatedTo (Back). Stand-in's own.</summary>
+        internal void ReturnFromTask(Action answer)
+        {
+            var page = _leftForTask;
+            _leftForTask = null;
+            if (page != null)
+            {
+                page.SuppressLoaded = true;
+                Content = page;
+            }
+            if (answer != null) answer();
+            if (page == null) return;
+            page.CallNavigatedTo(new NavigationEventArgs(page, CurrentSource, NavigationMode.Back, false));
+            page.SuppressLoaded = false;
+            if (IsLoadedCore) page.RaiseLoaded();
         }
 
         /// <summary>The phone is turned: the frame and the page shown take the new orientation.
