@@ -389,6 +389,24 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void TypedWordsAreSearchedAndASecondSearchSendsItsOwnWords()
+        {
+            var seen = Run(SignUp + "type SearchBox coffee\nenter SearchBox\nback\ntype SearchBox pizza\nenter SearchBox");
+            Assert.Contains("== page: Alrovia.UI.Search.POIListPage", seen["enter SearchBox"]);
+            Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["enter SearchBox"]);
+            Assert.Contains("PhoneTextBox SearchBox: pizza", seen["enter SearchBox #2"]);
+            Assert.Contains("ListBox POIResultList [0] (selected): 1 | Blue Door Pizza", seen["enter SearchBox #2"]);
+        }
+
+        [Fact]
+        public void LongPressOnTheMapOpensTheAddressThere()
+        {
+            var seen = Run(SignUp + "hold Surface");
+            Assert.Contains("== page: Alrovia.UI.Addressing.AddressDetailedPage", seen["hold Surface"]);
+            Assert.Contains("TextBlock: 455 W El Camino Real,", seen["hold Surface"]);
+        }
+
+        [Fact]
         public void ContactsAddressIsChosenFromThePhonesContactsAndPlanned()
         {
             using (var phone = new Phone())
