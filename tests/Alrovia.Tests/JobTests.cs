@@ -26,6 +26,9 @@ namespace Alrovia.Tests
 
         public BackEnd Server { get; }
 
+        /// <summary>The phone's store (the isolated store's AppFiles folder), where the user keeps the phone's contacts.</summary>
+        public string StoreFolder { get; }
+
         /// <param name="backEndUp">False: nothing listens on the port the phone's settings name.</param>
         public Phone(bool backEndUp = true)
         {
@@ -44,7 +47,7 @@ namespace Alrovia.Tests
             var hash = typeof(IsolatedStorageFile).Assembly.GetType("System.Security.IdentityHelper")
                 .GetMethod("GetNormalizedUriHash", BindingFlags.NonPublic | BindingFlags.Static)
                 .Invoke(null, new object[] { new Uri(ShellDll) });
-            string store = Path.Combine(_home, "IsolatedStorage", "aaaaaaaa.aaa", "bbbbbbbb.bbb", "Url." + hash, "AppFiles");
+            string store = StoreFolder = Path.Combine(_home, "IsolatedStorage", "aaaaaaaa.aaa", "bbbbbbbb.bbb", "Url." + hash, "AppFiles");
             Directory.CreateDirectory(store);
             File.WriteAllText(Path.Combine(store, "AppSettings.xml"),
                 "<settings><data name=\"AccessServer.Port\"><value>" + port + "</value></data></settings>");
@@ -266,9 +269,8 @@ namespace Alrovia.Tests
         {
             var seen = Run(SignUp + "tap settings\ntap Help");
             Assert.Contains("== page: Alrovia.UI.About.SupportInfoPage", seen["tap Help"]);
-            // the blank page first, then the support information the service holds
-            var pages = Regex.Matches(seen["tap Help"], @"^browser: (\d+) characters of HTML", RegexOptions.Multiline);
-            Assert.True(pages.Count == 2 && int.Parse(pages[1].Groups[1].Value) > int.Parse(pages[0].Groups[1].Value), seen["tap Help"]);
+            // the support information the service holds, its links shown
+            Assert.Contains("TextBlock: E-mail:\n  HyperlinkButton: support@scout.example", seen["tap Help"]);
         }
 
         [Fact]
@@ -484,6 +486,40 @@ namespace Alrovia.Tests
             Assert.Contains("TextBlock: Adds 396m", seen["tap AvoidButton"]);
             Assert.Contains("ListBox RouteSummaryLbx [0]: Head to destination | 5.3km", seen["appbar 1 #2"]);
             Assert.DoesNotContain("12 | km/h", seen["appbar 1 #2"]);
+        }
+
+        [Fact]
+        public void TypedWordsAreSearchedAndASecondSearchSendsItsOwnWords()
+        {
+            var seen = Run(SignUp + "type SearchBox coffee\nenter SearchBox\nback\ntype SearchBox pizza\nenter SearchBox");
+            Assert.Contains("== page: Alrovia.UI.Search.POIListPage", seen["enter SearchBox"]);
+            Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["enter SearchBox"]);
+            Assert.Contains("PhoneTextBox SearchBox: pizza", seen["enter SearchBox #2"]);
+            Assert.Contains("ListBox POIResultList [0] (selected): 1 | Blue Door Pizza", seen["enter SearchBox #2"]);
+        }
+
+        [Fact]
+        public void LongPressOnTheMapOpensTheAddressThere()
+        {
+            var seen = Run(SignUp + "hold Surface");
+            Assert.Contains("== page: Alrovia.UI.Addressing.AddressDetailedPage", seen["hold Surface"]);
+            Assert.Contains("TextBlock: 455 W El Camino Real,", seen["hold Surface"]);
+        }
+
+        [Fact]
+        public void ContactsAddressIsChosenFromThePhonesContactsAndPlanned()
+        {
+            using (var phone = new Phone())
+            {
+                File.WriteAllText(Path.Combine(phone.StoreFolder, "Contacts.txt"), "Bob Diaz|(408) 555-0199\nCara Wu||241 Castro St|Mountain View, CA 94041\n");
+                var seen = phone.Run(SignUp + "tap contacts\nback\ntap contacts\ntap Cara Wu");
+                // only the contacts with an address are listed; back leaves the chooser unanswered
+                Assert.Contains("ListBox Contacts [0]: Cara Wu", seen["tap contacts"]);
+                Assert.DoesNotContain("Bob Diaz", seen["tap contacts"]);
+                Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["back"]);
+                Assert.Contains("== page: Alrovia.UI.Navigation.RoutePlanningPage", seen["tap Cara Wu"]);
+                Assert.Contains("TextBlock: 241 Castro St, Mountain View, CA 94041", seen["tap Cara Wu"]);
+            }
         }
     }
 }
