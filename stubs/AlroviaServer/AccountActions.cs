@@ -237,7 +237,7 @@ namespace AlroviaServer
                 resp.errorMessage = "Not a phone number: " + call.Profile.min;
                 return resp;
             }
-            string code = Random.Shared.Next(1000, 10000).ToString();
+            string code = Random.Shared.Next(100000, 1000000).ToString();
             call.Store.Change(() =>
             {
                 call.Store.Codes.RemoveAll(c => c.key == ptn);
