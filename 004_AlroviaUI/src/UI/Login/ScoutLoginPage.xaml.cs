@@ -110,7 +110,7 @@ namespace Alrovia.UI.Login
             {
                 e.Error.Message = StringResource.GetString("IDS_ERROR_LOGIN_REQUEST_ID_ERROR");
             }
-            else if (e.Error.Id == "22" || e.Error.Id == "23")//"22" EmailPasswordError, "23" EmailNotFound
+            else if (e.Error.Id == User.LoginStatus.EmailNotAvailable.ToString())
             {
                 e.Error.Message = StringResource.GetString("IDS_ERROR_LOGIN_EMAIL_PASSWORD_ERROR");
             }

@@ -656,6 +656,11 @@ namespace Alrovia.Service.User
                 {
                     return MakeError(ServerResponseErrorId.LOGINRESPONSEDATAERROR, errorMessage);
                 }
+                if (status == AccountStatus.EmailAccountExist || status == AccountStatus.EmailPasswordError || status == AccountStatus.EmailNotFound)
+                {
+                    // the e-mail can't be used: the entry page sends the user back to the page it was typed in
+                    return MakeError(LoginStatus.EmailNotAvailable.ToString(), errorMessage);
+                }
                 return MakeError(((int)status).ToString(), errorMessage);
             }
             if (Enum.TryParse<LoginStatus>(accountStatus, true, out loginStatus) && Enum.IsDefined(typeof(LoginStatus), loginStatus))
