@@ -1471,6 +1471,13 @@ namespace Alrovia.Service.User
             {
                 profile.SsoToken = serverProfile.ssoToken;
             }
+
+            // the service locator's sync begun at the start writes the profile too: it writes first, then this
+            Task<AsyncOperationResult> syncupServiceLocatorTask = AlroviaService.WaitSyncupServiceLocatorTaskAsync();
+            if (syncupServiceLocatorTask != null)
+            {
+                syncupServiceLocatorTask.Wait();
+            }
             profile.Save();
             AlroviaService.UpdateUserProfileToSDK();
         }
