@@ -298,6 +298,7 @@ namespace AlroviaServer
                 if (resp.upgradeType.Length > 0)
                 {
                     resp.upgradeVersion = upgrade.Latest;
+                    resp.upgradeBuildNumber = upgrade.Build;
                     resp.upgradeSummary = "Scout " + upgrade.Latest + " is out";
                 }
             }

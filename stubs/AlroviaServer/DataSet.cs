@@ -277,6 +277,8 @@ namespace AlroviaServer
     public class Upgrade
     {
         public string Latest { get; set; }
+        /// <summary>The build number of the latest version.</summary>
+        public string Build { get; set; }
         public string Minimum { get; set; }
     }
 
