@@ -52,8 +52,9 @@ namespace Alrovia.Tests
 
         /// <summary>Starts Scout, gives it the commands (one a line; "wait": the phone's own time passes, 3 s from the start
         /// of the command before), then quits. What the phone showed after each command, by command ("back #2" for the
-        /// second back; the start's under ""); no command fails and nothing throws on the UI thread.</summary>
-        public Dictionary<string, string> Run(string commands)
+        /// second back; the start's under ""); no command fails and nothing throws on the UI thread. A line is given
+        /// through <paramref name="fill"/> when it is sent (what the phone learns meanwhile, such as a code sent to it).</summary>
+        public Dictionary<string, string> Run(string commands, Func<string, string> fill = null)
         {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
@@ -78,7 +79,7 @@ namespace Alrovia.Tests
                 {
                     if (line != "wait")
                     {
-                        shell.StandardInput.WriteLine(line);
+                        shell.StandardInput.WriteLine(fill == null ? line : fill(line));
                         shell.StandardInput.Flush();
                         sent++;
                         continue;
@@ -188,9 +189,10 @@ namespace Alrovia.Tests
             {
                 phone.Server.Store.Change(() => { phone.Server.Store.Accounts.Add(new Account { UserId = "u1", Email = "ada@example.com", Password = "secret1" }); return 0; });
                 var seen = phone.Run("tap allow\ntap Existing user\ntype txbBoxEmailAccount ada@example.com\ntype PasswordBox wrong99\ntap DoneBtn\n"
-                    + "tap ok\ntype PasswordBox secret1\ntap DoneBtn");
+                    + "tap ok\ntype txbBoxEmailAccount ada@example.com\ntype PasswordBox secret1\ntap DoneBtn");
                 Assert.Contains("TextBlock PageTitle: sign in", seen["tap Existing user"]);
-                Assert.Contains("message: The e-mail address or the password is not right.", seen["tap DoneBtn"]);
+                Assert.Contains("message: The password is not this account's", seen["tap DoneBtn"]);
+                Assert.Contains("TextBlock tbErrorMessage: The e-mail address or the password is not right.", seen["tap ok"]);
                 Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["tap DoneBtn #2"]);
             }
         }
@@ -384,6 +386,54 @@ namespace Alrovia.Tests
             Assert.Contains("== page: Alrovia.UI.Search.POIListPage", seen["tap PageIndicator"]);
             Assert.Contains("PhoneTextBox SearchBox: coffee", seen["tap PageIndicator"]);
             Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["tap PageIndicator"]);
+        }
+
+        [Fact]
+        public void ExistingUserSignsInByPhoneNumberWithTheCodeSent()
+        {
+            using (var phone = new Phone())
+            {
+                // the code the back end "sent by SMS" to the number, when the line typing it is sent
+                Func<string, string> fill = line => line == "type txbBoxPin CODE"
+                    ? "type txbBoxPin " + phone.Server.Store.Read(() => phone.Server.Store.Codes.First(c => c.key == "4155550123").value) : line;
+                var seen = phone.Run("tap allow\ntap Existing user\ntype txbBoxPtn 555123\ntap PtnBtn\ntap ok\ntype txbBoxPtn 4155550123\ntap PtnBtn\n"
+                    + "type txbBoxPin 000000\nappbar 0\ntap ok\ntype txbBoxPtn 4155550123\ntap PtnBtn\nwait\ntype txbBoxPin CODE\nappbar 0\ntap no", fill);
+                Assert.Contains("message: Enter a phone number of at least 10 digits.", seen["tap PtnBtn"]);
+                Assert.Contains("== page: Alrovia.UI.Login.InputVerificationCodePage", seen["tap PtnBtn #2"]);
+                Assert.Contains("message: The PIN does not match. Please try again.", seen["appbar 0"]);
+                Assert.Contains("TextBlock tbErrorMessage: The PIN does not match. Please try again.", seen["tap ok #2"]);
+                Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["tap no"]);
+                Assert.Contains(phone.Server.Store.Accounts, account => account.Ptn == "4155550123");
+                Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", phone.Run("wait")[""]);
+            }
+        }
+
+        [Fact]
+        public void SignUpWithATakenEmailReturnsToTheCreatePage()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Server.Store.Change(() => { phone.Server.Store.Accounts.Add(new Account { UserId = "u1", Email = "bo@example.com", Password = "other11" }); return 0; });
+                var seen = phone.Run(SignUp.Replace("tap no", "tap ok"));
+                Assert.Contains("message: There is already an account for bo@example.com", seen["tap DoneBtn"]);
+                Assert.Contains("== page: Alrovia.UI.Login.CreateAccountPage", seen["tap ok"]);
+                Assert.Contains("== page: Alrovia.UI.Application.ScoutLandingPage", phone.Run("wait")[""]);
+            }
+        }
+
+        [Fact]
+        public void NewerVersionIsOfferedAtTheNextStartAndCanBeSkipped()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Server.Data.Resources.Upgrade.Latest = "1.1.0";
+                phone.Server.Data.Resources.Upgrade.Build = "12";
+                phone.Run(SignUp);
+                var seen = phone.Run("tap SkipBtn");
+                Assert.Contains("== page: Alrovia.UI.Application.UpgradePage", seen[""]);
+                Assert.Contains("Button SkipBtn: skip", seen[""]);
+                Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["tap SkipBtn"]);
+            }
         }
     }
 }
