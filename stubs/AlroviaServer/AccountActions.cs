@@ -237,7 +237,7 @@ namespace AlroviaServer
                 resp.errorMessage = "Not a phone number: " + call.Profile.min;
                 return resp;
             }
-            string code = Random.Shared.Next(1000, 10000).ToString();
+            string code = Random.Shared.Next(100000, 1000000).ToString();
             call.Store.Change(() =>
             {
                 call.Store.Codes.RemoveAll(c => c.key == ptn);
@@ -298,6 +298,7 @@ namespace AlroviaServer
                 if (resp.upgradeType.Length > 0)
                 {
                     resp.upgradeVersion = upgrade.Latest;
+                    resp.upgradeBuildNumber = upgrade.Build;
                     resp.upgradeSummary = "Scout " + upgrade.Latest + " is out";
                 }
             }
