@@ -1,5 +1,5 @@
 // Stands in for the back end's user-data service: SyncPreference (preferences, user information, push channel,
-// home and work), FetchAllStops and SyncNewStops (favourites, their categories and recents), kept per user;
+// home and work; each setting the app reads, at its default until the app syncs it up), FetchAllStops and SyncNewStops (favourites, their categories and recents), kept per user;
 // addresses shared with the user's phone number arrive in the "Received Addresses" category.
 using System;
 using System.Collections.Generic;
@@ -14,6 +14,28 @@ namespace AlroviaServer
         public const string SHARED_CATEGORY = "Received Addresses";
         private const int MAX_RECENTS = 50;
 
+        /// <summary>
+        /// The setting data of an account: each preference id the settings screens read (item id, value), at the
+        /// app's own defaults, until the app syncs up its value.
+        /// </summary>
+        private static readonly Dictionary<string, string> SETTING_DEFAULTS = new Dictionary<string, string>
+        {
+            { "0", "1" },       // route style: fastest
+            { "1", "0" },       // distance units: kilometers
+            { "2", "1" },       // map type: 2D
+            { "3", "3" },       // voice guidance: directions and traffic
+            { "7", "1" },       // traffic alerts: off
+            { "9", "en_US" },   // language
+            { "15", "0" },      // avoid: nothing
+            { "23", "3" },      // map colour: auto
+            { "100", "1" },     // traffic cameras: off
+            { "104", "1" },     // speed limits: off
+            { "133", "1" },     // push notifications: off
+            { "136", "0" },     // favourites on the map: on
+            { "137", "1" },     // lock screen: off
+            { "138", "1" },     // audible speed warning: off
+        };
+
         public static void Register(BackEnd server)
         {
             server.Add<ProtoSyncPreferenceReq>("SyncPreference", SyncPreference);
@@ -23,7 +45,7 @@ namespace AlroviaServer
 
         /// <summary>
         /// type 1 stores the properties sent (an empty value removes one) and the home or work address marked for
-        /// update; either type answers everything kept.
+        /// update; either type answers the default of each setting not kept, then everything kept.
         /// </summary>
         private static object SyncPreference(Call call, ProtoSyncPreferenceReq req)
         {
@@ -52,6 +74,8 @@ namespace AlroviaServer
 
                 ProtoSyncPreferenceResp resp = new ProtoSyncPreferenceResp();
                 resp.syncPreference = new ProtoSyncPreference();
+                resp.syncPreference.userInformation.AddRange(SETTING_DEFAULTS.Where(setting => !user.Properties.Any(p => p.key == setting.Key))
+                    .Select(setting => new ProtoProperty { key = setting.Key, value = setting.Value }));
                 resp.syncPreference.userInformation.AddRange(user.Properties);
                 resp.syncPreference.homeAddress = user.Home;
                 resp.syncPreference.officeAddress = user.Office;
