@@ -1,6 +1,8 @@
 // Stand-in for Windows.Phone.System.UserProfile, the phone's lock screen: asking to provide the
-// lock screen is one line on standard output, and the user says yes (as MessageBox answers OK).
+// lock screen is one line on standard output, and the user says yes (as MessageBox answers OK); the
+// phone keeps the grant across the app's starts, in the app's isolated store.
 using System;
+using System.IO.IsolatedStorage;
 using System.Threading.Tasks;
 
 namespace Windows.Phone.System.UserProfile
@@ -9,12 +11,20 @@ namespace Windows.Phone.System.UserProfile
 
     public static class LockScreenManager
     {
-        public static bool IsProvidedByCurrentApplication { get; private set; }
+        private const string GrantFile = "__LockScreenProvider";
+
+        public static bool IsProvidedByCurrentApplication
+        {
+            get
+            {
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication()) return store.FileExists(GrantFile);
+            }
+        }
 
         public static Task<LockScreenRequestResult> RequestAccessAsync()
         {
             Console.WriteLine("lock screen: the application asks to set the lock screen background: granted");
-            IsProvidedByCurrentApplication = true;
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication()) store.CreateFile(GrantFile).Dispose();
             return Task.FromResult(LockScreenRequestResult.Granted);
         }
     }
