@@ -307,8 +307,10 @@ namespace Alrovia.UI.Settings
             {
                 preference = new PreferenceItem() { Id = id, CurrentValue = this.GetCurrentValue(id) };
             }
-            if (preference.Values.Count == 0)
+            // the choices named in the language shown (an item the user's preferences keep has the names it was made with)
+            if (values.Length > 0)
             {
+                preference.Values.Clear();
                 preference.Values.AddRange(values);
             }
             SetDisplayName(preference);
