@@ -1,4 +1,4 @@
-// Stands in for the back end's web pages the app opens in the browser: about, terms, privacy, forgotten
+// Stands in for the back end's web pages the app opens in the browser: about, terms, privacy, skins, forgotten
 // password, a POI's reviews (the review link of PoiDetails20), and a shared ETA's short link.
 using System.Linq;
 using System.Net;

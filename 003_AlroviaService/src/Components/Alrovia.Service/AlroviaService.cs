@@ -45,6 +45,8 @@ namespace Alrovia.Service {
 
         public static String PrivacyPolicyUrl { get; set; }
 
+        public static String SkinsForDriverAndZoomLevelsUrl { get; set; }
+
         public static String ServiceNumber { get; set; }
 
         public static String SupportEmail { get; set; }
@@ -88,6 +90,7 @@ namespace Alrovia.Service {
             ResumeTripKeepTime = String.Empty;
             BillboadAdPollInterval = String.Empty;
             PrivacyPolicyUrl = String.Empty;
+            SkinsForDriverAndZoomLevelsUrl = String.Empty;
             ServiceNumber = String.Empty;
             SupportEmail = String.Empty;
             NeedComFeedbackOption = String.Empty;

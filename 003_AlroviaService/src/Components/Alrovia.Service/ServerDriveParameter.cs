@@ -91,6 +91,8 @@ namespace Alrovia.Service
                 AlroviaService.BillboadAdPollInterval = value;	
 			}else if(key == "PRIVACY_POLICY_URL"){
                 AlroviaService.PrivacyPolicyUrl = value;	
+			}else if(key == "SKINS_FOR_DRIVER_AND_ZOOM_LEVELS_URL"){
+                AlroviaService.SkinsForDriverAndZoomLevelsUrl = value;
 			}else if(key == "SERVICE_NUMBER"){		
                 AlroviaService.ServiceNumber = value;	
 			}else if(key == "SUPPORT_EMAIL"){

@@ -261,6 +261,7 @@ namespace Alrovia.UI.Settings
             about.Children.Add(this.CreateItem(PreferenceId.DIAGNOSTIC_TOOLS, "IDS_SETTINGS_DIAGNOSTIC"));
             about.Children.Add(this.CreateItem(PreferenceId.SEND_FEEDBACK, "IDS_SEND_FEEDBACK"));
             about.Children.Add(this.CreateItem(PreferenceItemId.prefPrivacyPoliceId, "IDS_PRIVACY_POLICY"));
+            about.Children.Add(this.CreateItem(PreferenceId.SKINS_FOR_DRIVER_AND_ZOOM_LEVELS, "IDS_SKINS_FOR_DRIVER_AND_ZOOM_LEVELS"));
             this.SettingsItemList.Add(about);
         }
 
@@ -531,6 +532,10 @@ namespace Alrovia.UI.Settings
             if (id == PreferenceItemId.prefPrivacyPoliceId)
             {
                 return AlroviaService.PrivacyPolicyUrl;
+            }
+            if (id == PreferenceId.SKINS_FOR_DRIVER_AND_ZOOM_LEVELS)
+            {
+                return AlroviaService.SkinsForDriverAndZoomLevelsUrl;
             }
             return AlroviaService.TermsAndConditionsUrl;
         }
