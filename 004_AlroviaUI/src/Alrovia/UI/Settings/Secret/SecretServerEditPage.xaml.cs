@@ -1,0 +1,47 @@
+#region
+
+using System.Windows;
+using System.Windows.Input;
+using Alrovia.Service;
+using Alrovia.UI.Application;
+
+#endregion
+
+namespace Alrovia.UI.Settings.Secret
+{
+    /// <summary>
+    /// Edits the access server (name, address, port) of the app's settings; the next start reaches the server saved
+    /// </summary>
+    public partial class SecretServerEditPage : AlroviaPhonePage
+    {
+        #region Constructor
+
+        public SecretServerEditPage()
+        {
+            InitializeComponent();
+
+            Loaded += OnServerEditPage_Loaded;
+        }
+
+        private void OnServerEditPage_Loaded(object sender, RoutedEventArgs e)
+        {
+            Server server = AlroviaApplication.Current.Settings.AccessServer;
+            txtName.Text = server.Name;
+            txtAddress.Text = server.Address;
+            txtPort.Text = server.Port;
+        }
+
+        #endregion
+
+        #region Event Handle
+
+        private void OnSave_Tap(object sender, GestureEventArgs e)
+        {
+            // a new server: the service keeps the one it started with until the next start
+            AlroviaApplication.Current.Settings.AccessServer = new Server() { Name = txtName.Text, Address = txtAddress.Text, Port = txtPort.Text };
+            NavigationService.GoBack();
+        }
+
+        #endregion
+    }
+}
