@@ -10,6 +10,7 @@ namespace Alrovia.Service
     /// ProtoBufUtility.Serialize frames them; the answer is the action id then the proto answer,
     /// framed the same way. RequestID stays on the client: it tells the caller which request answered.
     /// The URL is the service locator's entry for the ActionID; before the locator knows it, the access server.
+    /// The resources (the service locator among them) always come from the access server, which names the others.
     /// </summary>
     public class HttpCServerRequest : NetworkRequest
     {
@@ -22,6 +23,7 @@ namespace Alrovia.Service
         #endregion
 
         private HttpNetworkRequest _httpRequest = null;
+        private const string SYNC_RESOURCE_ACTION = "CombinationSyncResource";
 
         public HttpCServerRequest()
         {
@@ -111,7 +113,7 @@ namespace Alrovia.Service
         private Uri GetRequestUri()
         {
             Uri uri = null;
-            if (AlroviaService.ServiceLocators != null)
+            if (AlroviaService.ServiceLocators != null && this.ActionID != SYNC_RESOURCE_ACTION)
             {
                 uri = AlroviaService.ServiceLocators.GetUri(this.ActionID);
             }
