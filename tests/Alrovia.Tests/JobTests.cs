@@ -385,5 +385,36 @@ namespace Alrovia.Tests
             Assert.Contains("PhoneTextBox SearchBox: coffee", seen["tap PageIndicator"]);
             Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House", seen["tap PageIndicator"]);
         }
+
+        [Fact]
+        public void SettingsLastAcrossARestart()
+        {
+            using (var phone = new Phone())
+            {
+                // notifications turned on at the sign-up; speed limits are the first switch of the alerts
+                phone.Run(SignUp.Replace("tap no\n", "tap yes\n") + "tap settings\ntap Maps & navigation\ntap Distance units\ntap Miles\nback\n"
+                    + "tap Route settings\ntap Shortest\ntap Tolls\nback\ntap Map color\ntap Night\nback\nback\ntap Alerts & warnings\ntap Off\nback\nback");
+                var seen = phone.Run("tap settings\ntap Maps & navigation\ntap Route settings\nback\ntap Map color\nback\nback\ntap Alerts & warnings");
+                Assert.Contains("TextBlock: Miles", seen["tap Maps & navigation"]);
+                Assert.Contains("ListPickerItem: Shortest (selected)", seen["tap Route settings"]);
+                Assert.Contains("CheckBox: Tolls [on]", seen["tap Route settings"]);
+                Assert.Contains("RadioButton: Night [on]", seen["tap Map color"]);
+                Assert.Contains("ToggleSwitch 104: On [on]", seen["tap Alerts & warnings"]);
+                Assert.Contains("ToggleSwitch 133: On [on]", seen["tap Alerts & warnings"]);
+                // synced up: another phone of the account gets them
+                Assert.Contains(phone.Server.Store.Users, user => user.Properties.Any(p => p.key == "1" && p.value == "1"));
+            }
+        }
+
+        [Fact]
+        public void LanguageChosenInSettingsChangesTheTexts()
+        {
+            var seen = Run(SignUp + "tap settings\ntap General\ntap Language\ntap Español\nback\ntap ok\ntap configuración\ntap General\ntap Idioma\ntap English\nback\ntap aceptar");
+            Assert.Contains("message: Your settings have been saved.", seen["back"]);
+            Assert.Contains("ListBox [1]: configuración", seen["tap ok"]);
+            Assert.Contains("TextBlock: Mapas y navegación", seen["tap configuración"]);
+            Assert.Contains("message: Se guardó su configuración.", seen["back #2"]);
+            Assert.Contains("ListBox [1]: settings", seen["tap aceptar"]);
+        }
     }
 }
