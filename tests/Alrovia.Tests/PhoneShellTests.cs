@@ -34,7 +34,7 @@ namespace Alrovia.Tests
                 "== page: Alrovia.Tests.TestPages.TestPage (/Alrovia.Tests;component/Pages/TestPage.xaml?step=two%202)\n" +
                 "  TextBlock TitleTxb: Hello\n  TextBlock StepTxb: two 2\n  Button NextBtn: Next\n  ListBox StopsLbx [0]: 4\n  ListBox StopsLbx [1]: 6\n  appbar 0: next\n" +
                 "== page: Alrovia.Tests.TestPages.TestPage (/testpage.xaml?step=one)\n" + first + "  ListBox StopsLbx [1] (selected): 6\n  appbar 0: next\n" +
-                "!! unknown command: fly (tap X, type X TEXT, select X INDEX, appbar INDEX, menu INDEX, say TEXT, back, quit)\n" +
+                "!! unknown command: fly (tap X, type X TEXT, select X INDEX, enter X, hold X, appbar INDEX, menu INDEX, say TEXT, gps LAT,LON, wait SECONDS, back, quit)\n" +
                 "== page: Alrovia.Tests.TestPages.TestPage (/testpage.xaml?step=one)\n" + first + "  ListBox StopsLbx [1] (selected): 6\n  appbar 0: next\n" +
                 "== closed\n",
                 output.ToString().Replace("\r\n", "\n"));
