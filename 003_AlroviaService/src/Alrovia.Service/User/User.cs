@@ -1432,11 +1432,12 @@ namespace Alrovia.Service.User
             HomeWorkHelper helper = new HomeWorkHelper();
             SyncableItem itemHome = helper.LoadHomeAddress();
             SyncableItem itemWork = helper.LoadWorkAddress();
-            if (itemHome != null)
+            // an item with no content means none was saved yet: a home or work set meanwhile (being saved) stays
+            if (itemHome.Content != null)
             {
                 Home = itemHome.Content as POI;
             }
-            if (itemWork!=null)
+            if (itemWork.Content != null)
             {
                 Work = itemWork.Content as POI;
             }
