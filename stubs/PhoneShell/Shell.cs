@@ -90,6 +90,7 @@ namespace PhoneShell
                 double seconds;
                 if (word == "wait") error = double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0 ? Pass(seconds) : "usage: wait SECONDS";
                 else if (word == "hold") error = Hold(Unquote(rest));
+                else if (word == "say") error = Say(rest);
                 else if (word == "toast") error = Toast(rest);
                 else error = OnUIThread(() => Execute(word, rest));
                 if (error != null) output.WriteLine("!! " + error);
@@ -285,6 +286,16 @@ namespace PhoneShell
             return Microsoft.Phone.Notification.HttpNotificationChannel.DeliverToast(parts[0], parts[1], parts[2]) ? null : "the app has no open push channel";
         }
 
+        /// <summary>The user speaks once the phone listens: its listening starts after its beep has played,
+        /// which the audio player reports from its own thread.</summary>
+        private string Say(string text)
+        {
+            var until = DateTime.UtcNow + Timeout;
+            string error;
+            while ((error = OnUIThread(() => Microphone.Speak(text) ? null : "the microphone is not listening")) != null && DateTime.UtcNow < until) Thread.Sleep(100);
+            return error;
+        }
+
         /// <summary>The command's target: in double quotes, else the whole text.</summary>
         private static string Unquote(string x)
         {
@@ -380,9 +391,6 @@ namespace PhoneShell
                         || !double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out longitude)) return "usage: gps LAT,LON";
                     System.Device.Location.GeoCoordinateWatcher.Move(new System.Device.Location.GeoCoordinate(latitude, longitude));
                     return null;
-
-                case "say":
-                    return Microphone.Speak(rest) ? null : "the microphone is not listening";
 
                 case "back":
                     _frame.PerformBackKey();
