@@ -16,6 +16,7 @@ namespace com.alrovia.framework.protocol {
     private string _adsUrl = "";
     private string _adsSource = "";
     private ProtoGeoFence _geoFence;
+    private ProtoBasePoi _poi;
     private global::ProtoBuf.IExtension extensionObject;
     
     [global::ProtoBuf.ProtoMemberAttribute(1, IsRequired = false, Name=@"adsId", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
@@ -75,6 +76,14 @@ namespace com.alrovia.framework.protocol {
     {
       get { return _adsSource; }
       set { _adsSource = value; }
+    }
+    
+    [global::ProtoBuf.ProtoMemberAttribute(9, IsRequired = false, Name=@"poi", DataFormat = global::ProtoBuf.DataFormat.Default)]
+    [global::System.ComponentModel.DefaultValue(null)]
+    public ProtoBasePoi poi
+    {
+      get { return _poi; }
+      set { _poi = value; }
     }
 
     global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)

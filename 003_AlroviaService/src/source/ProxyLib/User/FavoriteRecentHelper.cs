@@ -349,7 +349,7 @@ namespace Alrovia.Service.User
             }
         }
 
-        private POI ConvertBasePoi2POI(ProtoBasePoi basePOI)
+        internal static POI ConvertBasePoi2POI(ProtoBasePoi basePOI)
         {
             if (basePOI == null)
             {
@@ -384,7 +384,7 @@ namespace Alrovia.Service.User
             return aPOI;
         }
 
-        private POI ConvertBizPoi2POI(ProtoBizPoi bizPoi)
+        private static POI ConvertBizPoi2POI(ProtoBizPoi bizPoi)
         {
             POI aPOI = new POI();
 

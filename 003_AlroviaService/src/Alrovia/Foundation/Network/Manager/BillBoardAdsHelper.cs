@@ -5,6 +5,7 @@ using Alrovia.Foundation.IO;
 using Alrovia.Service;
 using Alrovia.Service.Advertising;
 using Alrovia.Service.Navigation;
+using Alrovia.Service.User;
 using com.alrovia.framework.protocol;
 
 namespace Alrovia.Foundation.Network.Manager
@@ -66,6 +67,14 @@ namespace Alrovia.Foundation.Network.Manager
                     ad.Detail.AdSource = protoAd.adsSource;
                     ad.Detail.BrandName = string.Empty;
                     ad.Detail.TagLine = string.Empty;
+                    if (protoAd.poi != null)
+                    {
+                        // the ad's place: its name is the brand, its ad message the tag line
+                        ad.Detail.Address = FavoriteRecentHelper.ConvertBasePoi2POI(protoAd.poi);
+                        ad.Detail.POIId = protoAd.poi.poiId;
+                        ad.Detail.BrandName = ad.Detail.Address.Name;
+                        ad.Detail.TagLine = ad.Detail.Address.Description;
+                    }
                 }
 
                 if (GotBillBoardAds != null)
