@@ -261,7 +261,7 @@ namespace AlroviaServer
         public ProtoACE40Template Ace40Template { get; set; }
         /// <summary>The feedback forms (FEEDBACK): the items of each type, generic, poilist, poidetail and rateme.</summary>
         public ProtoFeedbackGroup Feedback { get; set; }
-        /// <summary>The billboard ads shown during navigation; adsUrl may start with {base}, this server's address.</summary>
+        /// <summary>The billboard ads shown during navigation; adsUrl may start with {base}, this server's address; poi.poiId names the ad's place.</summary>
         public List<ProtoBillBoardAds> BillBoardAds { get; set; }
     }
 

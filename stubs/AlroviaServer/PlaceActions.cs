@@ -177,7 +177,8 @@ namespace AlroviaServer
 
         /// <summary>
         /// The next billboard ad of the data set that the navigation session (navSessionID, else routeId) has not
-        /// had yet; none once it has had them all. The request's points are not matched: ProtoPoint carries no
+        /// had yet, with its place (the POI it names: name, address, phone, and its description as the ad's message);
+        /// none once it has had them all. The request's points are not matched: ProtoPoint carries no
         /// coordinates in this protocol, and the app sends none.
         /// </summary>
         private static object BillBoardAds(Call call, ProtoBillBoardAdsReq req)
@@ -203,6 +204,7 @@ namespace AlroviaServer
                 if (count < call.Data.Resources.BillBoardAds.Count)
                 {
                     ProtoBillBoardAds ad = call.Data.Resources.BillBoardAds[count];
+                    Place place = call.Data.FindPoi(ad.poi.poiId);
                     resp.billBoardAds.Add(new ProtoBillBoardAds
                     {
                         adsId = ad.adsId,
@@ -211,7 +213,13 @@ namespace AlroviaServer
                         poiViewTime = ad.poiViewTime,
                         expirationTime = ad.expirationTime,
                         adsUrl = ad.adsUrl.Replace("{base}", call.Server.BaseUrl),
-                        adsSource = ad.adsSource
+                        adsSource = ad.adsSource,
+                        poi = new ProtoBasePoi
+                        {
+                            poiId = place.Id,
+                            bizPoi = new ProtoBizPoi { brand = place.Name, phoneNumber = place.Phone, address = place.ToStop() },
+                            basePoiExtraInfo = new ProtoBasePoiExtraInfo { message = place.Description, sourceAdId = ad.adsId.ToString() }
+                        }
                     });
                     shown.value = (count + 1).ToString();
                 }
