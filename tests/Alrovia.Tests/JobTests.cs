@@ -485,5 +485,16 @@ namespace Alrovia.Tests
             Assert.Contains("ListBox RouteSummaryLbx [0]: Head to destination | 5.3km", seen["appbar 1 #2"]);
             Assert.DoesNotContain("12 | km/h", seen["appbar 1 #2"]);
         }
+
+        [Fact]
+        public void BillboardAdShowsWhileGuidedAndItsArrowOpensIt()
+        {
+            // the back end's ads come every BILLBOARD_AD_POLLING_INTERVAL (60 s) and show for 8 s
+            var seen = Run(GuidedToSunnyvale + "wait 61\ntap VBBArrow\ntap VBBInfoBtn");
+            Assert.Contains("TextBlock: Castro Coffee House", seen["wait 61"]);
+            Assert.Contains("TextBlock: Espresso bar with free WiFi and a patio on Castro Street.", seen["wait 61"]);
+            Assert.Contains("== page: Alrovia.UI.Search.POIDetailsMainPage", seen["tap VBBInfoBtn"]);
+            Assert.Contains("TextBlock PhoneNumber: (650) 555-0141", seen["tap VBBInfoBtn"]);
+        }
     }
 }
