@@ -602,5 +602,16 @@ namespace Alrovia.Tests
             Assert.Contains("message: Se guardó su configuración.", seen["back #2"]);
             Assert.Contains("ListBox [1]: settings", seen["tap aceptar"]);
         }
+
+        [Fact]
+        public void BillboardAdShowsWhileGuidedAndItsArrowOpensIt()
+        {
+            // the back end's ads come every BILLBOARD_AD_POLLING_INTERVAL (60 s) and show for 8 s
+            var seen = Run(GuidedToSunnyvale + "wait 61\ntap VBBArrow\ntap VBBInfoBtn");
+            Assert.Contains("TextBlock: Castro Coffee House", seen["wait 61"]);
+            Assert.Contains("TextBlock: Espresso bar with free WiFi and a patio on Castro Street.", seen["wait 61"]);
+            Assert.Contains("== page: Alrovia.UI.Search.POIDetailsMainPage", seen["tap VBBInfoBtn"]);
+            Assert.Contains("TextBlock PhoneNumber: (650) 555-0141", seen["tap VBBInfoBtn"]);
+        }
     }
 }
