@@ -320,6 +320,7 @@ namespace Tn.NavSdk.Services.CX
             }
             _active = Replan(position, leg => new List<Location>());
             _nextStop = 1;
+            _announcedStop = 0;
             RouteSummary summary = _active.Summary(0);
             _listeners.Raise(l => l.onNavigationDeviation(new NavigationDeviation { NewRoute = summary }));
         }

@@ -467,8 +467,13 @@ namespace Alrovia.Tests
         [Fact]
         public void LeavingTheRouteReroutesAndGoingOnArrives()
         {
-            // the phone is moved 1 km off the line, then to the destination
-            var seen = Run(GuidedToSunnyvale + "tap RemainDistTxb\ngps 37.3906,-122.057\nwait\ntap ArrivalTxb\ngps 37.3772,-122.0302\nwait\ntap DistUnitTxb");
+            // the phone is moved near the first turn, 1 km off the line, near the destination, then to it
+            var seen = Run(GuidedToSunnyvale + "tap RemainDistTxb\ngps 37.38299,-122.06511\nwait\ngps 37.3906,-122.057\nwait\ntap ArrivalTxb\n"
+                + "gps 37.37792,-122.03164\nwait\ngps 37.3772,-122.0302\nwait\ntap DistUnitTxb");
+            // the turn ahead is announced before the re-route and on the new route, then the arrival
+            Assert.Contains("/static/154.mp3", seen["gps 37.38299,-122.06511"]);
+            Assert.Contains("/static/154.mp3", seen["gps 37.37792,-122.03164"]);
+            Assert.Contains("/static/126.mp3", seen["gps 37.3772,-122.0302"]);
             Assert.Contains("TextBlock RemainDistTxb: 1.9", seen["tap RemainDistTxb"]);
             Assert.Contains("TextBlockEx: Arrive", seen["tap ArrivalTxb"]);
             Assert.Contains("TextBlock RemainDistTxb: 2.8", seen["tap ArrivalTxb"]);
