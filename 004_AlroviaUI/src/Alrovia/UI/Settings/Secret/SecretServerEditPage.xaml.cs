@@ -3,6 +3,7 @@
 using System.Windows;
 using System.Windows.Input;
 using Alrovia.Service;
+using Alrovia.Service.User;
 using Alrovia.UI.Application;
 
 #endregion
@@ -37,8 +38,13 @@ namespace Alrovia.UI.Settings.Secret
 
         private void OnSave_Tap(object sender, GestureEventArgs e)
         {
-            // a new server: the service keeps the one it started with until the next start
+            // a new server: the service keeps the one it started with until the next start, which syncs what it keeps
+            // from the new server afresh (their versions reset): the service locator and server-driven parameters too,
+            // whose URLs name the server, and which a start keeps from their files over what the server sends
             AlroviaApplication.Current.Settings.AccessServer = new Server() { Name = txtName.Text, Address = txtAddress.Text, Port = txtPort.Text };
+            StorageFolders.CurrentLocale.RemoveStoragedFile(ServiceMapping.ServiceLocatorFile);
+            StorageFolders.CurrentLocale.RemoveStoragedFile(ServerDrivenParameter.ServerDrivenFile);
+            User.Current.ClearCachesAsync();
             NavigationService.GoBack();
         }
 
