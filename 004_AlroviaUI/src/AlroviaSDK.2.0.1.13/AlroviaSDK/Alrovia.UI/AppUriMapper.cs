@@ -46,14 +46,14 @@ namespace Alrovia.UI.Application
 
         private Uri MapProtocolMsDriveToUri(string uriString)
         {
-            string uriMapping = uriString.Replace("/Protocol?uri=ms-drive-to:", "/MainPage.xaml");
+            string uriMapping = uriString.Replace("/Protocol?encodedLaunchUri=ms-drive-to:", "/MainPage.xaml");
             uriMapping += "&entry=BingMaps&routestyle=drive" ;
             return new Uri(uriMapping, UriKind.Relative);
         }
 
         private Uri MapProtocolMsWalkToUri(string uriString)
         {
-            string uriMapping = uriString.Replace("/Protocol?uri=ms-walk-to:", "/MainPage.xaml");
+            string uriMapping = uriString.Replace("/Protocol?encodedLaunchUri=ms-walk-to:", "/MainPage.xaml");
             uriMapping += "&entry=BingMaps&routestyle=walk";
             return new Uri(uriMapping, UriKind.Relative);
         }
