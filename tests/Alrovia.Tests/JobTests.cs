@@ -56,8 +56,9 @@ namespace Alrovia.Tests
         /// <summary>Starts Scout, gives it the commands (one a line; "wait": the phone's own time passes, 3 s from the start
         /// of the command before), then quits. What the phone showed after each command, by command ("back #2" for the
         /// second back; the start's under ""); no command fails and nothing throws on the UI thread. A line is given
-        /// through <paramref name="fill"/> when it is sent (what the phone learns meanwhile, such as a code sent to it).</summary>
-        public Dictionary<string, string> Run(string commands, Func<string, string> fill = null)
+        /// through <paramref name="fill"/> when it is sent (what the phone learns meanwhile, such as a code sent to it).
+        /// <paramref name="page"/>: the page URI the phone starts Scout at (a launch from outside), as the shell's --page.</summary>
+        public Dictionary<string, string> Run(string commands, Func<string, string> fill = null, string page = null)
         {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
@@ -66,7 +67,7 @@ namespace Alrovia.Tests
                 RedirectStandardError = true,
                 WorkingDirectory = AppContext.BaseDirectory
             };
-            foreach (var arg in new[] { ShellDll, "--timeout", "30" }) start.ArgumentList.Add(arg);
+            foreach (var arg in new[] { ShellDll, "--timeout", "30" }.Concat(page == null ? new string[0] : new[] { "--page", page })) start.ArgumentList.Add(arg);
             start.Environment["XDG_DATA_HOME"] = start.Environment["HOME"] = _home;
             start.Environment["ALROVIA_GPS"] = "37.3861,-122.0839";
             var output = new StringBuilder();
@@ -415,6 +416,20 @@ namespace Alrovia.Tests
                 Assert.Contains("ListBox POIResultList [0] (selected): 1 | Castro Coffee House | 241 CASTRO ST, MOUNTAIN VIEW, CA 94041 | 938m", seen["tap Coffee"]);
                 Assert.Contains("ListBox POIResultList [1]: 2 | Murphy Street Coffee | 150 S MURPHY AVE, SUNNYVALE, CA 94086 | 4.87km", seen["tap Coffee"]);
                 Assert.Contains("ListBox POIResultList [2]: 3 | University Cafe | 271 UNIVERSITY AVE, PALO ALTO, CA 94301 | 9.63km", seen["tap Coffee"]);
+            }
+        }
+
+        [Fact]
+        public void LinkFromOutsidePlansTheRouteToItsDestination()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Run(SignUp);
+                // a web page's scout:navTo link, as the phone hands it to the app; the route waits for the phone's position
+                var seen = phone.Run("wait 3", page: "/Protocol?encodedLaunchUri=scout:navTo%3Fdest%3D37.4436%2C-122.1606%26addr%3D250%20Hamilton%20Ave%2C%20Palo%20Alto");
+                Assert.Contains("== page: Alrovia.UI.Navigation.RoutePlanningPage", seen["wait 3"]);
+                Assert.Contains("TextBlock: 250 Hamilton Ave, Palo Alto\n", seen["wait 3"]);
+                Assert.Contains("TextBlock: 9.3km", seen["wait 3"]);
             }
         }
 

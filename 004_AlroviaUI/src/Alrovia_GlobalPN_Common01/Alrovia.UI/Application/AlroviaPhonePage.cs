@@ -454,7 +454,7 @@ namespace Alrovia.UI.Application
         protected bool StartToGetCurrentLocation(EventHandler<LocationProviderArgs> OnPrivateLocationUpdatedHandler)
         {
             bool isSimulatingLocation = false;
-            if (LocationingStatus.Stopped == LocationProvider.Default.Status)
+            if (LocationingStatus.Stopped == LocationProvider.Default.Status || LocationingStatus.Ready == LocationProvider.Default.Status)
             {
                 ShowLoadingPopup(StringResource.GetString("IDS_GETTING_GPS"), true);
                 StartLocationService();
