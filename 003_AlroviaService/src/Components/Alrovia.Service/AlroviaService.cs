@@ -425,6 +425,7 @@ namespace Alrovia.Service {
             req.setLocation(p);
             req.setProvider(Tn.NavSdk.Events.CX.ProviderType.EPT_UNKNOWN);
             LocationServiceProxy.locationUpdated(req);
+            MapHelper.GetInstance().UpdateVehicleLocation(location.Location);
         }
 
         public static string GetServerDrivenParameter(string key) {

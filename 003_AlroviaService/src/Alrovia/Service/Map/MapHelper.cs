@@ -397,6 +397,17 @@ namespace Alrovia.Service.Map
             _isFollowingVehicle = true;
         }
 
+        /// <summary>
+        /// Each position the app hands the engine: the view moves to it while it follows the vehicle
+        /// </summary>
+        public void UpdateVehicleLocation(GeoCoordinate location)
+        {
+            if (_isFollowingVehicle)
+            {
+                _viewpoint = new GeoCoordinate(location.Latitude, location.Longitude);
+            }
+        }
+
         public void ShowVehicle(bool isModFile, bool isGrey)
         {
             _isVehicleShowing = true;
