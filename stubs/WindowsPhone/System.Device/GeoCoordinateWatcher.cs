@@ -1,6 +1,7 @@
 // Stand-in for System.Device.Location's position source (GeoCoordinateWatcher and its event and
 // position types). This machine has no GPS: the position is the one in the environment setting
-// ALROVIA_GPS ("lat,lon"); without it there is no position and the status is NoData.
+// ALROVIA_GPS ("lat,lon"); without it there is no position and the status is NoData. Each reading
+// carries the receiver's horizontal accuracy (10 m) and the speed and course from the reading before.
 using System.Globalization;
 using System.Threading;
 
@@ -45,6 +46,7 @@ namespace System.Device.Location
     public class GeoCoordinateWatcher : IDisposable
     {
         private const string EnvironmentSetting = "ALROVIA_GPS";
+        private const double HorizontalAccuracy = 10; // metres, the receiver's in open sky
 
         private static GeoCoordinate s_fix = ReadFix();
 
@@ -127,9 +129,23 @@ namespace System.Device.Location
             });
         }
 
+        /// <summary>A reading: the fix with the receiver's accuracy, and the speed (m/s) and course (degrees from north)
+        /// from the reading before to it (not a number at the first).</summary>
         private void Report(GeoCoordinate fix)
         {
-            Position = new GeoPosition<GeoCoordinate>(DateTimeOffset.Now, fix);
+            GeoPosition<GeoCoordinate> last = Position;
+            DateTimeOffset now = DateTimeOffset.Now;
+            double speed = double.NaN, course = double.NaN;
+            if (!last.Location.IsUnknown)
+            {
+                speed = last.Location.GetDistanceTo(fix) / (now - last.Timestamp).TotalSeconds;
+                double lat1 = last.Location.Latitude * Math.PI / 180, lat2 = fix.Latitude * Math.PI / 180;
+                double dLon = (fix.Longitude - last.Location.Longitude) * Math.PI / 180;
+                course = (Math.Atan2(Math.Sin(dLon) * Math.Cos(lat2),
+                    Math.Cos(lat1) * Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(lat2) * Math.Cos(dLon)) * 180 / Math.PI + 360) % 360;
+            }
+            Position = new GeoPosition<GeoCoordinate>(now,
+                new GeoCoordinate(fix.Latitude, fix.Longitude, double.NaN, HorizontalAccuracy, double.NaN, speed, course));
             var position = Position;
             Raise(() =>
             {
