@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -42,22 +43,25 @@ namespace Alrovia.Tests
                 Server.Start(port);
             }
 
-            // The settings changed on the phone, which the app reads after the ones it ships: the back end's port. On Linux
-            // the store is $XDG_DATA_HOME/IsolatedStorage/<any random dir>/<any random dir>/Url.<hash of the program's path>/AppFiles.
+            // The settings changed on the phone, which the app reads after the ones it ships: the back end's port, the share-ETA
+            // links' too. On Linux the store is $XDG_DATA_HOME/IsolatedStorage/<any random dir>/<any random dir>/Url.<hash of
+            // the program's path>/AppFiles.
             var hash = typeof(IsolatedStorageFile).Assembly.GetType("System.Security.IdentityHelper")
                 .GetMethod("GetNormalizedUriHash", BindingFlags.NonPublic | BindingFlags.Static)
                 .Invoke(null, new object[] { new Uri(ShellDll) });
             string store = StoreFolder = Path.Combine(_home, "IsolatedStorage", "aaaaaaaa.aaa", "bbbbbbbb.bbb", "Url." + hash, "AppFiles");
             Directory.CreateDirectory(store);
             File.WriteAllText(Path.Combine(store, "AppSettings.xml"),
-                "<settings><data name=\"AccessServer.Port\"><value>" + port + "</value></data></settings>");
+                "<settings><data name=\"AccessServer.Port\"><value>" + port + "</value></data>"
+                + "<data name=\"S4AServer.URL\"><value>http://127.0.0.1:" + port + "</value></data></settings>");
         }
 
         /// <summary>Starts Scout, gives it the commands (one a line; "wait": the phone's own time passes, 3 s from the start
         /// of the command before), then quits. What the phone showed after each command, by command ("back #2" for the
         /// second back; the start's under ""); no command fails and nothing throws on the UI thread. A line is given
-        /// through <paramref name="fill"/> when it is sent (what the phone learns meanwhile, such as a code sent to it).</summary>
-        public Dictionary<string, string> Run(string commands, Func<string, string> fill = null)
+        /// through <paramref name="fill"/> when it is sent (what the phone learns meanwhile, such as a code sent to it).
+        /// Scout starts at <paramref name="page"/> when given (--page), as a tile or a link opens it.</summary>
+        public Dictionary<string, string> Run(string commands, Func<string, string> fill = null, string page = null)
         {
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
@@ -67,6 +71,11 @@ namespace Alrovia.Tests
                 WorkingDirectory = AppContext.BaseDirectory
             };
             foreach (var arg in new[] { ShellDll, "--timeout", "30" }) start.ArgumentList.Add(arg);
+            if (page != null)
+            {
+                start.ArgumentList.Add("--page");
+                start.ArgumentList.Add(page);
+            }
             start.Environment["XDG_DATA_HOME"] = start.Environment["HOME"] = _home;
             start.Environment["ALROVIA_GPS"] = "37.3861,-122.0839";
             var output = new StringBuilder();
@@ -617,6 +626,111 @@ namespace Alrovia.Tests
             Assert.Contains("TextBlock: Espresso bar with free WiFi and a patio on Castro Street.", seen["wait 61"]);
             Assert.Contains("== page: Alrovia.UI.Search.POIDetailsMainPage", seen["tap VBBInfoBtn"]);
             Assert.Contains("TextBlock PhoneNumber: (650) 555-0141", seen["tap VBBInfoBtn"]);
+        }
+
+        [Fact]
+        public void PlacePinnedToStartOpensFromItsTile()
+        {
+            using (var phone = new Phone())
+            {
+                var pinned = phone.Run(SignUp + "tap Coffee\ntap Castro Coffee House\nappbar 3")["appbar 3"];
+                // the tile opens Scout at the page its line names
+                var seen = phone.Run("wait", page: Regex.Match(pinned, "tile: pinned (\\S+)").Groups[1].Value)[""];
+                Assert.Contains("== page: Alrovia.UI.Search.POIDetailsMainPage", seen);
+                Assert.Contains("TextBlock PhoneNumber: (650) 555-0141", seen);
+                Assert.Contains("appbar 3: pin to start (disabled)", seen);
+            }
+        }
+
+        [Fact]
+        public void SearchNearbyAPlaceListsPlacesByDistanceFromIt()
+        {
+            var seen = Run(SignUp + "tap Coffee\ntap Murphy Street Coffee\ntap Murphy Street Coffee\ntap NearbyTxb\ntap Coffee");
+            Assert.Contains("TextBlock SearchCategory: search nearby", seen["tap NearbyTxb"]);
+            Assert.Contains("[0] (selected): 1 | Murphy Street Coffee | 150 S MURPHY AVE, SUNNYVALE, CA 94086 | 0m", seen["tap Coffee #2"]);
+            Assert.Contains("[1]: 2 | Castro Coffee House | 241 CASTRO ST, MOUNTAIN VIEW, CA 94041 | 4.68km", seen["tap Coffee #2"]);
+        }
+
+        [Fact]
+        public void PlaceDrivenToAndAddressSharedToTheAccountsNumberAreInRecents()
+        {
+            using (var phone = new Phone())
+            using (var other = new Phone(backEndUp: false))
+            {
+                phone.Server.Store.Change(() => { phone.Server.Store.Accounts.Add(new Account { UserId = "u1", Email = "ada@example.com", Password = "secret1", Ptn = "4155550123" }); return 0; });
+                // another account's phone, on the same back end, shares a place to the account's number
+                File.Copy(Path.Combine(phone.StoreFolder, "AppSettings.xml"), Path.Combine(other.StoreFolder, "AppSettings.xml"), true);
+                other.Run(SignUp + "tap Coffee\ntap Castro Coffee House\nappbar 2\ntap Enter phone number\ntype PhoneNo 4155550123\ntap OkBtn\nappbar 0");
+                var seen = phone.Run("tap allow\ntap Existing user\ntype txbBoxEmailAccount ada@example.com\ntype PasswordBox secret1\ntap DoneBtn\ntap no\n"
+                    + "tap Coffee\ntap Murphy Street Coffee\nappbar 0\nwait\ntap drive\nwait\nback\ntap ok\ntap recents\ntap Castro Coffee House");
+                Assert.Contains("ListBox lbxRntPlaces [0]: Murphy Street Coffee", seen["tap recents"]);
+                Assert.Contains("ListBox lbxRntPlaces [1]: Castro Coffee House | 241 Castro St, Mountain View, CA 94041", seen["tap recents"]);
+                Assert.Contains("TextBlock PhoneNumber: (650) 555-0141", seen["tap Castro Coffee House"]);
+            }
+        }
+
+        [Fact]
+        public void AirportCodeIsTheDestinationOfTheRoutePlanned()
+        {
+            var seen = Run(SignUp + "tap Coffee\nappbar 0\nwait\nmenu 0\ntap Destination\ntap airport\ntype txtAirport sf\nappbar 0\ntap ok\n"
+                + "type txtAirport SJC\nappbar 0\ntap GetRouteBtn\nwait\ntap tblMapProvider");
+            Assert.Contains("message: Please enter at least 3 letters.", seen["appbar 0 #2"]);
+            Assert.Contains("ListBox SettingBox [1]: Destination | 1701 Airport Blvd, San Jose, CA 95110", seen["appbar 0 #3"]);
+            Assert.Contains("TextBlock: 1701 Airport Blvd, San Jose, CA 95110\n", seen["tap tblMapProvider"]);
+            Assert.Contains("TextBlock: 13.9km", seen["tap tblMapProvider"]);
+        }
+
+        [Fact]
+        public void DirectionsListTheRoutesStepsAndItsTotal()
+        {
+            // the route to Sunnyvale has a leg of its own past the data set's incident
+            var seen = Run(SignUp + "tap Coffee\ntap Murphy Street Coffee\nappbar 0\nwait\nmenu 0\ntap GetRouteBtn\nappbar 1");
+            Assert.Contains("ListBox SegmentInfoList [0] (selected): Start at | Head to destination", seen["tap GetRouteBtn"]);
+            Assert.Contains("ListBox SegmentInfoList [1]: Go 1.9km Continue on", seen["tap GetRouteBtn"]);
+            Assert.Contains("ListBox SegmentInfoList [3]: Go 2.2km Arrive at | Arrive", seen["tap GetRouteBtn"]);
+            Assert.Contains("ListBox RouteSummaryLbx [0]: Head to destination | 4.9km", seen["appbar 1"]);
+        }
+
+        [Fact]
+        public void EtaIsSharedBySmsWithTheTripsLink()
+        {
+            using (var phone = new Phone())
+            {
+                var sent = phone.Run(SignUp + "tap Coffee\nappbar 0\nwait\ntap share ETA\ntap Enter phone number\ntype PhoneNo 4155551234\ntap OkBtn\nappbar 0")["appbar 0 #2"];
+                Assert.Contains("sms to (415) 555-1234: I am on my way to Castro Coffee House", sent);
+                Assert.Contains("== page: Alrovia.UI.Navigation.RoutePlanningPage", sent);
+                // the link's page, as the one it was sent to opens it
+                string page = new HttpClient().GetStringAsync(Regex.Match(sent, "Follow my trip: (\\S+)").Groups[1].Value).Result;
+                Assert.Contains("<h1>Castro Coffee House</h1>", page);
+                Assert.Contains("NOT_STARTED", page);
+            }
+        }
+
+        [Fact]
+        public void ToastShowsAndOpensThePageItsParameterNames()
+        {
+            using (var phone = new Phone())
+            {
+                const string toast = "toast Commute|Slow traffic on your way home|/MainPage.xaml?id=1";
+                var seen = phone.Run(SignUp.Replace("tap no", "tap yes") + "wait\n" + toast + "\ntap Commute");
+                Assert.Contains("TextBlock: Slow traffic on your way home", seen[toast]);
+                Assert.Contains("== page: Alrovia.UI.Commute.CommuteReportPage (/Alrovia.UI;component/Commute/CommuteReportPage.xaml?id=1)", seen["tap Commute"]);
+                Assert.Contains(phone.Server.Store.Users, user => user.Properties.Any(p => p.key == "REGISTRATION_ID"));
+            }
+        }
+
+        [Fact]
+        public void PortSavedInTheSecretSettingsIsTheNextStartsServer()
+        {
+            using (var phone = new Phone())
+            {
+                var seen = phone.Run(SignUp + "tap settings\ntap account\ntap account\ntap account\ntap account\ntap account\n"
+                    + "tap txbAccessServer\ntype txtPort 1\ntap saveButton");
+                Assert.Contains("== page: Alrovia.UI.Settings.Secret.SecretSettingsMainPage", seen["tap account #5"]);
+                Assert.Contains("TextBlock txbAccessServer: access 127.0.0.1:1\n", seen["tap saveButton"]);
+                // nothing listens on port 1
+                Assert.Contains("message: Cannot connect to the service.", phone.Run("tap Coffee")["tap Coffee"]);
+            }
         }
     }
 }
