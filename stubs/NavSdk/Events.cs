@@ -953,12 +953,17 @@ namespace Tn.NavSdk.Events.CX
         public Tn.NavSdk.Proto.CX.DownloadedMapRegionStatusChangeCode getStatus() { return Status; }
     }
 
-    // Error number 1: unknown error (numbers as the app's MapRegionError).
-    public class DownloadableMapRegionsError : CxError { }
-    public class StartMapRegionDownloadError : CxError { }
-    public class PauseMapRegionDownloadError : CxError { }
-    public class CancelMapRegionDownloadError : CxError { }
-    public class DeleteMapRegionError : CxError { }
+    // Error number 1: unknown error; the engine gives it by its code's name (UNKNOWN_ERROR_CODE, as the app's MapRegionError names it).
+    public class MapRegionCxError : CxError
+    {
+        public new MapRegionErrorCode getError() { return (MapRegionErrorCode)Error; }
+    }
+
+    public class DownloadableMapRegionsError : MapRegionCxError { }
+    public class StartMapRegionDownloadError : MapRegionCxError { }
+    public class PauseMapRegionDownloadError : MapRegionCxError { }
+    public class CancelMapRegionDownloadError : MapRegionCxError { }
+    public class DeleteMapRegionError : MapRegionCxError { }
 
     #endregion
 }

@@ -1,7 +1,11 @@
 // Stands in for the native navigation engine's map download: the regions come from the back end (ServerClient);
-// a region downloads by reporting its progress in steps to 100%; pause, cancel and delete change its state.
+// a region downloads by reporting its progress in steps to 100%; pause, cancel and delete change its state, which the
+// engine keeps on the phone (its isolated store) across starts.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.IsolatedStorage;
 using Tn.NavSdk.Events.CX;
 
 namespace Tn.NavSdk.Services.CX
@@ -28,6 +32,9 @@ namespace Tn.NavSdk.Services.CX
         internal const int PercentPerStep = 25;
 
         private const int UnknownError = (int)MapRegionErrorCode.UNKNOWN_ERROR_CODE;
+
+        // The regions' state in the phone's store, one region a line: id|percent downloaded|fully downloaded.
+        private const string StateFile = "__MapRegions";
 
         private static readonly Listeners<MapDownloadListener> _listeners = new Listeners<MapDownloadListener>();
 
@@ -78,6 +85,7 @@ namespace Tn.NavSdk.Services.CX
                         else
                         {
                             _regions[region.RegionId] = known = region;
+                            Load(known);
                         }
                         response.Regions.Add(known.Copy());
                     }
@@ -145,6 +153,7 @@ namespace Tn.NavSdk.Services.CX
                 if (request.RegionId != null && _regions.TryGetValue(request.RegionId, out region))
                 {
                     change(region);
+                    Save();
                 }
                 else
                 {
@@ -185,6 +194,44 @@ namespace Tn.NavSdk.Services.CX
                 StatusCode = MapRegionErrorCode.NO_ERROR
             };
             _listeners.Raise(l => l.onMapRegionDownloadProgress(progress));
+            Save();
+        }
+
+        // A region downloaded or paused in an earlier start: as it was left (a download under way is paused).
+        private static void Load(MapRegionInfo region)
+        {
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                if (!store.FileExists(StateFile))
+                {
+                    return;
+                }
+                using (StreamReader reader = new StreamReader(store.OpenFile(StateFile, FileMode.Open, FileAccess.Read)))
+                {
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        string[] fields = line.Split('|');
+                        if (fields[0] == region.RegionId)
+                        {
+                            region.PercentDownloaded = float.Parse(fields[1], CultureInfo.InvariantCulture);
+                            region.FullyDownloaded = bool.Parse(fields[2]);
+                        }
+                    }
+                }
+            }
+        }
+
+        private static void Save()
+        {
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (StreamWriter writer = new StreamWriter(store.CreateFile(StateFile)))
+            {
+                foreach (MapRegionInfo region in _regions.Values)
+                {
+                    writer.WriteLine(region.RegionId + "|" + region.PercentDownloaded.ToString(CultureInfo.InvariantCulture) + "|" + region.FullyDownloaded);
+                }
+            }
         }
     }
 }

@@ -68,6 +68,8 @@ namespace Tn.NavSdk.Services.CX
         private static readonly Dictionary<string, RouteModel> _routes = new Dictionary<string, RouteModel>();
         private static int _planCount;
         private static RouteModel _active;
+        // The route of the asked style in the last plan, whose traffic the engine tells when none is guided.
+        private static RouteModel _planned;
         private static int _nextStop;
         private static int _announcedStop;
         // The back end's incidents, read at each route plan.
@@ -113,6 +115,7 @@ namespace Tn.NavSdk.Services.CX
                     _routes[route.Name] = route;
                     plan.Routes.Add(route.Summary(0));
                 }
+                _planned = _routes[plan.Routes[0].RouteName];
                 _listeners.Raise(l => l.onRoutePlanResponse(new RoutePlanResponse { Plan = plan }));
             });
         }
@@ -185,18 +188,20 @@ namespace Tn.NavSdk.Services.CX
             });
         }
 
-        // Each leg at its speed, slower than the route's own by the delay of the incidents on it.
+        // Each leg of the route guided (none: of the route planned last) at its speed, slower than the route's own by the
+        // delay of the incidents on it.
         public static void trafficDetail(TrafficDetailRequest request)
         {
             Engine.Post(() =>
             {
-                RouteModel route = _active;
+                RouteModel route = _active ?? _planned;
                 if (route == null)
                 {
-                    _listeners.Raise(l => l.onTrafficDetailError(CxError.Make<TrafficDetailError>(RouteNameInvalid, "No route is being navigated")));
+                    _listeners.Raise(l => l.onTrafficDetailError(CxError.Make<TrafficDetailError>(RouteNameInvalid, "No route has been planned")));
                     return;
                 }
-                TrafficDetailResponse response = new TrafficDetailResponse { TrafficDelayInSeconds = (uint)route.Delay(_nextStop - 1) };
+                int current = route == _active ? _nextStop - 1 : 0;
+                TrafficDetailResponse response = new TrafficDetailResponse { TrafficDelayInSeconds = (uint)route.Delay(current) };
                 for (int i = 0; i < route.Legs.Length; i++)
                 {
                     TrafficDetail detail = new TrafficDetail
@@ -205,7 +210,7 @@ namespace Tn.NavSdk.Services.CX
                         LegFreeFlowSpeed = (float)route.SpeedKmh,
                         TotalLegDistanceInMeters = (int)Math.Round(route.Legs[i]),
                         DisplayStreetName = route.StreetName(i),
-                        CurrentLeg = i == _nextStop - 1
+                        CurrentLeg = i == current
                     };
                     detail.Incidents.AddRange(route.Slowed[i].Select(incident => incident.Info(Engine.CurrentPosition)));
                     response.TrafficDetails.Add(detail);
@@ -258,7 +263,8 @@ namespace Tn.NavSdk.Services.CX
         }
 
         // Engine thread: a new route from the position to the active route's remaining stops, through a detour point beside
-        // each incident on the legs avoided; the answer holds the active route and the new one. False: nothing to avoid.
+        // each incident on the legs avoided; the answer holds the active route (its distance what is left of it from the
+        // position) and the new one. False: nothing to avoid.
         private static bool AvoidLegs(Func<int, bool> avoided)
         {
             RouteModel route = _active;
@@ -273,7 +279,9 @@ namespace Tn.NavSdk.Services.CX
                 return Engine.Aside(a, b, Engine.Along(a, b, at.Latitude, at.Longitude), at.Latitude, at.Longitude, 2 * IncidentRadiusMeters);
             }).ToList());
             RouteChoices choices = new RouteChoices();
-            choices.Routes.Add(route.Summary(_nextStop - 1));
+            RouteSummary current = route.Summary(_nextStop - 1);
+            current.TotalDistanceInMeters = (int)Math.Round(route.DistanceTo(_nextStop, here) + route.Legs.Skip(_nextStop).Sum());
+            choices.Routes.Add(current);
             choices.Routes.Add(better.Summary(0));
             _listeners.Raise(l => l.onCheckForBetterRouteResponse(new CheckForBetterRouteResponse { PossibleRoutes = choices }));
             return true;

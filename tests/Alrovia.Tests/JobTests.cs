@@ -290,11 +290,16 @@ namespace Alrovia.Tests
         [Fact]
         public void MapRegionDownloads()
         {
-            var seen = Run(SignUp + "tap download maps\ntap CA_BAY\nappbar 0\nback");
-            Assert.Contains("TextBlock: CA_BAY\n  TextBlock: available", seen["tap download maps"]);
-            Assert.Contains("TextBlock RegionSize: Download size: 176M", seen["tap CA_BAY"]);
-            Assert.Contains("TextBlock DownloadingStatusTextBlock: Downloading", seen["appbar 0"]);
-            Assert.Matches(@"TextBlock: CA_BAY\n  TextBlock: (downloading \d+%|downloaded)\n", seen["back"]);
+            using (var phone = new Phone())
+            {
+                var seen = phone.Run(SignUp + "tap download maps\ntap CA_BAY\nappbar 0\nwait\nback");
+                Assert.Contains("TextBlock: CA_BAY\n  TextBlock: available", seen["tap download maps"]);
+                Assert.Contains("TextBlock RegionSize: Download size: 176M", seen["tap CA_BAY"]);
+                Assert.Contains("TextBlock DownloadingStatusTextBlock: Downloading", seen["appbar 0"]);
+                Assert.Matches(@"TextBlock: CA_BAY\n  TextBlock: (downloading \d+%|downloaded)\n", seen["back"]);
+                // the map stays on the phone: the next start finds it downloaded
+                Assert.Contains("TextBlock: CA_BAY\n  TextBlock: downloaded\n", phone.Run("tap download maps")["tap download maps"]);
+            }
         }
 
         [Fact]

@@ -894,6 +894,7 @@ namespace Alrovia.UI.Navigation
                             NavigationResult rlt = await _viewModel.DynamicNavigationAsync(true);
                             if (rlt.IsSuccessful)
                             {
+                                StopAllRunSchedule();
                                 NavigationService.Navigate(new Uri(PageUri.DynamicNavigationPage, UriKind.Relative));
                             }
                         }
