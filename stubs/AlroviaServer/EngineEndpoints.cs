@@ -59,9 +59,9 @@ namespace AlroviaServer
         }
 
         /// <summary>
-        /// The places (airports for type airport) in the category and matching every word, within reach of the
-        /// point, sorted as asked (distance by default; rating, popularity = number of reviews, relevance = how
-        /// the words matched, price = regular gas price), the page from offset.
+        /// The places (airports for type airport; a category's airports too) in the category and matching every
+        /// word, within reach of the point, sorted as asked (distance by default; rating, popularity = number of
+        /// reviews, relevance = how the words matched, price = regular gas price), the page from offset.
         /// </summary>
         private static object PoiSearch(DataSet data, NameValueCollection query)
         {
@@ -77,7 +77,7 @@ namespace AlroviaServer
             double radius = (type == "airport" ? AIRPORT_RADIUS_KM : SEARCH_RADIUS_KM) * 1000;
 
             List<Found> found = new List<Found>();
-            foreach (Place place in type == "airport" ? data.Airports : data.Pois)
+            foreach (Place place in type == "airport" ? data.Airports : category != 0 ? data.Pois.Concat(data.Airports) : data.Pois)
             {
                 if (category != 0 && !data.InCategory(place, category))
                 {

@@ -40,6 +40,9 @@ namespace PhoneShell
             public ItemsControl List;
             public int Index = -1;
             public bool IsItem;
+
+            /// <summary>The text with its suffix.</summary>
+            public string Shows { get { return string.Join(" ", new[] { Text, Suffix }.Where(t => !string.IsNullOrEmpty(t))); } }
         }
 
         private readonly string _appAssembly;
@@ -502,7 +505,7 @@ namespace PhoneShell
                 }
                 else if (s.List == null && s.Text != null)
                 {
-                    lines.Add("  " + Label(s.Element) + ": " + string.Join(" ", new[] { s.Text, s.Suffix }.Where(t => !string.IsNullOrEmpty(t))));
+                    lines.Add("  " + Label(s.Element) + ": " + s.Shows);
                 }
             }
         }
@@ -544,14 +547,14 @@ namespace PhoneShell
             }
         }
 
-        /// <summary>A data item: its template built against it, its text the texts that shows.</summary>
+        /// <summary>A data item: its template built against it, its text the texts that shows (a check box's with its state).</summary>
         private static void AddItem(ItemsControl items, object item, int index, List<Shown> shown)
         {
             var visual = Visual(items.ItemTemplate, item);
             var inner = new List<Shown>();
             Walk(visual, inner, items, index);
             string text;
-            if (visual != null) text = string.Join(" | ", inner.Where(e => e.List == items && !e.IsItem && !string.IsNullOrEmpty(e.Text)).Select(e => e.Text));
+            if (visual != null) text = string.Join(" | ", inner.Where(e => e.List == items && !e.IsItem).Select(e => e.Shows).Where(t => t.Length > 0));
             else text = Text(string.IsNullOrEmpty(items.DisplayMemberPath) ? item : ReadPath(item, items.DisplayMemberPath)) ?? "";
             shown.Add(new Shown { Element = visual, Text = text, List = items, Index = index, IsItem = true });
             shown.AddRange(inner);

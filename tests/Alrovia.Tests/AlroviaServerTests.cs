@@ -232,6 +232,8 @@ namespace Alrovia.Tests
             Assert.Equal(new[] { "Castro Coffee House", "Murphy Street Coffee", "University Cafe" }, Search("coffee", 0, SortBy.Distance));
             Assert.Empty(Search("zebra", 0, SortBy.Default));
             Assert.Equal(new[] { "Sunnyvale Fuel Stop", "Valley Fuel", "Bayline Gas", "California Ave Gas" }, Search("Gas Stations", 50500, SortBy.Price));
+            Assert.Equal(new[] { "PAO - Palo Alto Airport", "SJC - San Jose International Airport", "SFO - San Francisco International Airport",
+                "OAK - Oakland International Airport" }, Search("Airports", 602, SortBy.Distance));
 
             var places = Engine();
             var typed = new Tn.NavSdk.Events.CX.Address();

@@ -263,7 +263,7 @@ namespace Alrovia.Tests
             var seen = Run(SignUp + "menu 0");
             Assert.Contains("== page: Alrovia.UI.About.AboutPage", seen["menu 0"]);
             Assert.Contains("TextBlock: Scout", seen["menu 0"]);
-            Assert.Contains("Alrovia stand-in data", seen["menu 0"]);
+            Assert.Contains("TextBlock: Map data © the Alrovia stand-in's own small data set Alrovia stand-in data\n", seen["menu 0"]);
         }
 
         [Fact]
@@ -285,6 +285,14 @@ namespace Alrovia.Tests
                 Assert.Contains("message: Thank you for your feedback.", seen["appbar 0"]);
                 Assert.Single(phone.Server.Store.Feedback);
             }
+        }
+
+        [Fact]
+        public void PlaceFeedbackAsksAboutTheSearchAndThePlace()
+        {
+            var seen = Run(SignUp + "tap Coffee\nmenu 1\nback\ntap Castro Coffee House\nmenu 0");
+            Assert.Contains("TextBlock: What was wrong with the results for Coffee?", seen["menu 1"]);
+            Assert.Contains("TextBlock: What is wrong with Castro Coffee House?", seen["menu 0"]);
         }
 
         [Fact]
@@ -328,10 +336,14 @@ namespace Alrovia.Tests
         {
             using (var phone = new Phone())
             {
-                var seen = phone.Run(SignUp + "tap Coffee\ntap Castro Coffee House\nappbar 2\ntap Enter phone number\ntype PhoneNo 4155551234\ntap OkBtn\nappbar 0");
+                // a number the back end refuses is unticked; the share then goes to the others
+                var seen = phone.Run(SignUp + "tap Coffee\ntap Castro Coffee House\nappbar 2\ntap Enter phone number\ntype PhoneNo 12345\ntap OkBtn\n"
+                    + "tap Enter phone number\ntype PhoneNo 4155551234\ntap OkBtn\nappbar 0\ntap ok\ntap 12345\nappbar 0");
                 Assert.Contains("TextBlock PageTitle: share address", seen["appbar 2"]);
-                Assert.Contains("ListBox ContactList [0]: (415) 555-1234", seen["tap OkBtn"]);
-                Assert.Contains("message: The address has been shared.", seen["appbar 0"]);
+                Assert.Contains("ListBox ContactList [0]: (415) 555-1234 [on]", seen["tap OkBtn #2"]);
+                Assert.Contains("message: Error: Not a phone number: 12345", seen["appbar 0"]);
+                Assert.Contains("ListBox ContactList [1] (selected): 12345 [off]", seen["tap 12345"]);
+                Assert.Contains("message: The address has been shared.", seen["appbar 0 #2"]);
                 Assert.Contains(phone.Server.Store.Shares, share => share.To == "4155551234");
             }
         }
@@ -342,7 +354,7 @@ namespace Alrovia.Tests
             using (var phone = new Phone())
             {
                 // the time to home comes once the phone's position is read: "wait", then a look (a tap on a label)
-                const string look = "tap Map data: the Alrovia stand-in's own small data set";
+                const string look = "tap © the Alrovia stand-in's own small data set";
                 var seen = phone.Run(SignUp + "tap set up home\ntype Address 500 Castro St\nappbar 0\nwait\n" + look);
                 Assert.Contains("TextBlock: home address", seen["tap set up home"]);
                 Assert.Contains("== page: Alrovia.UI.Home.ScoutHomePage", seen["appbar 0"]);
@@ -550,6 +562,23 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void ChangeAccountLeavesTheOldAccountAndASignUpMakesANewOne()
+        {
+            using (var phone = new Phone())
+            {
+                Func<string, string> fill = line => line == "type txbBoxPin CODE"
+                    ? "type txbBoxPin " + phone.Server.Store.Read(() => phone.Server.Store.Codes.First(c => c.key == "4155550123").value) : line;
+                phone.Run("tap allow\ntap Existing user\ntype txbBoxPtn 4155550123\ntap PtnBtn\nwait\ntype txbBoxPin CODE\nappbar 0\ntap no\n"
+                    + "tap settings\ntap Change account\ntap ok", fill);
+                // the next start is a new user's: the sign-up makes a new account, the number's account stays its own
+                var seen = phone.Run(SignUp.Replace("tap no\n", ""));
+                Assert.Contains("== page: Alrovia.UI.Application.ScoutLandingPage", seen[""]);
+                Assert.Null(phone.Server.Store.Accounts.Single(account => account.Ptn == "4155550123").Email);
+                Assert.Contains(phone.Server.Store.Accounts, account => account.Email == "bo@example.com");
+            }
+        }
+
+        [Fact]
         public void SignUpWithATakenEmailReturnsToTheCreatePage()
         {
             using (var phone = new Phone())
@@ -595,6 +624,15 @@ namespace Alrovia.Tests
                 // synced up: another phone of the account gets them
                 Assert.Contains(phone.Server.Store.Users, user => user.Properties.Any(p => p.key == "1" && p.value == "1"));
             }
+        }
+
+        [Fact]
+        public void CommuteToastShowsOnceAfterSettingsWasLeft()
+        {
+            // a page left by back stops listening for pushes
+            const string toast = "toast Traffic|Slow traffic on 101|/MainPage.xaml?type=CommuteAlert&id=1";
+            var seen = Run(SignUp.Replace("tap no", "tap yes") + "tap settings\nback\n" + toast);
+            Assert.Single(Regex.Matches(seen[toast], "^toast: Traffic: Slow traffic on 101$", RegexOptions.Multiline));
         }
 
         [Fact]

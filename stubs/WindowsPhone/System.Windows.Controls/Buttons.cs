@@ -1,7 +1,8 @@
 // Stand-in for System.Windows.Controls buttons (ButtonBase, Button, HyperlinkButton, ToggleButton,
 // CheckBox, RadioButton): a tap from the shell clicks them: Click is raised and the Command run;
-// toggles flip IsChecked and raise Checked/Unchecked; radio buttons of a group uncheck each other;
-// a hyperlink then opens its NavigateUri in the browser (one line on standard output).
+// toggles flip IsChecked (a two-way binding takes it back) and raise Checked/Unchecked; radio buttons
+// of a group uncheck each other; a hyperlink then opens its NavigateUri in the browser (one line on
+// standard output).
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls.Primitives;
@@ -68,9 +69,14 @@ namespace System.Windows.Controls.Primitives
         protected virtual void OnChecked(RoutedEventArgs e) { }
         protected virtual void OnUnchecked(RoutedEventArgs e) { }
 
+        /// <summary>The toggle flips the value its binding gave (as the phone had applied it); a two-way
+        /// binding takes the new value back to its source.</summary>
         protected override void OnClick()
         {
+            var bound = GetBindingExpression(IsCheckedProperty);
+            if (bound != null) IsChecked = System.Windows.Data.Binding.ReadPath(bound.DataItem, bound.ParentBinding.Path != null ? bound.ParentBinding.Path.Path : null) as bool?;
             OnToggle();
+            if (bound != null && bound.ParentBinding.Mode == System.Windows.Data.BindingMode.TwoWay) bound.UpdateSource();
             base.OnClick();
         }
 

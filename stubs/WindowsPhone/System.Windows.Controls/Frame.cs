@@ -4,7 +4,8 @@
 // page class its x:Class names (the page's constructor loads its XAML), sets the page's navigation
 // context from the (mapped) URI's query, and calls OnNavigatingFrom/OnNavigatedFrom on the page left and
 // OnNavigatedTo on the page shown, raising Navigating/Navigated - all on the UI thread, one
-// navigation after another. GoBack returns to the page instance the journal kept.
+// navigation after another. GoBack returns to the page instance the journal kept; the page it leaves
+// is removed from the journal (OnRemovedFromJournal, JournalEntryRemoved) as RemoveBackEntry does.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -102,10 +103,16 @@ namespace System.Windows.Controls
             if (_journal.Count == 0) return null;
             var entry = _journal[_journal.Count - 1];
             _journal.RemoveAt(_journal.Count - 1);
+            Removed(entry);
+            return entry;
+        }
+
+        /// <summary>The page of an entry removed from the journal is told, then JournalEntryRemoved raised.</summary>
+        private void Removed(JournalEntry entry)
+        {
             var args = new JournalEntryRemovedEventArgs(entry);
             if (entry.Page != null) entry.Page.OnRemovedFromJournalCore(args);
             if (JournalEntryRemoved != null) JournalEntryRemoved(this, args);
-            return entry;
         }
 
         private void NavigateCore(Uri uri, NavigationMode mode, JournalEntry backEntry)
@@ -145,6 +152,8 @@ namespace System.Windows.Controls
 
             var args = new NavigationEventArgs(page, uri, mode, initiator);
             if (current != null) current.CallNavigatedFrom(args);
+            // the page back navigation leaves is removed from the journal, as on the phone
+            if (current != null && backEntry != null) Removed(new JournalEntry(CurrentSource, current));
 
             page.NavigationService = _service;
             CurrentSource = uri;

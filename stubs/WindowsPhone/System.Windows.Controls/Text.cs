@@ -38,6 +38,18 @@ namespace System.Windows.Controls
 
         public InlineCollection Inlines { get { return _inlines; } }
 
+        /// <summary>A text set becomes the inlines' one run, as on the phone: inlines added after it follow it.</summary>
+        internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property != TextProperty || (string)e.NewValue == _inlines.Text) return;
+            var changed = _inlines.Changed;
+            _inlines.Changed = null;
+            _inlines.Clear();
+            _inlines.Add(new Run { Text = (string)e.NewValue });
+            _inlines.Changed = changed;
+        }
+
         public Brush Foreground
         {
             get { return (Brush)GetValue(ForegroundProperty); }

@@ -534,6 +534,11 @@ namespace Alrovia.Service.User
             UserHelper.RemoveCredentialFile();
         }
 
+        public void RemoveUserFiles()
+        {
+            UserHelper.RemoveUserFiles();
+        }
+
         public void RemoveResourceVersionFile(string newLocale)
         {
             UserHelper.RemoveResourceVersionFile(newLocale);

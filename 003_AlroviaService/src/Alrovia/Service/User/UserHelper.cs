@@ -104,6 +104,22 @@ namespace Alrovia.Service.User
                 StorageFolders.Service.RemoveStoragedFile(CREDENTIAL_FILE);
             }
         }
+
+        /// <summary>
+        /// Removes the user's own files: the profile (user id and token), the user information, the preference
+        /// and the subscription; the next start is a new user's.
+        /// </summary>
+        internal static void RemoveUserFiles()
+        {
+            string[] files = { UserProfile.UserProfileFile, USER_INFO_FILE, PREFERENCE_FILE, SUBSCRIPTION_INFO_FILE };
+            lock (_fileLock)
+            {
+                foreach (string file in files)
+                {
+                    StorageFolders.Service.RemoveStoragedFile(file);
+                }
+            }
+        }
         #endregion
 
         #region Upgrade, product and subscription information

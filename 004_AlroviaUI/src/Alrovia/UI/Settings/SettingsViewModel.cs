@@ -723,11 +723,12 @@ namespace Alrovia.UI.Settings
         }
 
         /// <summary>
-        /// Forgets the user on this phone (credential and caches) before the application closes for another account
+        /// Forgets the user on this phone (credential, the user's own files and caches) before the application closes for another account
         /// </summary>
         public void ClearUserData()
         {
             User.Current.RemoveCredentialFile();
+            User.Current.RemoveUserFiles();
             User.Current.ClearCachesAsync().Wait();
         }
 
