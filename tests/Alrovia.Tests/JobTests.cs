@@ -749,7 +749,7 @@ namespace Alrovia.Tests
             using (var phone = new Phone())
             {
                 var sent = phone.Run(SignUp + "tap Coffee\nappbar 0\nwait\ntap share ETA\ntap Enter phone number\ntype PhoneNo 4155551234\ntap OkBtn\nappbar 0")["appbar 0 #2"];
-                Assert.Contains("sms to (415) 555-1234: I am on my way to Castro Coffee House", sent);
+                Assert.Contains("sms to (415) 555-1234: I am on my way to Castro Coffee House, Mountain View, CA, arriving at ", sent);
                 Assert.Contains("== page: Alrovia.UI.Navigation.RoutePlanningPage", sent);
                 // the link's page, as the one it was sent to opens it
                 string page = new HttpClient().GetStringAsync(Regex.Match(sent, "Follow my trip: (\\S+)").Groups[1].Value).Result;
