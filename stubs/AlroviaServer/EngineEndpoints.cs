@@ -1,6 +1,8 @@
 // Stands in for the back-end services the navigation engine calls, at the service-locator URLs the app hands
 // it, in the wire format stubs/NavSdk's ServerClient documents (GET with a query, JSON answer):
 //   PoiSearch         ?q&category&type&lat&lon&offset&count&sort -> {"total": N, "pois": [POI...]}
+//                     ?...&mode&route  (mode ahead | full; route LAT,LON;LAT,LON;...)   a search along the route:
+//                                                                -> the same, of the places within 1 km of the route (ROUTE_CORRIDOR_M)
 //   Geocoding         ?address&street&city&state&zip&country     -> {"addresses": [POI...]}  best match first
 //   ReverseGeocoding  ?lat&lon                                   -> {"addresses": [POI...]}  nearest first
 //   MapRegions                                                   -> {"regions": [{id, name, description, sizeInBytes}]}
@@ -18,6 +20,7 @@ namespace AlroviaServer
     internal static class EngineEndpoints
     {
         private const double SEARCH_RADIUS_KM = 50;
+        private const double ROUTE_CORRIDOR_M = 1000;
         private const double AIRPORT_RADIUS_KM = 200;
         private const double ADDRESS_RADIUS_M = 2000;
         private const double CITY_RADIUS_KM = 50;
@@ -60,8 +63,9 @@ namespace AlroviaServer
 
         /// <summary>
         /// The places (airports for type airport; a category's airports too) in the category and matching every
-        /// word, within reach of the point, sorted as asked (distance by default; rating, popularity = number of
-        /// reviews, relevance = how the words matched, price = regular gas price), the page from offset.
+        /// word, within reach of the point (along a route: within its corridor), sorted as asked (distance by default;
+        /// rating, popularity = number of reviews, relevance = how the words matched, price = regular gas price), the
+        /// page from offset.
         /// </summary>
         private static object PoiSearch(DataSet data, NameValueCollection query)
         {
@@ -75,6 +79,8 @@ namespace AlroviaServer
             // a category search names its category in its words; the category decides
             List<string> words = type == "category" && category != 0 ? new List<string>() : Words(query["q"]);
             double radius = (type == "airport" ? AIRPORT_RADIUS_KM : SEARCH_RADIUS_KM) * 1000;
+            List<double[]> route = (query["route"] ?? string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries)
+                .Select(point => point.Split(',').Select(n => Number(n)).ToArray()).ToList();
 
             List<Found> found = new List<Found>();
             foreach (Place place in type == "airport" ? data.Airports : category != 0 ? data.Pois.Concat(data.Airports) : data.Pois)
@@ -85,7 +91,7 @@ namespace AlroviaServer
                 }
                 double score = Score(words, place, data.CategoryNames(place));
                 double distance = located ? place.MetersTo(lat, lon) : double.NaN;
-                if (score >= 0 && (!located || distance <= radius))
+                if (score >= 0 && (route.Count > 1 ? MetersToRoute(place, route) <= ROUTE_CORRIDOR_M : !located || distance <= radius))
                 {
                     found.Add(new Found { Place = place, Score = score, Distance = distance });
                 }
@@ -117,6 +123,14 @@ namespace AlroviaServer
                 { "total", found.Count },
                 { "pois", sorted.Skip(offset).Take(count).Select(f => Json(f.Place, true, located ? (double?)f.Distance : null, null)).ToList() }
             };
+        }
+
+        /// <summary>
+        /// Metres from the place to the nearest stretch of the route.
+        /// </summary>
+        private static double MetersToRoute(Place place, List<double[]> route)
+        {
+            return Enumerable.Range(0, route.Count - 1).Min(i => Geo.MetersToLine(place.Lat, place.Lon, route[i][0], route[i][1], route[i + 1][0], route[i + 1][1]));
         }
 
         /// <summary>

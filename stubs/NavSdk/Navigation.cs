@@ -1,6 +1,7 @@
 // Stands in for the native navigation engine's routing and guidance: a route runs straight between its stops, its
 // length is the great-circle distance and its time that length at a fixed speed; guidance follows the reported positions.
 // Leaving the route re-plans it; the back end's incidents slow the legs near them, and avoiding one goes round it.
+// A POI search along the route (SearchMode AlongRouteAhead, AlongRouteFull) follows the guided route's part ahead, or all of it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -356,6 +357,25 @@ namespace Tn.NavSdk.Services.CX
                 Console.Error.WriteLine("NavSdk: no traffic incidents: " + e.Message);
                 return new List<Incident>();
             }
+        }
+
+        // The points of the guided route a search in the mode follows: all of them, or for the part ahead from the vehicle on;
+        // null for a normal search or when none is guided.
+        internal static List<Location> SearchRoute(SearchMode mode)
+        {
+            RouteModel route = _active;
+            if (route == null || mode == SearchMode.Normal)
+            {
+                return null;
+            }
+            if (mode == SearchMode.AlongRouteFull)
+            {
+                return route.Stops;
+            }
+            Position here = Engine.CurrentPosition;
+            List<Location> ahead = new List<Location> { new Location { Latitude = here.Latitude, Longitude = here.Longitude } };
+            ahead.AddRange(route.Stops.Skip(_nextStop));
+            return ahead;
         }
 
         // Engine thread: a new position while navigating.

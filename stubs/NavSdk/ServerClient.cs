@@ -5,6 +5,8 @@
 //   PoiSearch         GET <url>?q=TEXT&category=ID&type=TYPE&lat=LAT&lon=LON&offset=N&count=N&sort=SORT
 //                         type: general | category | suggest | airport;  sort: default | distance | rating | popularity |
 //                         relevance | price;  q, category (when not 0), lat and lon (when known) may be missing.
+//                     GET <url>?...&mode=MODE&route=LAT,LON;LAT,LON;...    a search along the guided route (none guided: as above)
+//                         mode: ahead (route: from the vehicle to the destination) | full (route: the whole route)
 //                     ->  {"total": 12, "pois": [POI, ...]}        the page asked for, sorted as asked
 //   Geocoding         GET <url>?address=ONE-LINE&street=S&city=C&state=S&zip=Z&country=C   (only the fields set)
 //                     ->  {"addresses": [POI, ...]}                best match first
@@ -27,6 +29,7 @@ using System.Globalization;
 using System.Net.Http;
 using System.Text.Json;
 using Tn.NavSdk.Events.CX;
+using Tn.NavSdk.Services.CX;
 
 namespace Tn.NavSdk
 {
@@ -41,6 +44,7 @@ namespace Tn.NavSdk
         private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         private static readonly string[] SearchTypes = { "general", "category", "suggest", "airport" };
         private static readonly string[] Sorts = { "default", "distance", "rating", "popularity", "relevance", "price" };
+        private static readonly string[] Modes = { "normal", "ahead", "full" };
 
         public static List<PointOfInterest> SearchPois(PoiSearchRequest request, out int total)
         {
@@ -58,6 +62,13 @@ namespace Tn.NavSdk
                 // no place to search near: the engine searches near the device, where the app last said it is
                 Add(query, "lat", Number(Engine.CurrentPosition.Latitude));
                 Add(query, "lon", Number(Engine.CurrentPosition.Longitude));
+            }
+            // along the guided route: its points, which the back end searches near
+            List<Location> route = NavigationServiceProxy.SearchRoute(request.SearchMode);
+            if (route != null)
+            {
+                Add(query, "mode", Modes[(int)request.SearchMode]);
+                Add(query, "route", string.Join(";", route.ConvertAll(point => Number(point.Latitude) + "," + Number(point.Longitude))));
             }
             Add(query, "offset", request.FirstResultIndex.ToString(CultureInfo.InvariantCulture));
             // no count asked: the engine's own page size

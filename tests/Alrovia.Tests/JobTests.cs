@@ -418,6 +418,15 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void GuidedSearchListsThePlacesAlongTheRouteAhead()
+        {
+            // guided from Mountain View to Palo Alto, the vehicle past Bayline Gas (on the route, now behind it)
+            var seen = Run(SignUp + "type SearchBox slice\nenter SearchBox\nappbar 0\nwait\ntap drive\nwait\ngps 37.4045,-122.1066\nwait\nappbar 2\ntap \"Gas Stations\"");
+            Assert.Contains("ListBox POIResultList [0] (selected): 1 | California Ave Gas", seen["tap \"Gas Stations\""]);
+            Assert.DoesNotContain("Bayline Gas", seen["tap \"Gas Stations\""]);
+        }
+
+        [Fact]
         public void GuidanceStartsWithItsPrompt()
         {
             // the engine asks the app to play its start prompt, a static clip the app put in its store at the first start

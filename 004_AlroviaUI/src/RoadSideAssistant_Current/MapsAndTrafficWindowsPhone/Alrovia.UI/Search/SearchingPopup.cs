@@ -46,6 +46,7 @@ namespace Alrovia.UI.Search
                 if (SearchSession.Current.SearchAlongPageType == SearchAlongPageType.SearchAlong)
                 {
                     svr.AlongRouteOption = SearchSession.Current.SearchAlongOptions;
+                    svr.IsAlongRoute = svr.AlongRouteOption == SearchAlongOption.Ahead;
                 }
                 if (SearchSession.Current.SearchKey != null)
                 {
