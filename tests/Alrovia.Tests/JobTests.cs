@@ -304,13 +304,15 @@ namespace Alrovia.Tests
         {
             using (var phone = new Phone())
             {
-                var seen = phone.Run(SignUp + "tap download maps\ntap CA_BAY\nappbar 0\nwait\nback");
-                Assert.Contains("TextBlock: CA_BAY\n  TextBlock: available", seen["tap download maps"]);
-                Assert.Contains("TextBlock RegionSize: Download size: 176M", seen["tap CA_BAY"]);
+                var seen = phone.Run(SignUp + "tap download maps\ntap \"Western US\"\nappbar 0\nwait\nback");
+                Assert.Contains("TextBlock: Western US\n  TextBlock: available\n  TextBlock: Central US\n  TextBlock: available\n  TextBlock: Eastern US", seen["tap download maps"]);
+                Assert.Contains("TextBlock RegionSize: Download size: 1224M", seen["tap \"Western US\""]);
                 Assert.Contains("TextBlock DownloadingStatusTextBlock: Downloading", seen["appbar 0"]);
-                Assert.Matches(@"TextBlock: CA_BAY\n  TextBlock: (downloading \d+%|downloaded)\n", seen["back"]);
+                Assert.Matches(@"TextBlock: Western US\n  TextBlock: (downloading \d+%|downloaded)\n", seen["back"]);
                 // the map stays on the phone: the next start finds it downloaded
-                Assert.Contains("TextBlock: CA_BAY\n  TextBlock: downloaded\n", phone.Run("tap download maps")["tap download maps"]);
+                Assert.Contains("TextBlock: Western US\n  TextBlock: downloaded\n", phone.Run("tap download maps")["tap download maps"]);
+                // its success log (902) has reached the back end
+                Assert.Contains(phone.Server.Store.MisReports.SelectMany(r => r.misReport), log => log.data[log.key.IndexOf(10001)] == "902");
             }
         }
 
