@@ -262,13 +262,13 @@ namespace Tn.NavSdk.Services.CX
             });
         }
 
-        // Engine thread: a new route from the position to the active route's remaining stops, through a detour point beside
-        // each incident on the legs avoided; the answer holds the active route (its distance what is left of it from the
-        // position) and the new one. False: nothing to avoid.
+        // Engine thread: a new route from the position (none guided: from the start of the route planned last) to the
+        // route's remaining stops, through a detour point beside each incident on the legs avoided; the answer holds the
+        // route (its distance what is left of it from the position) and the new one. False: nothing to avoid.
         private static bool AvoidLegs(Func<int, bool> avoided)
         {
-            RouteModel route = _active;
-            Position here = Engine.CurrentPosition;
+            RouteModel route = Told;
+            Position here = route == _active ? Engine.CurrentPosition : new Position { Latitude = route.Stops[0].Latitude, Longitude = route.Stops[0].Longitude };
             if (route == null || here == null || !LegsLeft().Any(leg => avoided(leg) && route.Slowed[leg].Count > 0))
             {
                 return false;
@@ -279,27 +279,38 @@ namespace Tn.NavSdk.Services.CX
                 return Engine.Aside(a, b, Engine.Along(a, b, at.Latitude, at.Longitude), at.Latitude, at.Longitude, 2 * IncidentRadiusMeters);
             }).ToList());
             RouteChoices choices = new RouteChoices();
-            RouteSummary current = route.Summary(_nextStop - 1);
-            current.TotalDistanceInMeters = (int)Math.Round(route.DistanceTo(_nextStop, here) + route.Legs.Skip(_nextStop).Sum());
+            RouteSummary current = route.Summary(NextStop - 1);
+            current.TotalDistanceInMeters = (int)Math.Round(route.DistanceTo(NextStop, here) + route.Legs.Skip(NextStop).Sum());
             choices.Routes.Add(current);
             choices.Routes.Add(better.Summary(0));
             _listeners.Raise(l => l.onCheckForBetterRouteResponse(new CheckForBetterRouteResponse { PossibleRoutes = choices }));
             return true;
         }
 
-        // The active route's legs from the current one.
-        private static IEnumerable<int> LegsLeft()
+        // The route guided, else the route planned last (whose traffic is told), and the stop it heads to (the planned one's first).
+        private static RouteModel Told
         {
-            return Enumerable.Range(_nextStop - 1, _active.Legs.Length - _nextStop + 1);
+            get { return _active ?? _planned; }
         }
 
-        // Engine thread: a route from the position through the detours of each leg left to the active route's remaining stops, kept by name.
+        private static int NextStop
+        {
+            get { return _active != null ? _nextStop : 1; }
+        }
+
+        // The legs of that route from the current one.
+        private static IEnumerable<int> LegsLeft()
+        {
+            return Enumerable.Range(NextStop - 1, Told.Legs.Length - NextStop + 1);
+        }
+
+        // Engine thread: a route from the position through the detours of each leg left to that route's remaining stops, kept by name.
         private static RouteModel Replan(Position position, Func<int, List<Location>> detours)
         {
-            RouteModel route = _active;
+            RouteModel route = Told;
             List<Location> stops = new List<Location> { new Location { Latitude = position.Latitude, Longitude = position.Longitude } };
             List<Location> waypoints = new List<Location>();
-            for (int leg = _nextStop - 1; leg < route.Legs.Length; leg++)
+            for (int leg = NextStop - 1; leg < route.Legs.Length; leg++)
             {
                 stops.AddRange(detours(leg));
                 if (route.Waypoints.Contains(route.Stops[leg + 1]))
