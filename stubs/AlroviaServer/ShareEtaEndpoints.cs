@@ -1,6 +1,6 @@
 // Stands in for the back end's share-ETA (S4A) server, which the app's S4AHelper calls with plain GETs under v1/:
 // tinyurl gives a short link on this server for the place shared, shareETA keeps the latest ETA of a link's session;
-// the link's page (pages/eta/SESSION) shows the place and that ETA.
+// the link's page (pages/eta/SESSION) shows the place and that ETA (no time left once the trip has ARRIVED).
 using System;
 using System.Collections.Specialized;
 using System.Globalization;
@@ -70,8 +70,8 @@ namespace AlroviaServer
                 return text + "<p>Not started yet</p>";
             }
             DateTimeOffset arrival = DateTimeOffset.FromUnixTimeMilliseconds(eta.Time).AddSeconds(eta.Eta);
-            return text + "<p>" + WebUtility.HtmlEncode(eta.From) + ": " + WebUtility.HtmlEncode(eta.Status) + ", arriving in " + (eta.Eta + 59) / 60
-                + " min (at " + arrival.ToString("HH:mm", CultureInfo.InvariantCulture) + " UTC), last at " + WebUtility.HtmlEncode(eta.Position) + "</p>";
+            string left = eta.Status == "ARRIVED" ? "" : ", arriving in " + (eta.Eta + 59) / 60 + " min (at " + arrival.ToString("HH:mm", CultureInfo.InvariantCulture) + " UTC)";
+            return text + "<p>" + WebUtility.HtmlEncode(eta.From) + ": " + WebUtility.HtmlEncode(eta.Status) + left + ", last at " + WebUtility.HtmlEncode(eta.Position) + "</p>";
         }
     }
 }
