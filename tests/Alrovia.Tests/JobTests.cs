@@ -304,13 +304,15 @@ namespace Alrovia.Tests
         {
             using (var phone = new Phone())
             {
-                var seen = phone.Run(SignUp + "tap download maps\ntap CA_BAY\nappbar 0\nwait\nback");
-                Assert.Contains("TextBlock: CA_BAY\n  TextBlock: available", seen["tap download maps"]);
-                Assert.Contains("TextBlock RegionSize: Download size: 176M", seen["tap CA_BAY"]);
+                var seen = phone.Run(SignUp + "tap download maps\ntap \"Western US\"\nappbar 0\nwait\nback");
+                Assert.Contains("TextBlock: Western US\n  TextBlock: available\n  TextBlock: Central US\n  TextBlock: available\n  TextBlock: Eastern US", seen["tap download maps"]);
+                Assert.Contains("TextBlock RegionSize: Download size: 1224M", seen["tap \"Western US\""]);
                 Assert.Contains("TextBlock DownloadingStatusTextBlock: Downloading", seen["appbar 0"]);
-                Assert.Matches(@"TextBlock: CA_BAY\n  TextBlock: (downloading \d+%|downloaded)\n", seen["back"]);
+                Assert.Matches(@"TextBlock: Western US\n  TextBlock: (downloading \d+%|downloaded)\n", seen["back"]);
                 // the map stays on the phone: the next start finds it downloaded
-                Assert.Contains("TextBlock: CA_BAY\n  TextBlock: downloaded\n", phone.Run("tap download maps")["tap download maps"]);
+                Assert.Contains("TextBlock: Western US\n  TextBlock: downloaded\n", phone.Run("tap download maps")["tap download maps"]);
+                // its success log (902) has reached the back end
+                Assert.Contains(phone.Server.Store.MisReports.SelectMany(r => r.misReport), log => log.data[log.key.IndexOf(10001)] == "902");
             }
         }
 
@@ -537,6 +539,18 @@ namespace Alrovia.Tests
             Assert.Contains("TextBlock: Adds 396m", seen["tap AvoidButton"]);
             Assert.Contains("ListBox RouteSummaryLbx [0]: Head to destination | 5.3km", seen["appbar 1 #2"]);
             Assert.DoesNotContain("12 | km/h", seen["appbar 1 #2"]);
+        }
+
+        [Fact]
+        public void IncidentOnAPlannedRouteIsAvoidedByTheNewRoutesDirections()
+        {
+            // the directions to Sunnyvale, not guided: avoid goes round the slow segment of the route planned
+            var seen = Run(SignUp + "tap Coffee\ntap Murphy Street Coffee\nappbar 0\nwait\nmenu 0\ntap GetRouteBtn\nappbar 1\n"
+                + "select TrafficSummaryLbx 1\ntap TrafficSummaryLbx\ntap AvoidButton\ntap NewRouteBtn");
+            Assert.Contains("== page: Alrovia.UI.Navigation.RouteSelectionPage", seen["tap AvoidButton"]);
+            Assert.Contains("TextBlock: Adds 396m", seen["tap AvoidButton"]);
+            // the new route's directions: round the slow 0.8 km segment
+            Assert.Contains("ListBox SegmentInfoList [1]: Go 2.5km Continue on | Head to destination\n  ListBox SegmentInfoList [2]: Go 2.8km Arrive at", seen["tap NewRouteBtn"]);
         }
 
         [Fact]
