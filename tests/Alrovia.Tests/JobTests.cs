@@ -454,6 +454,19 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void WalkToLaunchPlansAWalkingRoute()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Run(SignUp);
+                // Maps' "walk to": the engine's one pedestrian route, its time at walking speed
+                var seen = phone.Run("wait 3", page: "/Protocol?encodedLaunchUri=ms-walk-to%3A%3Fdestination.latitude%3D37.4436%26destination.longitude%3D-122.1606%26destination.name%3D250%20Hamilton%20Ave")["wait 3"];
+                Assert.Single(Regex.Matches(seen, "^  TextBlock: 9.3km$", RegexOptions.Multiline));
+                Assert.Contains("TextBlock: 01:51\n", seen);
+            }
+        }
+
+        [Fact]
         public void UsageLogsReachTheBackEndAndThoseLeftAtQuitGoAtTheNextStart()
         {
             using (var phone = new Phone())

@@ -906,14 +906,6 @@ namespace Alrovia.UI.Navigation
 
         protected override void OnEntryApplicationCompleted(NavigationEventArgs e)
         {
-            if (NavigationSession.Current != null)
-            {
-                if (AppEntryPath.AppInvoker.BingMaps.Equals(AlroviaApplication.Current.EntryPath.Invoker) || AppEntryPath.AppInvoker.S4A.Equals(AlroviaApplication.Current.EntryPath.Invoker))
-                {
-                    _viewModel.NavRouteStyle = NavigationSession.Current.RouteStyle;
-                }
-            }
-
             if (PurchaseSession.Current != null && PurchaseType.NAVIGATION_PURCHASE.Equals(PurchaseSession.Current.Type) && PurchaseSession.Current.PurchaseSuccess)
             {
                 PurchaseSession.Current = null;
@@ -1098,6 +1090,15 @@ namespace Alrovia.UI.Navigation
             if (AlroviaApplication.Current.IsScout)
             {
                 ApplicationBar.IsMenuEnabled = false;
+            }
+
+            // the launch's route style, before a position can start the route planning
+            if (NavigationSession.Current != null)
+            {
+                if (AppEntryPath.AppInvoker.BingMaps.Equals(AlroviaApplication.Current.EntryPath.Invoker) || AppEntryPath.AppInvoker.S4A.Equals(AlroviaApplication.Current.EntryPath.Invoker))
+                {
+                    _viewModel.NavRouteStyle = NavigationSession.Current.RouteStyle;
+                }
             }
 
             base.OnNavigatedTo(e);

@@ -267,6 +267,11 @@ namespace Alrovia.UI.Navigation
             };
 
             RoutePlanParams routePlanParams = Alrovia.UI.Settings.SettingsUtil.GetRoutePlanningParams();
+            if (NavRouteStyle == NavigationRouteStyle.Pedestrian)
+            {
+                // a walk-to launch plans this trip on foot, the user's route setting left as it is
+                routePlanParams.RouteStyleType = RouteStyle.Pedestrian;
+            }
             _navigationService.GotRoutes += routePlan;
             _navigationService.GotError += error;
             if ((NavigationSession.Current.Origin != null) 
