@@ -440,6 +440,17 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void SearchHistoryLastsToTheNextStart()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Run(SignUp + "tap SearchBox\ntype SearchBox pizza\nenter SearchBox");
+                // the next start's empty one-box lists the search made before
+                Assert.Contains("ListBox SuggestionList [0]: pizza", phone.Run("tap SearchBox")["tap SearchBox"]);
+            }
+        }
+
+        [Fact]
         public void LinkFromOutsidePlansTheRouteToItsDestination()
         {
             using (var phone = new Phone())

@@ -11,6 +11,7 @@ using Microsoft.Phone.Shell;
 using Alrovia.Foundation.IO;
 using Alrovia.Service;
 using Alrovia.Service.Logging;
+using Alrovia.Service.Search;
 using Alrovia.Service.User;
 using Alrovia.UI.Login;
 
@@ -415,19 +416,21 @@ namespace Alrovia.UI.Application
         #region Deactivation and closing
 
         /// <summary>
-        /// The app's PhoneApplicationService tells when the app is deactivated: the usage logs not yet sent are kept
+        /// The app's PhoneApplicationService tells when the app is deactivated: the usage logs not yet sent and the search history are kept
         /// </summary>
         protected void OnApplicationDeactivated(object sender, DeactivatedEventArgs e)
         {
             MISLogService.SaveMISLogs();
+            SearchHistoryRecorder.Default.SaveAllSearchHistories();
         }
 
         /// <summary>
-        /// The app's PhoneApplicationService tells when the app is closed: the usage logs not yet sent are kept
+        /// The app's PhoneApplicationService tells when the app is closed: the usage logs not yet sent and the search history are kept
         /// </summary>
         protected void OnApplicationClosing(object sender, ClosingEventArgs e)
         {
             MISLogService.SaveMISLogs();
+            SearchHistoryRecorder.Default.SaveAllSearchHistories();
         }
 
         #endregion
