@@ -212,6 +212,15 @@ namespace Alrovia.Service.Navigation
             trip.Address = destination;
             return trip;
         }
+
+        /// <summary>
+        /// Forgets the trip to resume and its time, as the user leaves the phone for another account
+        /// </summary>
+        public static void RemoveResumeTrip()
+        {
+            StorageFolders.Application.RemoveStoragedFile(ResumeTripFileName);
+            IsolatedStorageSettings.ApplicationSettings.Remove(KEY_RESUME_TRIP_TIME);
+        }
         #endregion
     }
 }

@@ -723,12 +723,13 @@ namespace Alrovia.UI.Settings
         }
 
         /// <summary>
-        /// Forgets the user on this phone (credential, the user's own files and caches) before the application closes for another account
+        /// Forgets the user on this phone (credential, the user's own files, the trip to resume and caches) before the application closes for another account
         /// </summary>
         public void ClearUserData()
         {
             User.Current.RemoveCredentialFile();
             User.Current.RemoveUserFiles();
+            Alrovia.Service.Navigation.NavigationService.RemoveResumeTrip();
             User.Current.ClearCachesAsync().Wait();
         }
 
