@@ -451,6 +451,17 @@ namespace Alrovia.Tests
         }
 
         [Fact]
+        public void SearchHistoryLastsToTheNextStart()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Run(SignUp + "tap SearchBox\ntype SearchBox pizza\nenter SearchBox");
+                // the next start's empty one-box lists the search made before
+                Assert.Contains("ListBox SuggestionList [0]: pizza", phone.Run("tap SearchBox")["tap SearchBox"]);
+            }
+        }
+
+        [Fact]
         public void LinkFromOutsidePlansTheRouteToItsDestination()
         {
             using (var phone = new Phone())
@@ -461,6 +472,19 @@ namespace Alrovia.Tests
                 Assert.Contains("== page: Alrovia.UI.Navigation.RoutePlanningPage", seen["wait 3"]);
                 Assert.Contains("TextBlock: 250 Hamilton Ave, Palo Alto\n", seen["wait 3"]);
                 Assert.Contains("TextBlock: 9.3km", seen["wait 3"]);
+            }
+        }
+
+        [Fact]
+        public void WalkToLaunchPlansAWalkingRoute()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Run(SignUp);
+                // Maps' "walk to": the engine's one pedestrian route, its time at walking speed
+                var seen = phone.Run("wait 3", page: "/Protocol?encodedLaunchUri=ms-walk-to%3A%3Fdestination.latitude%3D37.4436%26destination.longitude%3D-122.1606%26destination.name%3D250%20Hamilton%20Ave")["wait 3"];
+                Assert.Single(Regex.Matches(seen, "^  TextBlock: 9.3km$", RegexOptions.Multiline));
+                Assert.Contains("TextBlock: 01:51\n", seen);
             }
         }
 
