@@ -1,6 +1,6 @@
 // Stands in for the back end's share-ETA (S4A) server, which the app's S4AHelper calls with plain GETs under v1/:
 // tinyurl gives a short link on this server for the place shared, shareETA keeps the latest ETA of a link's session;
-// the link's page (pages/eta/SESSION) shows the place and that ETA (no time left once the trip has ARRIVED).
+// the link's page (pages/eta/SESSION) shows the place and that ETA (no time left once the trip has ARRIVED or was stopped, REMOVE_ME).
 using System;
 using System.Collections.Specialized;
 using System.Globalization;
@@ -70,7 +70,7 @@ namespace AlroviaServer
                 return text + "<p>Not started yet</p>";
             }
             DateTimeOffset arrival = DateTimeOffset.FromUnixTimeMilliseconds(eta.Time).AddSeconds(eta.Eta);
-            string left = eta.Status == "ARRIVED" ? "" : ", arriving in " + (eta.Eta + 59) / 60 + " min (at " + arrival.ToString("HH:mm", CultureInfo.InvariantCulture) + " UTC)";
+            string left = eta.Status == "ARRIVED" || eta.Status == "REMOVE_ME" ? "" : ", arriving in " + (eta.Eta + 59) / 60 + " min (at " + arrival.ToString("HH:mm", CultureInfo.InvariantCulture) + " UTC)";
             return text + "<p>" + WebUtility.HtmlEncode(eta.From) + ": " + WebUtility.HtmlEncode(eta.Status) + left + ", last at " + WebUtility.HtmlEncode(eta.Position) + "</p>";
         }
     }

@@ -1,7 +1,8 @@
 // Stands in for the native navigation engine's routing and guidance: a route runs straight between its stops, its
 // length is the great-circle distance and its time that length at a fixed speed; guidance follows the reported positions.
 // Leaving the route re-plans it; the back end's incidents slow the legs near them, and avoiding one goes round it.
-// A POI search along the route (SearchMode AlongRouteAhead, AlongRouteFull) follows the guided route's part ahead, or all of it.
+// A POI search along the route (SearchMode AlongRouteAhead, AlongRouteFull) follows the part ahead, or all, of the route
+// guided, else of the route whose directions were asked last.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,7 +70,7 @@ namespace Tn.NavSdk.Services.CX
         private static readonly Dictionary<string, RouteModel> _routes = new Dictionary<string, RouteModel>();
         private static int _planCount;
         private static RouteModel _active;
-        // The route of the asked style in the last plan, whose traffic the engine tells when none is guided.
+        // The route of the asked style in the last plan, or whose directions were asked since, whose traffic the engine tells when none is guided.
         private static RouteModel _planned;
         private static int _nextStop;
         private static int _announcedStop;
@@ -185,11 +186,12 @@ namespace Tn.NavSdk.Services.CX
                     return;
                 }
                 RouteSummary summary = route.Summary(route == _active ? _nextStop - 1 : 0);
+                _planned = route;
                 _listeners.Raise(l => l.onRouteSummaryResponse(new RouteSummaryResponse { Summary = summary }));
             });
         }
 
-        // Each leg of the route guided (none: of the route planned last) at its speed, slower than the route's own by the
+        // Each leg of the route guided (none: of the route planned or shown last) at its speed, slower than the route's own by the
         // delay of the incidents on it.
         public static void trafficDetail(TrafficDetailRequest request)
         {
@@ -263,7 +265,7 @@ namespace Tn.NavSdk.Services.CX
             });
         }
 
-        // Engine thread: a new route from the position (none guided: from the start of the route planned last) to the
+        // Engine thread: a new route from the position (none guided: from the start of the route planned or shown last) to the
         // route's remaining stops, through a detour point beside each incident on the legs avoided; the answer holds the
         // route (its distance what is left of it from the position) and the new one. False: nothing to avoid.
         private static bool AvoidLegs(Func<int, bool> avoided)
@@ -288,7 +290,7 @@ namespace Tn.NavSdk.Services.CX
             return true;
         }
 
-        // The route guided, else the route planned last (whose traffic is told), and the stop it heads to (the planned one's first).
+        // The route guided, else the route planned or shown last (whose traffic is told), and the stop it heads to (the planned one's first).
         private static RouteModel Told
         {
             get { return _active ?? _planned; }
@@ -370,11 +372,11 @@ namespace Tn.NavSdk.Services.CX
             }
         }
 
-        // The points of the guided route a search in the mode follows: all of them, or for the part ahead from the vehicle on;
-        // null for a normal search or when none is guided.
+        // The points of the route told (guided, else planned last) a search in the mode follows: all of them, or for the part
+        // ahead from the vehicle on; null for a normal search or when none is planned.
         internal static List<Location> SearchRoute(SearchMode mode)
         {
-            RouteModel route = _active;
+            RouteModel route = Told;
             if (route == null || mode == SearchMode.Normal)
             {
                 return null;
@@ -385,7 +387,7 @@ namespace Tn.NavSdk.Services.CX
             }
             Position here = Engine.CurrentPosition;
             List<Location> ahead = new List<Location> { new Location { Latitude = here.Latitude, Longitude = here.Longitude } };
-            ahead.AddRange(route.Stops.Skip(_nextStop));
+            ahead.AddRange(route.Stops.Skip(NextStop));
             return ahead;
         }
 

@@ -5,7 +5,7 @@
 //   PoiSearch         GET <url>?q=TEXT&category=ID&type=TYPE&lat=LAT&lon=LON&offset=N&count=N&sort=SORT
 //                         type: general | category | suggest | airport;  sort: default | distance | rating | popularity |
 //                         relevance | price;  q, category (when not 0), lat and lon (when known) may be missing.
-//                     GET <url>?...&mode=MODE&route=LAT,LON;LAT,LON;...    a search along the guided route (none guided: as above)
+//                     GET <url>?...&mode=MODE&route=LAT,LON;LAT,LON;...    a search along the route guided, else shown (none planned: as above)
 //                         mode: ahead (route: from the vehicle to the destination) | full (route: the whole route)
 //                     ->  {"total": 12, "pois": [POI, ...]}        the page asked for, sorted as asked
 //   Geocoding         GET <url>?address=ONE-LINE&street=S&city=C&state=S&zip=Z&country=C   (only the fields set)
@@ -63,7 +63,7 @@ namespace Tn.NavSdk
                 Add(query, "lat", Number(Engine.CurrentPosition.Latitude));
                 Add(query, "lon", Number(Engine.CurrentPosition.Longitude));
             }
-            // along the guided route: its points, which the back end searches near
+            // along the route guided, else shown: its points, which the back end searches near
             List<Location> route = NavigationServiceProxy.SearchRoute(request.SearchMode);
             if (route != null)
             {

@@ -570,11 +570,14 @@ namespace Alrovia.Tests
         {
             // the directions to Sunnyvale, not guided: avoid goes round the slow segment of the route planned
             var seen = Run(SignUp + "tap Coffee\ntap Murphy Street Coffee\nappbar 0\nwait\nmenu 0\ntap GetRouteBtn\nappbar 1\n"
-                + "select TrafficSummaryLbx 1\ntap TrafficSummaryLbx\ntap AvoidButton\ntap NewRouteBtn");
+                + "select TrafficSummaryLbx 1\ntap TrafficSummaryLbx\ntap AvoidButton\ntap NewRouteBtn\nappbar 1");
             Assert.Contains("== page: Alrovia.UI.Navigation.RouteSelectionPage", seen["tap AvoidButton"]);
             Assert.Contains("TextBlock: Adds 396m", seen["tap AvoidButton"]);
             // the new route's directions: round the slow 0.8 km segment
             Assert.Contains("ListBox SegmentInfoList [1]: Go 2.5km Continue on | Head to destination\n  ListBox SegmentInfoList [2]: Go 2.8km Arrive at", seen["tap NewRouteBtn"]);
+            // and its traffic, without the segment avoided
+            Assert.Contains("ListBox TrafficSummaryLbx [0]: 50 | km/h | Head to destination | 2.5km", seen["appbar 1 #2"]);
+            Assert.DoesNotContain("12 | km/h", seen["appbar 1 #2"]);
         }
 
         [Fact]
