@@ -70,7 +70,8 @@ namespace Tn.NavSdk.Services.CX
         private static readonly Dictionary<string, RouteModel> _routes = new Dictionary<string, RouteModel>();
         private static int _planCount;
         private static RouteModel _active;
-        // The route of the asked style in the last plan, or whose directions were asked since, whose traffic the engine tells when none is guided.
+        // The route of the asked style in the last plan, or whose directions were asked since, whose traffic the engine tells
+        // when none is guided.
         private static RouteModel _planned;
         private static int _nextStop;
         private static int _announcedStop;
@@ -372,8 +373,8 @@ namespace Tn.NavSdk.Services.CX
             }
         }
 
-        // The points of the route told (guided, else planned last) a search in the mode follows: all of them, or for the part
-        // ahead from the vehicle on; null for a normal search or when none is planned.
+        // The points of the route told (guided, else planned or shown last) a search in the mode follows: all of them, or for
+        // the part ahead from the vehicle on; null for a normal search or when none is planned.
         internal static List<Location> SearchRoute(SearchMode mode)
         {
             RouteModel route = Told;
