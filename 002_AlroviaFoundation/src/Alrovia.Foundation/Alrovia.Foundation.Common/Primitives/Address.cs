@@ -230,7 +230,7 @@ namespace Alrovia.Foundation.Primitives
             {
                 return false;
             }
-            return Convert.ToInt32(location.Location.Latitude) != 0 && Convert.ToInt32(location.Location.Longitude) != 0;
+            return location.Location.Latitude != 0 && location.Location.Longitude != 0;
         }
 
         public static bool IsSamePosition(this Address current, Address other)
