@@ -206,7 +206,10 @@ namespace Alrovia.Foundation.Network
                 return ;
             }
             catch
-            { }
+            {
+                ExtractResponse(null);
+                return;
+            }
             ExtractResponse(response);
     
             response.Close();
@@ -282,8 +285,24 @@ namespace Alrovia.Foundation.Network
 
                 request.BeginGetResponse(ResponseCallback, request);
             }
-            catch
-            { }
+            catch (Exception e)
+            {
+                StopTimer();
+                this.Status = NetworkRequestStatus.Failed;
+                NetworkErrorArgs ee = new NetworkErrorArgs();
+                ee.Error = new NetworkErrorDisconnected();
+                if (e is WebException && ((WebException)e).Status == WebExceptionStatus.RequestCanceled)
+                {
+                    ee.Error = new NetworkAbortError();
+                }
+                if (this._isTimeOut)
+                {
+                    ee.Error = new NetworkErrorTimeOut();
+                }
+
+                if (this.Failed != null)
+                    this.Failed(this, ee);
+            }
         }
 
         #endregion
