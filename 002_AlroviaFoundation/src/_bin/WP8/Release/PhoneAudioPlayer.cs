@@ -21,6 +21,7 @@ namespace Alrovia.Foundation.Media
         private bool _hasMediaPlayerPaused = false;
         private bool _requestingSpeechSession = false;
         private bool _speechSessionStarted = false;
+        private bool _isRetryingSave = false;
         private PlayState _previousState = PlayState.Unknown;
 
         private Timer _playTimer = null;
@@ -287,8 +288,16 @@ namespace Alrovia.Foundation.Media
             }
             catch (IsolatedStorageException e)
             {
+                if (_isRetryingSave)
+                {
+                    ClientLog.GetInstance().AddLog(e.ToString());
+                    return false;
+                }
                 Thread.Sleep(20);
-                SaveAudioDataToIsolatedStorage(ref track);
+                _isRetryingSave = true;
+                bool saved = SaveAudioDataToIsolatedStorage(ref track);
+                _isRetryingSave = false;
+                return saved;
             }
             catch(Exception e)
             {
