@@ -273,8 +273,9 @@ namespace Alrovia.Service.MapDownload
 
         private static void HandleOperationFail(MapRegionError error)
         {
+            var previousStatus = Status;
             Status = MapRegionDownloadStatus.Error;
-            switch (Status)
+            switch (previousStatus)
             {
                 case MapRegionDownloadStatus.StartingMapDownload:
                     Status = MapRegionDownloadStatus.GotMapList;
