@@ -87,7 +87,14 @@ namespace Alrovia.Service.Search
 				HttpCServerRequest request = sender as HttpCServerRequest;
 				if(request.RequestID == req.RequestID)
 				{
-					this.HandleResponsed(e.Result);
+					try
+					{
+						this.HandleResponsed(e.Result);
+					}
+					catch (Exception ex)
+					{
+						ClientLog.GetInstance().AddLog(ex.Message);
+					}
 					done.Set();
 				}			
 			};
