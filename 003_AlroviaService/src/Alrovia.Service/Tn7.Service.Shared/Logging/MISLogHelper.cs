@@ -194,6 +194,14 @@ namespace Alrovia.Service.Logging
                     }
                 }
             }
+
+            foreach (var remainingPair in GetContainer())
+            {
+                if (remainingPair.RequestId == requestId)
+                {
+                    remainingPair.RequestId = MISLOG_INVALID_REQUEST_ID;
+                }
+            }
         }
 
         private void AddToContainer(MISLogIdPair pair)
@@ -265,9 +273,29 @@ namespace Alrovia.Service.Logging
         {
             if (_pendingMISLogs != null && _pendingMISLogs.Count > 0)
             {
+                if (!this.IsFilterReady() || !this.IsUserProfileReady())
+                {
+                    return;
+                }
                 IList<MISLog> temp = new List<MISLog>(_pendingMISLogs);
                 _pendingMISLogs.Clear();
-                this.ReportMISLogs(temp);
+                bool p1 = false;
+                foreach (var log in temp)
+                {
+                    if (!this.IsMISLogTypeEnabled(log))
+                    {
+                        continue;
+                    }
+                    this.AddToContainer(new MISLogIdPair() { Log = log, RequestId = MISLOG_INVALID_REQUEST_ID });
+                    if (log.Priority == MISLogPriority.MISLogPriority_1)
+                    {
+                        p1 = true;
+                    }
+                }
+                if (p1)
+                {
+                    this._cycleTimer.Change(TimeSpan.FromMilliseconds(MIS_LOG_P1_DUETIME), TimeSpan.FromMinutes(MIS_LOG_PEEK_INTERVAL));
+                }
             }
         }
 
