@@ -1123,6 +1123,7 @@ namespace Alrovia.Service.User
                 favoriteRecentHelper = new FavoriteRecentHelper();
                 favoriteRecentHelper.ResultStatus.IsSuccessful = taskResult.IsSuccessful;
                 favoriteRecentHelper.ResultStatus.Error = taskResult.Error;
+                _syncEvent.Set();
                 return favoriteRecentHelper;
             }
             else if (favoriteRecentHelper != null)
