@@ -89,7 +89,12 @@ namespace Alrovia.Service.Addressing
 
 		private GeocodingResult GeoCoding(Address source)
 		{
-			GeocodingResult retValue = null;
+			GeocodingResult retValue = new GeocodingResult
+			{
+				IsSuccessful = false,
+				Result = new List<Address>(),
+				Error = new Error {}
+			};
 
 			var done = new System.Threading.ManualResetEventSlim(false);
 
