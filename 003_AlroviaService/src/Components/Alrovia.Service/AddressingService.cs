@@ -86,8 +86,14 @@ namespace Alrovia.Service.Addressing
         public static IList<Address> CityCache { get; private set; }
         public CacheCityHelper()
         {
-            CityCache = new List<Address>();
-            CacheCityHelper.LastLocation = new GeoCoordinate();
+            lock (_locker)
+            {
+                if (CityCache == null)
+                {
+                    CityCache = new List<Address>();
+                    CacheCityHelper.LastLocation = new GeoCoordinate();
+                }
+            }
 
         }
 
