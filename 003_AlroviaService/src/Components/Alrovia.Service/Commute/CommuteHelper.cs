@@ -52,7 +52,14 @@ namespace Alrovia.Service.Commute
                 ClientLog.GetInstance().AddLog("[CommuteService] get alerts responsed");
 
                 // call local handling function
-                commuteList = HandleGetAlertsResponse(sender, e);
+                try
+                {
+                    commuteList = HandleGetAlertsResponse(sender, e);
+                }
+                catch (Exception ex)
+                {
+                    ClientLog.GetInstance().AddLog(ex.Message);
+                }
 
                 done.Set();
             };
@@ -277,7 +284,7 @@ namespace Alrovia.Service.Commute
                                 hour = info.time.hour;
                                 min = info.time.minute;
                                 half = info.time.halfDay;
-                                setting.DeliveryTime = Convert.ToDateTime(hour + ":" + min + " " + half);
+                                setting.DeliveryTime = Convert.ToDateTime(hour + ":" + min + " " + half, CultureInfo.InvariantCulture);
 
                                 if (info.freq.days.Length == 7)
                                 {
