@@ -45,7 +45,8 @@ namespace Alrovia.Service
                     if (AudioParserMp3.ParseData(audioBytes, audioInfoMp3List[i]))
                     {
                         // Query and read all the items in Music Data
-                        musicMS.Write(audioBytes, audioInfoMp3List[i].GetLength(), audioBytes.Length - audioInfoMp3List[i].GetLength());
+                        int skipLength = (i > 0 && audioInfoMp3List[i].xing_header == null) ? 0 : audioInfoMp3List[i].GetLength();
+                        musicMS.Write(audioBytes, skipLength, audioBytes.Length - skipLength);
                     }
                     else
                     {
@@ -129,7 +130,7 @@ namespace Alrovia.Service
 
                 if (extHeader)
                 {
-                    size += 10;
+                    // Extended header is already counted in the tag size
                 }
             }
             return size;
@@ -303,7 +304,7 @@ namespace Alrovia.Service
                     uint tmpI = (uint)frame_count;
                     for(int i = 0; i < 4; ++i)
                     {
-                        xing_header.frame_count[i] = (byte)((tmpI << (i * 8)) >> 8 * (3 - i));
+                        xing_header.frame_count[i] = (byte)(tmpI >> 8 * (3 - i));
                     }
                     return true;
                 }
@@ -317,7 +318,7 @@ namespace Alrovia.Service
                     uint tmpI = (uint)byte_count;
                     for (int i = 0; i < 4; ++i)
                     {
-                        xing_header.byte_count[i] = (byte)((tmpI << (i * 8)) >> 8 * (3 - i));
+                        xing_header.byte_count[i] = (byte)(tmpI >> 8 * (3 - i));
                     }
                     return true;
                 }
@@ -331,7 +332,7 @@ namespace Alrovia.Service
                     uint tmpI = (uint)music_length;
                     for (int i = 0; i < 4; ++i)
                     {
-                        lame_header.music_length[i] = (byte)((tmpI << (i * 8)) >> 8 * (3 - i));
+                        lame_header.music_length[i] = (byte)(tmpI >> 8 * (3 - i));
                     }
                     return true;
                 }
