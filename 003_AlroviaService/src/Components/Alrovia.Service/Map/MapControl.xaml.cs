@@ -122,6 +122,8 @@ namespace Alrovia.Service.Map
              * 1. MapEngine_InitializationCompleted will be called in a background thread.
              */
 
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
             MapHelper.GetInstance().OpenMapView(0, 0, (int)(Surface.ActualWidth), (int)(Surface.ActualHeight));
 
             // When the MapControl is created first time. It doesn't work to associate UserID with maps. The workaround is to wait for 500ms, make the MapEngine_InitializationCompleted on UI thread
@@ -141,6 +143,7 @@ namespace Alrovia.Service.Map
                         }
                     });
                 });
+            });
 
         }
 
