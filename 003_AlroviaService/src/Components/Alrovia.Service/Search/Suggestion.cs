@@ -185,6 +185,14 @@ namespace Alrovia.Service.Search
 		{
 			if(result.RequestFiredTicks < this._lastRequestTicks)
 			{
+				lock(histories)
+				{
+					SuggestionResult cached;
+					if(result.Key != null && histories.TryGetValue(result.Key, out cached) && cached == result)
+					{
+						histories.Remove(result.Key);
+					}
+				}
 				return;
 			}
 			
