@@ -89,6 +89,7 @@ namespace Alrovia.Service.Speech
                 _waitingForSpeechSession = false;
                 Foundation.Media.AudioPlayer.Current.RequestSpeechSessionCompleted -= this.OnRequestSpeechSessionCompleted;
                 Foundation.Media.AudioPlayer.Current.CancelRequestSpeechSession();
+                Tn.NavSdk.Services.CX.DigitalSpeechRecognitionServiceProxy.dsrCancel(new Tn.NavSdk.Events.CX.DsrCancelRequest());
                 return;
             }
 
