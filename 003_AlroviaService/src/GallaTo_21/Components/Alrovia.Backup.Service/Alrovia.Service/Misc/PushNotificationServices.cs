@@ -213,7 +213,7 @@ namespace Alrovia.Service.Misc
         {
             string message = string.Format("A push notification {0} error occurred.  {1} ({2}) {3}",
                 e.ErrorType, e.Message, e.ErrorCode, e.ErrorAdditionalData);
-            MessageBox.Show(message);
+            Deployment.Current.Dispatcher.BeginInvoke(() => MessageBox.Show(message));
         }
     }
 }
