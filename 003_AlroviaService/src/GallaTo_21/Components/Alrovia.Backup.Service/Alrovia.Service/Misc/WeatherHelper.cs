@@ -64,7 +64,14 @@ namespace Alrovia.Service.Misc
                 HttpCServerRequest tempRequest = sender as HttpCServerRequest;
                 if (tempRequest != null && tempRequest.RequestID == request.RequestID)
                 {
-                    ParseWeatherData(e.Result);
+                    try
+                    {
+                        ParseWeatherData(e.Result);
+                    }
+                    catch (Exception ex)
+                    {
+                        ClientLog.GetInstance().AddLog(ex.Message);
+                    }
                     done.Set();
                 }
             };
@@ -87,6 +94,7 @@ namespace Alrovia.Service.Misc
         
         private void ParseWeatherData(byte[] result)
         { 
+            this.Result.IsSuccessful = false;
             if (result != null && result.Length > 0)
             {
                 int startIndex = 0;
@@ -104,7 +112,6 @@ namespace Alrovia.Service.Misc
                     }
                 }
             }
-            this.Result.IsSuccessful = true;
         }
 
         private void ParseWeather(ProtoWeatherResp detailResp)
