@@ -180,13 +180,20 @@ namespace Alrovia.Service.Search
                 if (e.Result != null)
                 {
                     checkResult = 0;
-                    var actionId = ProtoBufUtility.GetActionId(e.Result, ref checkResult);
-                    var protoData = ProtoBufUtility.GetProtoData(e.Result, ref checkResult);
-
-                    if (actionId == "CombinationSyncResource")
+                    try
                     {
-                        ParseDownloadResult(protoData);
-                        _asyncResult.IsSuccessful = true;
+                        var actionId = ProtoBufUtility.GetActionId(e.Result, ref checkResult);
+                        var protoData = ProtoBufUtility.GetProtoData(e.Result, ref checkResult);
+
+                        if (actionId == "CombinationSyncResource")
+                        {
+                            ParseDownloadResult(protoData);
+                            _asyncResult.IsSuccessful = true;
+                        }
+                    }
+                    catch
+                    {
+                        _asyncResult.IsSuccessful = false;
                     }
                 }
                 done.Set();
