@@ -53,9 +53,16 @@ namespace Alrovia.Service.Help
 
             request.Responsed += (sender, e) =>
             {
-                HandleResponse(e.Result);
-                if (_feedbackTemplate == null)
-                    ClientLog.GetInstance().AddLog("Feedback template is null", "GetFeedbackTemplateFromServer", "c:\\EC\\VelreLix\\RC\\trunk\\GallaTo\\1066199\\Components\\Alrovia.Service\\Help\\FeedbackHelper.cs", 77);
+                try
+                {
+                    HandleResponse(e.Result);
+                    if (_feedbackTemplate == null)
+                        ClientLog.GetInstance().AddLog("Feedback template is null", "GetFeedbackTemplateFromServer", "c:\\EC\\VelreLix\\RC\\trunk\\GallaTo\\1066199\\Components\\Alrovia.Service\\Help\\FeedbackHelper.cs", 77);
+                }
+                catch (Exception ex)
+                {
+                    ClientLog.GetInstance().AddLog(ex.Message);
+                }
                 done.Set();
             };
 
