@@ -78,8 +78,10 @@ namespace Alrovia.Service.Help
 
 
             //POI list
+            reader.MoveToContent();
+            bool emptyPOIList = reader.IsEmptyElement;
             reader.ReadStartElement(ELEMENT_NAME_POI_LIST);
-            while (reader.NodeType != XmlNodeType.EndElement)
+            while (!emptyPOIList && reader.NodeType != XmlNodeType.EndElement)
             {
                 reader.ReadStartElement(ELEMENT_NAME_ITEM);
                 FeedbackItem item = (FeedbackItem)serialize2.Deserialize(reader);
@@ -87,10 +89,13 @@ namespace Alrovia.Service.Help
                 reader.ReadEndElement();
                 reader.MoveToContent();
             }
-            reader.ReadEndElement();
+            if (!emptyPOIList)
+                reader.ReadEndElement();
             //POI detail
+            reader.MoveToContent();
+            bool emptyPOIDetail = reader.IsEmptyElement;
             reader.ReadStartElement(ELEMENT_NAME_POI_DETAIL);
-            while (reader.NodeType != XmlNodeType.EndElement)
+            while (!emptyPOIDetail && reader.NodeType != XmlNodeType.EndElement)
             {
                 reader.ReadStartElement(ELEMENT_NAME_ITEM);
                 FeedbackItem item = (FeedbackItem)serialize2.Deserialize(reader);
@@ -98,10 +103,13 @@ namespace Alrovia.Service.Help
                 reader.ReadEndElement();
                 reader.MoveToContent();
             }
-            reader.ReadEndElement();
+            if (!emptyPOIDetail)
+                reader.ReadEndElement();
             //generic
+            reader.MoveToContent();
+            bool emptyGeneric = reader.IsEmptyElement;
             reader.ReadStartElement(ELEMENT_NAME_GENERIC);
-            while (reader.NodeType != XmlNodeType.EndElement)
+            while (!emptyGeneric && reader.NodeType != XmlNodeType.EndElement)
             {
                 reader.ReadStartElement(ELEMENT_NAME_ITEM);
                 FeedbackItem item = (FeedbackItem)serialize2.Deserialize(reader);
@@ -109,11 +117,14 @@ namespace Alrovia.Service.Help
                 reader.ReadEndElement();
                 reader.MoveToContent();
             }
-            reader.ReadEndElement();
+            if (!emptyGeneric)
+                reader.ReadEndElement();
 
             //ratemethis
+            reader.MoveToContent();
+            bool emptyRatingMe = reader.IsEmptyElement;
             reader.ReadStartElement(ELEMENT_NAME_RATINGME);
-            while (reader.NodeType != XmlNodeType.EndElement)
+            while (!emptyRatingMe && reader.NodeType != XmlNodeType.EndElement)
             {
                 reader.ReadStartElement(ELEMENT_NAME_ITEM);
                 FeedbackItem item = (FeedbackItem)serialize2.Deserialize(reader);
@@ -121,7 +132,8 @@ namespace Alrovia.Service.Help
                 reader.ReadEndElement();
                 reader.MoveToContent();
             }
-            reader.ReadEndElement();
+            if (!emptyRatingMe)
+                reader.ReadEndElement();
         }
  
         /// <summary>
