@@ -94,7 +94,14 @@ namespace Alrovia.Service.User
                     if (httpCServerRequest.RequestID == request.RequestID)
                     {
 
-                        HandleResponse(e.Result);
+                        try
+                        {
+                            HandleResponse(e.Result);
+                        }
+                        catch
+                        {
+                            this.ResultStatus.IsSuccessful = false;
+                        }
                         done.Set();
                     }
                 }
