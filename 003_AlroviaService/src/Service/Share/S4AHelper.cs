@@ -4,6 +4,7 @@ using System.Device.Location;
 using System.Collections.Generic;
 using Alrovia.Foundation.Network;
 using System.Linq;
+using System.Globalization;
 using System.Text;
 using Alrovia.Foundation.IO;
 using Alrovia.Foundation.Primitives;
@@ -65,7 +66,7 @@ namespace Alrovia.Service.Share
         private static string BuildGetTinyUrlParam(POI destination)
         {
             GeoCoordinate coordinate=destination.Address.Location;
-            string dt = String.Format("{0}@{1},{2}", destination.Address.FormatAddress(false), coordinate.Latitude, coordinate.Longitude);
+            string dt = String.Format(CultureInfo.InvariantCulture, "{0}@{1},{2}", destination.Address.FormatAddress(false), coordinate.Latitude, coordinate.Longitude);
             
             long value=long.MinValue;
             string name = long.TryParse(destination.Identity, out value) ? destination.Name : destination.Address.Street;
@@ -92,10 +93,10 @@ namespace Alrovia.Service.Share
                 {"name", userName},
                 {"status", status},
                 {"eta", eta},
-                {"lat", location.Location.Latitude.ToString()},
-                {"lon", location.Location.Longitude.ToString()},
-                {"speed", location.Location.Speed.ToString()},
-                {"horizontalaccuracy", location.Location.HorizontalAccuracy.ToString()},
+                {"lat", location.Location.Latitude.ToString(CultureInfo.InvariantCulture)},
+                {"lon", location.Location.Longitude.ToString(CultureInfo.InvariantCulture)},
+                {"speed", location.Location.Speed.ToString(CultureInfo.InvariantCulture)},
+                {"horizontalaccuracy", location.Location.HorizontalAccuracy.ToString(CultureInfo.InvariantCulture)},
                 {"routeid",routeId}
             };
 
