@@ -108,6 +108,10 @@ namespace Alrovia.Service
                     _isolatedStorageFileEx.Close();
                     _storagedFiles.Add(fileFullPath);
                 }
+                else
+                {
+                    return false;
+                }
             }
 
             return true;
@@ -155,6 +159,10 @@ namespace Alrovia.Service
                     _isolatedStorageFileEx.Close();
                     _storagedFiles.Add(fileFullPath);
                 }
+                else
+                {
+                    return false;
+                }
             }
             return true;
         }
@@ -193,6 +201,10 @@ namespace Alrovia.Service
                 _isolatedStorageFileEx.Close();
 
                 _storagedFiles.Add(fileFullPath);
+            }
+            else
+            {
+                return false;
             }
 
             return true;
@@ -260,8 +272,7 @@ namespace Alrovia.Service
             Stream stream = ReadStream(fromFileFullPath);
             String fileFullPath = GetFileFullPath(newFileName);
 
-            SaveStream(stream, fileFullPath);
-            return true;
+            return SaveStream(stream, fileFullPath);
         }
 
         ///  <summary>
