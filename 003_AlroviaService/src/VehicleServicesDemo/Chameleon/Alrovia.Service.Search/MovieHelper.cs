@@ -76,12 +76,19 @@ namespace Alrovia.Service.Search
             {
                 if (e.Result != null)
                 {
-                    int FirstFlag = 0;
-                    string actionID = ProtoBufUtility.GetActionId(e.Result, ref FirstFlag);
-                    byte[] protoData = ProtoBufUtility.GetProtoData(e.Result, ref FirstFlag);
-                    if (actionID == "lookUpMovie")
+                    try
                     {
-                        ParseDownloadResult(protoData);
+                        int FirstFlag = 0;
+                        string actionID = ProtoBufUtility.GetActionId(e.Result, ref FirstFlag);
+                        byte[] protoData = ProtoBufUtility.GetProtoData(e.Result, ref FirstFlag);
+                        if (actionID == "lookUpMovie")
+                        {
+                            ParseDownloadResult(protoData);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        Result.IsSuccessful = false;
                     }
                 }
                 done.Set();
