@@ -1011,6 +1011,10 @@ namespace Alrovia.Service.User
 
         private void MergeAddFavorites(IList<FavoriteCategory> favorites)
         {
+            if (SyncAddFavorites.Count == 0)
+            {
+                return;
+            }
             FavoriteCategory categoryOut = GetFavoriteCategory(favorites, FAVIRATE_CATEGORY_NAME);
             FavoriteCategory categoryIn = SyncAddFavorites[0];
             MergeAddFavorite(categoryIn, categoryOut);
