@@ -140,6 +140,7 @@ namespace Alrovia.UI.Addressing
                 else if (actionItem.NextPageUri.OriginalString.CompareTo("contacts") == 0)
                 {
                     var userChooser = new Alrovia.Service.Addressing.ContactsService();
+                    _isCancelValidAddr = false;
                     userChooser.SelectAddressCompleted += async (sender, e) =>
                         {
                             this.ShowLoadingPopup(StringResource.GetString("IDS_VERIFY_ADDRESS"), true);
