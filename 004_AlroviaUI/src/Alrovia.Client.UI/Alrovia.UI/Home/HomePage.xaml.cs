@@ -70,6 +70,8 @@ namespace Alrovia.UI.Home
 
         private static bool _isFavoriteLoaded = false;
 
+        private static HomePage _regionStatusSubscriber;
+
         private POI _selectedPOI;
 
         private bool _isVehicleFollowed;
@@ -123,7 +125,12 @@ namespace Alrovia.UI.Home
             this.RegisterFavoriteDataMonitor();
             MainMapPanel = mainGrid;
 
-            MapDownloadService.DownloadedRegionStatusChange -= this.MapDownloadServiceDownloadedRegionStatusChange;
+            if (_regionStatusSubscriber != null)
+            {
+                MapDownloadService.DownloadedRegionStatusChange -= _regionStatusSubscriber.MapDownloadServiceDownloadedRegionStatusChange;
+            }
+
+            _regionStatusSubscriber = this;
             MapDownloadService.DownloadedRegionStatusChange += this.MapDownloadServiceDownloadedRegionStatusChange;
         }
 
