@@ -35,7 +35,10 @@ namespace Alrovia.UI.About
 
             this.Browser.NavigateToString(this._defaultHtml);
             this._viewModel.LoadSupportInfo();
-            this.Browser.NavigateToString(this._viewModel.SupportInfo);
+            if (!string.IsNullOrEmpty(this._viewModel.SupportInfo))
+            {
+                this.Browser.NavigateToString(this._viewModel.SupportInfo);
+            }
         }
         
         private void OnWebBrowser_Navigating(object sender, NavigatingEventArgs e)
