@@ -313,7 +313,6 @@ namespace Alrovia.UI.Navigation
             }
             catch
             {
-                this.DisplayRouteSegmentInfo();
             }
         }
 
