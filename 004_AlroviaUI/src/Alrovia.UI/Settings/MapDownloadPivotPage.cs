@@ -157,6 +157,13 @@ namespace Alrovia.UI.Settings
             }
         }
 
+        protected override void OnRemovedFromJournal(JournalEntryRemovedEventArgs e)
+        {
+            base.OnRemovedFromJournal(e);
+            MapDownloadService.DownloadMapRegionProgressUpdate -= MapDownloadService_DownloadMapRegionProgressUpdate;
+            MapDownloadService.DownloadedRegionStatusChange -= MapDownloadService_DownloadedRegionStatusChange;
+        }
+
         void UpdatePivotItem()
         {   
             if(MapDownloadService.AvailableRegions == null)
