@@ -405,11 +405,14 @@ namespace Alrovia.UI.Settings
 
             base.OnEntryApplicationCompleted(e);
 
-            if (e.NavigationMode == System.Windows.Navigation.NavigationMode.New)
+            if (e.NavigationMode == System.Windows.Navigation.NavigationMode.New || _item == null)
             {
                 this.InitializeItem();
             }
-            this.CreatePageOnEntryCompleted();
+            if (_item != null)
+            {
+                this.CreatePageOnEntryCompleted();
+            }
             CheckLockScreenItem();
         }
 
