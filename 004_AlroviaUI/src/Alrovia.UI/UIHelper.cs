@@ -301,7 +301,7 @@ namespace Alrovia.UI
             {
                 return false;
             }
-            if ((Convert.ToInt32(location.Location.Longitude) == 0 || Convert.ToInt32(location.Location.Latitude) == 0))
+            if ((location.Location.Longitude == 0 || location.Location.Latitude == 0))
             {
                 return false;
             }
