@@ -227,7 +227,7 @@ namespace Alrovia.UI.Navigation
 
             if(-1 == this._selectedSegmentIndex)
             {
-                if (this._viewModel.CurrentRoute.RouteSegments != null && this._viewModel.CurrentRoute.RouteSegments.Count > 0)
+                if (this._viewModel.CurrentRoute != null && this._viewModel.CurrentRoute.RouteSegments != null && this._viewModel.CurrentRoute.RouteSegments.Count > 0)
                 {
                     this.MainMapControl.HideRouteTurns(this._viewModel.CurrentRoute);            
                     this.MainMapControl.ShowRouteTurn(this._viewModel.CurrentRoute, 0);
@@ -238,7 +238,7 @@ namespace Alrovia.UI.Navigation
             }
             else
             {
-                if (this._viewModel.CurrentRoute.RouteSegments != null && this._viewModel.CurrentRoute.RouteSegments.Count > 0)
+                if (this._viewModel.CurrentRoute != null && this._viewModel.CurrentRoute.RouteSegments != null && this._viewModel.CurrentRoute.RouteSegments.Count > 0)
                 {
                     this.MainMapControl.HideRouteTurns(this._viewModel.CurrentRoute);
                     this.MainMapControl.ShowRouteTurn(this._viewModel.CurrentRoute, this._selectedSegmentIndex);
