@@ -188,7 +188,7 @@ namespace Alrovia.UI.RatingMe
         {
             Image sentImage = sender as Image;
             int number = int.Parse(sentImage.Name) % StarName;
-            if (number != this._viewModel.StarLevel)
+            if (number + 1 != this._viewModel.StarLevel)
             {
                 for (int index = 0; index < this._starPanel.Children.Count; index++)
                 {
