@@ -27,6 +27,9 @@ namespace Alrovia.Tests
 
         public BackEnd Server { get; }
 
+        /// <summary>The phone's language (LANG) from the next start on; unset, the machine's.</summary>
+        public string Language { get; set; }
+
         /// <summary>The phone's store (the isolated store's AppFiles folder), where the user keeps the phone's contacts.</summary>
         public string StoreFolder { get; }
 
@@ -73,6 +76,7 @@ namespace Alrovia.Tests
             foreach (var arg in new[] { ShellDll, "--timeout", "30" }.Concat(page == null ? new string[0] : new[] { "--page", page })) start.ArgumentList.Add(arg);
             start.Environment["XDG_DATA_HOME"] = start.Environment["HOME"] = _home;
             start.Environment["ALROVIA_GPS"] = "37.3861,-122.0839";
+            if (Language != null) start.Environment["LANG"] = Language;
             var output = new StringBuilder();
             using (var shell = new Process { StartInfo = start })
             {
@@ -482,9 +486,13 @@ namespace Alrovia.Tests
             {
                 phone.Run(SignUp);
                 // Maps' "walk to": the engine's one pedestrian route, its time at walking speed
-                var seen = phone.Run("wait 3", page: "/Protocol?encodedLaunchUri=ms-walk-to%3A%3Fdestination.latitude%3D37.4436%26destination.longitude%3D-122.1606%26destination.name%3D250%20Hamilton%20Ave")["wait 3"];
+                const string walkTo = "/Protocol?encodedLaunchUri=ms-walk-to%3A%3Fdestination.latitude%3D37.4436%26destination.longitude%3D-122.1606%26destination.name%3D250%20Hamilton%20Ave";
+                var seen = phone.Run("wait 3", page: walkTo)["wait 3"];
                 Assert.Single(Regex.Matches(seen, "^  TextBlock: 9.3km$", RegexOptions.Multiline));
                 Assert.Contains("TextBlock: 01:51\n", seen);
+                // Maps writes the coordinates with a dot whatever the phone's language
+                phone.Language = "de_DE.UTF-8";
+                Assert.Contains("TextBlock: 01:51\n", phone.Run("wait 3", page: walkTo)["wait 3"]);
             }
         }
 

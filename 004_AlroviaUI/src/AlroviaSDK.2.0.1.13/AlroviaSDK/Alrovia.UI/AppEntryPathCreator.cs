@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using System.Windows.Navigation;
 using System.Windows;
 using Alrovia.UI.Search;
@@ -75,8 +76,8 @@ namespace Alrovia.UI.Application
              {
                  entryPath = new AppEntryPath();
                  Foundation.Primitives.Address dest = new Foundation.Primitives.Address();
-                 dest.Location.Latitude = double.Parse(context.QueryString["destination.latitude"]);
-                 dest.Location.Longitude = double.Parse(context.QueryString["destination.longitude"]);
+                 dest.Location.Latitude = double.Parse(context.QueryString["destination.latitude"], CultureInfo.InvariantCulture);
+                 dest.Location.Longitude = double.Parse(context.QueryString["destination.longitude"], CultureInfo.InvariantCulture);
                  dest.Street = context.QueryString["destination.name"];
                  DriveCommand driveToParameter = new DriveCommand();
                  driveToParameter.NavigationContext = _navigationContext;
@@ -103,17 +104,17 @@ namespace Alrovia.UI.Application
              {
                  entryPath = new AppEntryPath();
                  Foundation.Primitives.Address dest = new Foundation.Primitives.Address();
-                 string destString = context.QueryString["dest"];
+                 string destString = context.QueryString.ContainsKey("dest") ? context.QueryString["dest"] : null;
                  if (destString != null && destString.Length > 0)
                  {
                      string[] destArray = destString.Split(',');
                      if (destArray.Length == 2)
                      {
-                         dest.Location.Latitude = double.Parse(destArray[0]);
-                         dest.Location.Longitude = double.Parse(destArray[1]);
+                         dest.Location.Latitude = double.Parse(destArray[0], CultureInfo.InvariantCulture);
+                         dest.Location.Longitude = double.Parse(destArray[1], CultureInfo.InvariantCulture);
                      }
                  }
-                 dest.Street = context.QueryString["addr"];
+                 dest.Street = context.QueryString.ContainsKey("addr") ? context.QueryString["addr"] : null;
                  DriveCommand driveToParameter = new DriveCommand();
                  driveToParameter.NavigationContext = _navigationContext;
                  driveToParameter.NavigationService = _navigationService;
@@ -227,7 +228,7 @@ namespace Alrovia.UI.Application
              {
                  if (context.QueryString.TryGetValue("type", out type))
                  {
-                     if (type != null)
+                     if (type == "CommuteAlert")
                      {
                          entryPath = new AppEntryPath();
                          AlertCommand alertCommand = new AlertCommand();
