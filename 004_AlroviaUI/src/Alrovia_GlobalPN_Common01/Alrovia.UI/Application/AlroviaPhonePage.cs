@@ -432,6 +432,7 @@ namespace Alrovia.UI.Application
             else if (null != _popupContainer && _popupContainer.IsShown == true)
             {
                 HideInactivePopup();
+                _isAsyncOperationCanceled = true;
                 e.Cancel = true;
             }
             else if (null != _loadingPopup && _loadingPopup.IsShowing == true)
@@ -439,11 +440,15 @@ namespace Alrovia.UI.Application
                 if (_isCancellableOperation)
                 {
                     HideLoadingPopup();
+                    _isAsyncOperationCanceled = true;
                 }
                 e.Cancel = true;
             }
+            else
+            {
+                _isAsyncOperationCanceled = true;
+            }
 
-            _isAsyncOperationCanceled = true;
             base.OnBackKeyPress(e);
         }
 
@@ -1071,7 +1076,13 @@ namespace Alrovia.UI.Application
                 return;
             }
 
-            string uriParameters = pushUriInfo.Split('?')[1].Trim();
+            string[] uriParts = pushUriInfo.Split('?');
+            if (uriParts.Length < 2)
+            {
+                return;
+            }
+
+            string uriParameters = uriParts[1].Trim();
             string[] uriPairs = uriParameters.Split('&');
 
             if (uriPairs.Length > 0)
