@@ -295,7 +295,8 @@ namespace Alrovia.UI.Navigation
                 this.AvgBarIcon = "/Assets/Images/navIcons/traffic_slider.png";
                 int avgSpeedforSpeed = Convert.ToInt16(this._curSegmentInfo.Speed);
                 this.AvgSpeed = StringResource.GetString("IDS_AVG") + GetDisplayableSpeed(avgSpeedforSpeed, this._curSegmentInfo.SpeedUnit.ToLower());
-                int segmentMargin = avgSpeed * PageWidth / Convert.ToInt16(this._curSegmentInfo.LegFreeSpeed);
+                int freeSpeed = Convert.ToInt16(this._curSegmentInfo.LegFreeSpeed);
+                int segmentMargin = (freeSpeed != 0) ? avgSpeed * PageWidth / freeSpeed : PageWidth;
                 int barMargin = segmentMargin - AvgBarWidth;
                 int textMargin = segmentMargin - AvgTextWidth / 2;
                 if (barMargin < minSpeed)
