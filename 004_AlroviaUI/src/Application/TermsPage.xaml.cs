@@ -98,7 +98,10 @@ namespace Alrovia.UI.Application
                 }
             }
             
-            webBrowserTask.Show();
+            if (webBrowserTask.Uri != null)
+            {
+                webBrowserTask.Show();
+            }
         }
         public override void OnServiceErrorOccurred(object sender, AsyncOperationResult e)
         {
