@@ -79,6 +79,7 @@ namespace Alrovia.UI.Application
             {
                 if (NavigationService.CanGoBack)
                 {
+                    e.Cancel = true;
                     NavigationService.GoBack();
                 }
             }
