@@ -235,7 +235,7 @@ namespace Alrovia.UI.Commute
                 int intAvgSpeed = (isKilometer) ? Convert.ToInt16(traffic.AverageSpeed * RatioKilometerToMile) : Convert.ToInt16(traffic.AverageSpeed);
                 this.AvgSpeed = StringResource.GetString("IDS_AVG") + UIHelper.GetDisplaySpeedWithUnit(intAvgSpeed, isKilometer);
 
-                int arrowX = intAvgSpeed * limitX / intMaxSpeed;
+                int arrowX = (intMaxSpeed != 0) ? intAvgSpeed * limitX / intMaxSpeed : limitX;
                 int arrowMarginLeft = arrowX - arrowDistanceX;
                 int textMarginLeft = arrowX - textDistanceX / 2;
 
