@@ -58,6 +58,7 @@ namespace Alrovia.UI.Controls
         {
             if (this._contentPresenter != null)
             {
+                double? previousTo = this._doubleAnimation.To;
                 this._doubleAnimation.From = 0;
                 this._leftPosition = this.ActualWidth - this._contentPresenter.ActualWidth - 20;
                 this._doubleAnimation.To = this._leftPosition < 0 ? this._leftPosition : 0;
@@ -72,6 +73,10 @@ namespace Alrovia.UI.Controls
                     this._storyBoard.Children.Add(this._doubleAnimation);
                     Storyboard.SetTargetProperty(this._doubleAnimation, new PropertyPath("(Canvas.Left)"));
                     Storyboard.SetTarget(this._doubleAnimation, this._contentPresenter);
+                    this._storyBoard.Begin();
+                }
+                else if (previousTo != this._doubleAnimation.To)
+                {
                     this._storyBoard.Begin();
                 }
             }
