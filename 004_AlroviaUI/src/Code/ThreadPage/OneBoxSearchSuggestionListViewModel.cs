@@ -88,9 +88,14 @@ namespace Alrovia.UI.Search
             this.SuggesListBackgroundBrush = System.Windows.Application.Current.Resources["locSecondaryBackGroundBrush"] as SolidColorBrush;
             if (_queryString != keyword)
             {                
-                this.SearchSuggestionResult =  await _model.SearchSuggestionListAsync(keyword);
                 _queryString = keyword;
-                    
+                var result = await _model.SearchSuggestionListAsync(keyword);
+                if (_queryString != keyword)
+                {
+                    return;
+                }
+
+                this.SearchSuggestionResult = result;
                 this.UpdateSuggestionList(this.SearchSuggestionResult);
             }         
         }
@@ -124,8 +129,8 @@ namespace Alrovia.UI.Search
                         } 
                         else
                         {
-                            suggestItem.Leftword = item.NearPOI.Address.ExtractName();
-                            suggestItem.Suggestion = item.NearPOI.Address.ExtractName();
+                            suggestItem.Leftword = item.NearPOI != null ? item.NearPOI.Address.ExtractName() : string.Empty;
+                            suggestItem.Suggestion = item.NearPOI != null ? item.NearPOI.Address.ExtractName() : string.Empty;
                         }
                         
 
@@ -149,7 +154,7 @@ namespace Alrovia.UI.Search
                         SuggestItem suggestItem = new SuggestItem();
                         if (item != null)
                         {
-                            suggestItem.Suggestion = item.DisplayLabel;
+                            suggestItem.Suggestion = item.DisplayLabel ?? string.Empty;
                             if (suggestItem.Suggestion.ToUpper().IndexOf(_queryString.ToUpper(), 0) == 0)
                             {
                                 suggestItem.Filter = suggestItem.Suggestion.Substring(0, _queryString.Length);
