@@ -482,7 +482,7 @@ namespace Alrovia.UI.Navigation
             set
             {
                 _vbbDriveBtnVisible = value;
-                OnPropertyChanged("DriveBtnVisible");
+                OnPropertyChanged("VBBDriveBtnVisible");
             }
         }
 
@@ -1278,6 +1278,8 @@ namespace Alrovia.UI.Navigation
         public void ShowVBBInfo()
         {
             if (null != BillBoardAdResult 
+                && null != BillBoardAdResult.BillBoardAd
+                && null != BillBoardAdResult.BillBoardAd.Detail
                 && !IsExpired())
             {
                 if (null != BillBoardAdResult.BillBoardAd.Detail.LogoData)
