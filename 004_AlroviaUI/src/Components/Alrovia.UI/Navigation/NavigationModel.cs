@@ -272,6 +272,7 @@ namespace Alrovia.UI.Navigation
                 // a walk-to launch plans this trip on foot, the user's route setting left as it is
                 routePlanParams.RouteStyleType = RouteStyle.Pedestrian;
             }
+            done.Reset();
             _navigationService.GotRoutes += routePlan;
             _navigationService.GotError += error;
             if ((NavigationSession.Current.Origin != null) 
@@ -285,7 +286,6 @@ namespace Alrovia.UI.Navigation
                 _navigationService.GetRoutes(null, NavigationSession.Current.Destination, routePlanParams);
             }
 
-            done.Reset();
             done.Wait();
 
             return result;
@@ -343,8 +343,12 @@ namespace Alrovia.UI.Navigation
             NavigationResult result = new NavigationResult();
             result.NavOperation = navigationOperation.Dynamicnavigation;
 
+            done.Reset();
+            _navigationService.NavigationDeviated -= new EventHandler(OnNavigationDeviationUpdated);
             _navigationService.NavigationDeviated += new EventHandler(OnNavigationDeviationUpdated);
+            _navigationService.DeviationFailed -= new EventHandler<NavigationError>(OnDeviationFailed);
             _navigationService.DeviationFailed += new EventHandler<NavigationError>(OnDeviationFailed);
+            _navigationService.GotIncidentAhead -= new EventHandler(GotIncidentAhead);
             _navigationService.GotIncidentAhead += new EventHandler(GotIncidentAhead);
 
             EventHandler navReady = null;
@@ -374,8 +378,11 @@ namespace Alrovia.UI.Navigation
 
             _navigationService.NavigationReady += navReady;
             _navigationService.GotError += error;
+            _navigationService.UpdateNavigationStatus -= new EventHandler(OnNavigationStatusUpdated);
             _navigationService.UpdateNavigationStatus += new EventHandler(OnNavigationStatusUpdated);
+            _navigationService.Arrived -= new EventHandler(OnArrived);
             _navigationService.Arrived += new EventHandler(OnArrived);
+            _navigationService.GotRouteSummary -= new EventHandler(OnRouteLoadFinished);
             _navigationService.GotRouteSummary += new EventHandler(OnRouteLoadFinished);
             if (isNewRoute)
             {
@@ -386,7 +393,6 @@ namespace Alrovia.UI.Navigation
                 _navigationService.StartTurnByTurn(SelectedRoutePlan, false);
             }
             
-            done.Reset();
             done.Wait();
 
             return result;
@@ -524,6 +530,7 @@ namespace Alrovia.UI.Navigation
                 done.Set();
             };
 
+            done.Reset();
             _navigationService.GotRouteSummary += routeSummary;
             _navigationService.GotError += error;
             if (isNewRoute)
@@ -534,7 +541,6 @@ namespace Alrovia.UI.Navigation
             {
                 _navigationService.StartDirections(SelectedRoutePlan);
             }
-            done.Reset();
             done.Wait();
 
             return result;
@@ -588,7 +594,7 @@ namespace Alrovia.UI.Navigation
                 }
                 catch
                 {
-                    GetStaticSegmentInfo();
+                    ClientLog.GetInstance().AddLog("NavModel::GetStaticSegmentInfo could not read route segments");
                 }
             }
         }
@@ -646,7 +652,7 @@ namespace Alrovia.UI.Navigation
                 }
                 catch
                 {
-                    GetCombinedSegmentInfo();
+                    ClientLog.GetInstance().AddLog("NavModel::GetCombinedSegmentInfo could not read combined route segments");
                 }
             }
         }
@@ -688,11 +694,11 @@ namespace Alrovia.UI.Navigation
                     handEvent.Set();
                 };
 
+                handEvent.Reset();
                 _navigationService.GotRouteSummary += routeSummary;
                 _navigationService.GotError += error;
                 _navigationService.GetRouteSummary(CurrentRoute);
 
-                handEvent.Reset();
                 handEvent.Wait();
 
                 return result;
@@ -736,11 +742,11 @@ namespace Alrovia.UI.Navigation
                     handEvent.Set();
                 };
 
+                handEvent.Reset();
                 _navigationService.GotTrafficSummary += trafficSummary;
                 _navigationService.GotError += error;
                 _navigationService.GetTrafficSummary();
 
-                handEvent.Reset();
                 handEvent.Wait();
 
                 return result;
@@ -784,6 +790,7 @@ namespace Alrovia.UI.Navigation
                     handEvent.Set();
                 };
 
+                handEvent.Reset();
                 _navigationService.GotBetterRoute += betterRoute;
                 _navigationService.GotError += error;
                 if (-1 == segmentIndex)
@@ -794,7 +801,6 @@ namespace Alrovia.UI.Navigation
                 {
                     _navigationService.AvoidSegment(CurrentRoute.TrafficSegments[segmentIndex]);
                 }
-                handEvent.Reset();
                 handEvent.Wait();
 
                 return result;
@@ -839,11 +845,11 @@ namespace Alrovia.UI.Navigation
                     handEvent.Set();
                 };
 
+                handEvent.Reset();
                 _navigationService.GotBetterRoute += getBetterRoute;
                 _navigationService.GotError += error;
                 _navigationService.AvoidIncidentAhead();
 
-                handEvent.Reset();
                 handEvent.Wait();
 
                 return result;
