@@ -36,7 +36,7 @@ namespace Alrovia.UI.Search
         private const double TOP = 0.5;
         private const double CENTER = 0;
 
-        private readonly DependencyProperty listBoxVerticalOffsetProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty listBoxVerticalOffsetProperty = DependencyProperty.Register(
                 "ListBoxVerticalOffset",
                 typeof(Double),
                 typeof(POIListPage),
@@ -243,13 +243,13 @@ namespace Alrovia.UI.Search
                 return;
             }
             
-            if (this._viewModel.POIResultListItems[0].POI.HasCategory("Sponsor"))
+            if (this._viewModel.POIResultListItems[0].POI.HasCategory("Sponsor") && this._viewModel.POIResultListItems.Count > 1)
             {
                 this.POIResultList.SelectedIndex = 1;
             }
             else
             {
-                if (this._viewModel.POIResultListItems.Count > 1)
+                if (this._viewModel.POIResultListItems.Count > 0)
                 {
                     this.POIResultList.SelectedIndex = 0;
                 }
@@ -428,7 +428,7 @@ namespace Alrovia.UI.Search
                    SearchResult result = await searchView.SearchAsync();
                    this._searchReqLogInfo.NearPOI = this._viewModel.NearbyPOI;
                    this._searchReqLogInfo.SearchReqFrom = "6";
-                   this._searchReqLogInfo.PageSize = result.Content.Count.ToString();
+                   this._searchReqLogInfo.PageSize = (result != null && result.Content != null) ? result.Content.Count.ToString() : "0";
                    MISLogService.ReportSearchRequest(_searchReqLogInfo);
                     if (!_isCancelSearched)
                    {
@@ -1129,8 +1129,16 @@ namespace Alrovia.UI.Search
                 this.RemovePOIAnnotation(index);
                 int prePoi = 0;
                 Int32.TryParse(this._focusedPoiAno.Name, out prePoi);
-                AddPOIAnnotation(prePoi, false);
+                MapAnnotation preAnno = AddPOIAnnotation(prePoi, false);
+                if (preAnno != null)
+                {
+                    this._poiPinAnnotationList.Add(preAnno);
+                }
                 this._focusedPoiAno = AddPOIAnnotation(index, true);
+                if (this._focusedPoiAno != null)
+                {
+                    this._poiPinAnnotationList.Add(this._focusedPoiAno);
+                }
                 this.LookAtViewPointPOI(index);
             }
             else
@@ -1199,8 +1207,16 @@ namespace Alrovia.UI.Search
                 this.MainMapControl.RemoveAnnotation(this._focusedPoiAno);
                 int prePoi = 0;
                 Int32.TryParse(this._focusedPoiAno.Name, out prePoi);
-                AddPOIAnnotation(prePoi, false);
+                MapAnnotation preAnno = AddPOIAnnotation(prePoi, false);
+                if (preAnno != null)
+                {
+                    this._poiPinAnnotationList.Add(preAnno);
+                }
                 this._focusedPoiAno = AddPOIAnnotation(i, true);
+                if (this._focusedPoiAno != null)
+                {
+                    this._poiPinAnnotationList.Add(this._focusedPoiAno);
+                }
 
                 this.LookAtViewPointPOI(i);
 
