@@ -94,11 +94,11 @@ namespace Alrovia.UI.Settings
                 return;
             }
 
-            for (int i = 0; i < _item.Children.Count; i++)
+            for (int i = 0, j = 0; i < _item.Children.Count; i++)
             {
                 if (!_item.Children[i].IsHidden)
                 {
-                    CreateSinglePageContent(_item.Children[i], i);
+                    CreateSinglePageContent(_item.Children[i], j++);
                 }
             }
         }
@@ -257,7 +257,7 @@ namespace Alrovia.UI.Settings
         private void RouteStyle_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ListPicker picker = sender as ListPicker;
-            string value = _routeStyleItem.Preference.Values[picker.SelectedIndex].Value;
+            string value = _routeStyleItem.Preference.Values[GetValueIndex(picker, _routeStyleItem)].Value;
             int style = Convert.ToInt32(value);
             if (!NetworkInformation.IsNetworkAvailable)
             {
@@ -269,6 +269,25 @@ namespace Alrovia.UI.Settings
             bool isAvoidEnable = style == Convert.ToInt32(RouteStyle.Walking) ? false : true;
             SettingsViewModel.Current.IsAvoidEnable = isAvoidEnable;
             SettingsViewModel.Current.IsAvoidTrafficEnable = IsFreeUser() ? false : isAvoidEnable;
+        }
+
+        private int GetValueIndex(ListPicker picker, SettingsItem item)
+        {
+            int index = picker.SelectedIndex;
+            if (item.Id == 0 && UIHelper.HybridMapAvailable())
+            {
+                for (int i = 0; i <= index && i < item.Preference.Values.Count; i++)
+                {
+                    int value = 0;
+                    Int32.TryParse(item.Preference.Values[i].Value, out value);
+                    if (value == Convert.ToInt32(RouteStyle.Sat3D))
+                    {
+                        index++;
+                        break;
+                    }
+                }
+            }
+            return index;
         }
 
         private bool IsFreeUser()
@@ -345,12 +364,13 @@ namespace Alrovia.UI.Settings
                     break;
                 case SettingsControlType.DropDown:
                     ListPicker picker = ContentGrid.Children[index] as ListPicker;
-                    if (item.Preference.Values[picker.SelectedIndex].Value.Equals(item.Preference.CurrentValue))
+                    int valueIndex = GetValueIndex(picker, item);
+                    if (item.Preference.Values[valueIndex].Value.Equals(item.Preference.CurrentValue))
                     {
                         return;
                     }
 
-                    SaveValue(item, item.Preference.Values[picker.SelectedIndex].Value);
+                    SaveValue(item, item.Preference.Values[valueIndex].Value);
                     break;
                 case SettingsControlType.CheckBox:
                     StackPanel checkBoxPanel = ContentGrid.Children[index] as StackPanel;
