@@ -291,7 +291,7 @@ namespace Alrovia.UI.Feedback
 
             }
 
-            if (flagGenericFlag || _commentsTextbox.Text != string.Empty)
+            if (flagGenericFlag || (_commentsTextbox != null && _commentsTextbox.Text != string.Empty))
             {
                 SumbitGenericFeedback();
             }
