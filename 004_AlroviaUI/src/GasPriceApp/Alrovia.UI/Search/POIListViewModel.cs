@@ -589,6 +589,7 @@ namespace Alrovia.UI.Search
             {
                 int st = PageIndex * 10 + 1;
                 int et = PageIndex * 10 + 10;
+                bool hasSponsor = false;
                 for (int i = 0; i < _poiBackEndListItems.Count; i++)
                 {
                     if (!_poiBackEndListItems[i].IsSponsor)
@@ -600,6 +601,7 @@ namespace Alrovia.UI.Search
                             start = i;
                             if (i >= 1 && _poiBackEndListItems[i - 1].IsSponsor)
                             {
+                                hasSponsor = true;
                                 start = start - 1;
                             }
                             break;
@@ -607,11 +609,11 @@ namespace Alrovia.UI.Search
                     }
                 }
 
-                if (et >= totalCount)
+                if (et >= totalCount - _sponsorListItems.Count)
                 {
-                    et = totalCount;
+                    et = totalCount - _sponsorListItems.Count;
                 }
-                end = start + et - st + 1;
+                end = start + et - st + (hasSponsor ? 1 : 0);
             }
             else
             {
