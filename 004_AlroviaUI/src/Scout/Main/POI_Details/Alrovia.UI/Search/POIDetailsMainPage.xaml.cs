@@ -468,7 +468,10 @@ namespace Alrovia.UI.Search
                 };
                 MainMapControl.LookAtViewpoint(loc, 0);
                 
-                _mapOptions.IsTopLineEnabled = AlroviaApplication.Current.IsScout && _swipDownAnimation.IsShown;
+                if (_mapOptions != null)
+                {
+                    _mapOptions.IsTopLineEnabled = AlroviaApplication.Current.IsScout && _swipDownAnimation.IsShown;
+                }
             }
         }
 
