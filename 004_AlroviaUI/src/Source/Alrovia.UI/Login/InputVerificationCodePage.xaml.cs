@@ -126,6 +126,7 @@ namespace Alrovia.UI.Login
             {
                 _btnSignIn.IsEnabled = true;
             }
+            txbBoxPin.IsEnabled = true;
             _viewModel.OnLoad();
         }
 
@@ -135,6 +136,7 @@ namespace Alrovia.UI.Login
             {
                 e.Error.Message = StringResource.GetString("IDS_ERROR_LOGIN_VERIFICATION_CODE_ERROR");
             }
+            txbBoxPin.IsEnabled = true;
             base.OnServiceErrorOccurred(sender, e);
         }
 
