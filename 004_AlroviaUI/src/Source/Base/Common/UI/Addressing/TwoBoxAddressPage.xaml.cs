@@ -703,7 +703,7 @@ namespace Alrovia.UI.Addressing
                 return;
             }
             base.OnBackKeyPress( e );
-            if ( null != AddressSelectMediator.Current )
+            if ( null != AddressSelectMediator.Current && null != AddressSelectMediator.Current.CurrentPageInfo )
             {
                 string pageTitle = AddressSelectMediator.Current.CurrentPageInfo.SecondTitle;
                 if ( pageTitle == StringResource.GetString( "IDS_HOME_ADDRESS" ) )
