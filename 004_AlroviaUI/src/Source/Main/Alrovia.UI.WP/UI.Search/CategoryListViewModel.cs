@@ -194,6 +194,11 @@ namespace Alrovia.UI.Search
  
             }
 
+            if (updateItems.Count == 0)
+            {
+                return;
+            }
+
             if (bIsCategoryTree)
             {
                 CategoryTreeItems = updateItems;
