@@ -45,7 +45,7 @@ namespace Alrovia.UI.Search
             maskAnimation.To = 0.9;
             maskAnimation.Duration = TimeSpan.FromMilliseconds(200);
             Storyboard.SetTarget(maskAnimation, mask);
-            Storyboard.SetTargetProperty(maskAnimation, new PropertyPath("UIElement.Opacity"));
+            Storyboard.SetTargetProperty(maskAnimation, new PropertyPath("(UIElement.Opacity)"));
 
             popUpStoryboard.Children.Add(maskAnimation);
 
