@@ -70,6 +70,11 @@ namespace Alrovia.UI.Share
             {
                 _isNetworkAbort = true;
                 operationResult = await _viewModel.ShareAsync();
+                if (!(operationResult != null && operationResult.Error is NetworkAbortError))
+                {
+                    _isNetworkAbort = false;
+                }
+                this.AsyncOperationCompleted(operationResult);
             }
             else
             {
