@@ -64,14 +64,14 @@ namespace Alrovia.UI.Settings
                 return;
             }
 
-            for (int i = 0; i < _item.Children.Count; i++)
+            for (int i = 0, j = 0; i < _item.Children.Count; i++)
             {
                 if (_item.Children[i].Preference.IsDontDisplayInUI)
                 {
                     continue;
                 }
 
-                CreateSinglePageContent(_item.Children[i], i);
+                CreateSinglePageContent(_item.Children[i], j++);
             }
         }
 
@@ -149,10 +149,20 @@ namespace Alrovia.UI.Settings
             }
             else
             {
+                int panelIndex = 0;
+                bool isAllValid = true;
                 for (int i = 0; i < _item.Children.Count; i++)
                 {
-                    SavePreferenceItem(_item.Children[i], i);
+                    if (_item.Children[i].Preference.IsDontDisplayInUI)
+                    {
+                        continue;
+                    }
+
+                    SavePreferenceItem(_item.Children[i], panelIndex++);
+                    isAllValid = isAllValid && _isInputValid;
                 }
+
+                _isInputValid = isAllValid;
             } 
                 
             if(_isInputValid)
@@ -236,9 +246,15 @@ namespace Alrovia.UI.Settings
             }
             else
             {
+                int panelIndex = 0;
                 for (int i = 0; i < _item.Children.Count; i++)
                 {
-                    StackPanel preferenceItem = ContentPanel.Children[i] as StackPanel;
+                    if (_item.Children[i].Preference.IsDontDisplayInUI)
+                    {
+                        continue;
+                    }
+
+                    StackPanel preferenceItem = ContentPanel.Children[panelIndex++] as StackPanel;
                     PhoneTextBox textBox = preferenceItem.Children[1] as PhoneTextBox;
 
                     if (textBox.Text != GetUserInfoByPrefId(_item.Children[i].Id))
