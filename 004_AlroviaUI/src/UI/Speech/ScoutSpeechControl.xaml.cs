@@ -63,6 +63,11 @@ namespace Alrovia.UI.Speech
             ShowRecorderView();
 
             this.Loaded += ScoutSpeechControl_Loaded;
+            this.Unloaded += (s, args) =>
+            {
+                if (SpeechSession.Current != null && SpeechSession.Current.BasePage != null)
+                    SpeechSession.Current.BasePage.BackKeyPress -= this.BasePage_BackKeyPress;
+            };
             if (SpeechSession.Current != null && SpeechSession.Current.BasePage != null)
             {
                 SpeechSession.Current.BasePage.BackKeyPress += this.BasePage_BackKeyPress;
