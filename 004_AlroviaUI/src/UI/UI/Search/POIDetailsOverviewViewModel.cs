@@ -35,6 +35,7 @@ namespace Alrovia.UI.Search
         private bool _isHasPhone;
         private string _headerTitle;
         private string _adProvider;
+        private string _adProviderIcon;
         private bool _ishasADprovider;
         private string _mainDescription;
         private double _itemWidth;
@@ -308,10 +309,10 @@ namespace Alrovia.UI.Search
 
         public String AdProviderIcon
         {
-            get { return _adProvider; }
+            get { return _adProviderIcon; }
             set
             {
-                _adProvider = value;
+                _adProviderIcon = value;
                 OnPropertyChanged("AdProviderIcon");
             }
         }
