@@ -51,6 +51,7 @@ namespace Alrovia.UI.Home
         private IList<bool> _statusList;
         private bool _isDisplayFavoriteIcons;
         private static bool _isFavoriteLoaded;
+        private static ScoutHomePage _regionStatusSubscriber;
         private POI _selectedPOI;
         private bool _isVehicleFollowed;
         private double currentUIERHeight;
@@ -90,7 +91,12 @@ namespace Alrovia.UI.Home
             RegisterFavoriteDataMonitor();
             this.MainMapPanel = this.mainGrid;
 
-            MapDownloadService.DownloadedRegionStatusChange -= MapDownloadServiceDownloadedRegionStatusChange;
+            if (_regionStatusSubscriber != null)
+            {
+                MapDownloadService.DownloadedRegionStatusChange -= _regionStatusSubscriber.MapDownloadServiceDownloadedRegionStatusChange;
+            }
+
+            _regionStatusSubscriber = this;
             MapDownloadService.DownloadedRegionStatusChange += MapDownloadServiceDownloadedRegionStatusChange;
         }
 
