@@ -38,6 +38,12 @@ namespace Alrovia.UI.Settings
 
         }
 
+        protected override void OnRemovedFromJournal(JournalEntryRemovedEventArgs e)
+        {
+            base.OnRemovedFromJournal(e);
+            MapDownloadService.DownloadMapRegionProgressUpdate -= MapDownloadService_DownloadMapRegionProgressUpdate;
+        }
+
         void MapDownloadService_DownloadMapRegionProgressUpdate(object sender, DownloadMapRegionProgress e)
 		{
 
