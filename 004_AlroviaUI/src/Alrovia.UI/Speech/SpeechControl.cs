@@ -74,6 +74,11 @@ namespace Alrovia.UI.Speech
             this.ShowRecorderView();
 
             this.Loaded += SpeechControl_Loaded;
+            this.Unloaded += (s, args) =>
+            {
+                if (SpeechSession.Current != null && SpeechSession.Current.BasePage != null)
+                    SpeechSession.Current.BasePage.BackKeyPress -= BasePage_BackKeyPress;
+            };
 
             if (SpeechSession.Current != null && SpeechSession.Current.BasePage != null)
             {
