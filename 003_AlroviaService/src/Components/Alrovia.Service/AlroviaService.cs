@@ -214,7 +214,14 @@ namespace Alrovia.Service {
             
             networkRequest.Responsed += (sender, args) =>
                 {
-                    callresult = HandleServiceLocatorAndSdpAndResourceFormatResponse(sender, args);
+                    try
+                    {
+                        callresult = HandleServiceLocatorAndSdpAndResourceFormatResponse(sender, args);
+                    }
+                    catch (Exception)
+                    {
+                        callresult.IsSuccessful = false;
+                    }
                     responseBack.Set();
                 };
             networkRequest.Failed += (sender, args) =>

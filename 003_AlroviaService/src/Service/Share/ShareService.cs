@@ -185,20 +185,27 @@ namespace Alrovia.Service.Share
                     string actionId = ProtoBufUtility.GetActionId(e.Result, ref index);
                     byte[] content = ProtoBufUtility.GetProtoData(e.Result, ref index);
 
-                    if (actionId == "ShareAddress" && content != null && content.Length > 0)
+                    try
                     {
-                        MemoryStream memstream = new MemoryStream(content);
-                        ProtoShareAddressResp resp = Serializer.Deserialize<ProtoShareAddressResp>(memstream);
-                        if (resp.status == 0)
+                        if (actionId == "ShareAddress" && content != null && content.Length > 0)
                         {
-                            ShareResult.IsSuccessful = true;
+                            MemoryStream memstream = new MemoryStream(content);
+                            ProtoShareAddressResp resp = Serializer.Deserialize<ProtoShareAddressResp>(memstream);
+                            if (resp.status == 0)
+                            {
+                                ShareResult.IsSuccessful = true;
+                            }
+                            else
+                            {
+                                ShareResult.IsSuccessful = false;
+                                ShareResult.Error.Id = resp.status.ToString();
+                                ShareResult.Error.Message = resp.errorMessage;
+                            }
                         }
-                        else
-                        {
-                            ShareResult.IsSuccessful = false;
-                            ShareResult.Error.Id = resp.status.ToString();
-                            ShareResult.Error.Message = resp.errorMessage;
-                        }
+                    }
+                    catch (Exception)
+                    {
+                        ShareResult.IsSuccessful = false;
                     }
                 }
                 done.Set();

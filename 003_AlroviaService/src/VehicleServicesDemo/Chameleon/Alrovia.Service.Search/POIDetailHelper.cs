@@ -121,7 +121,14 @@ namespace Alrovia.Service.Search
                     byte[] protoData = ProtoBufUtility.GetProtoData(e.Result, ref FirstFlag);
                     if (actionID == "PoiDetails20")
                     {
-                        ParseDownloadResult(protoData);
+                        try
+                        {
+                            ParseDownloadResult(protoData);
+                        }
+                        catch (Exception)
+                        {
+                            this.Result.IsSuccessful = false;
+                        }
                     }
                 }
                 done.Set();

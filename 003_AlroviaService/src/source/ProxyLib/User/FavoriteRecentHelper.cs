@@ -108,7 +108,14 @@ namespace Alrovia.Service.User
                 HttpCServerRequest doneRequest = sender as HttpCServerRequest;
                 if (doneRequest != null && doneRequest.RequestID == request.RequestID)
                 {
-                    HandleFatchAllStops(args.Result);
+                    try
+                    {
+                        HandleFatchAllStops(args.Result);
+                    }
+                    catch (Exception)
+                    {
+                        ResultStatus.IsSuccessful = false;
+                    }
                     done.Set();
                 }
             };
@@ -441,7 +448,14 @@ namespace Alrovia.Service.User
                 HttpCServerRequest doneRequest = sender as HttpCServerRequest;
                 if (doneRequest != null && doneRequest.RequestID == request.RequestID)
                 {
-                    HandleSyncNewStopsResponse(args.Result);
+                    try
+                    {
+                        HandleSyncNewStopsResponse(args.Result);
+                    }
+                    catch (Exception)
+                    {
+                        ResultStatus.IsSuccessful = false;
+                    }
                     done.Set();
                 }
             };
