@@ -1,6 +1,5 @@
-// Waits for issue 4: out of the build (see Alrovia.Tests.csproj) until the Service part compiles. Needs the Service
-// part's internals (ServiceLocators, FavoriteRecentHelper): <InternalsVisibleTo Include="Alrovia.Tests" /> in
-// 003_AlroviaService/Alrovia.Service.csproj.
+// Needs the Service part's internals (ServiceLocators, FavoriteRecentHelper): <InternalsVisibleTo Include="Alrovia.Tests" />
+// in 003_AlroviaService/Alrovia.Service.csproj.
 using System;
 using System.Collections.Generic;
 using System.Device.Location;
