@@ -419,9 +419,9 @@ namespace Alrovia.Service.Addressing
         void ParseSuggestion(PoiSearchResponse cxEvent)
         {
             int resultCount = cxEvent.suggestionCount();
+            SearchSuggestion = new List<SuggestionItem>();
             if (resultCount > 0)
             {
-                SearchSuggestion = new List<SuggestionItem>();
                 for (int i = 0; i < resultCount; ++i)
                 {
                     var sugguest = cxEvent.getSuggestion(i);
@@ -444,9 +444,9 @@ namespace Alrovia.Service.Addressing
         void ParseAdsResult(PoiSearchResponse cxEvent)
         {
             int resultCount = cxEvent.sponsoredResultsCount();
+            SearchAds = new List<POI>();
             if (resultCount > 0)
             {
-                SearchAds = new List<POI>();
                 for (int i = 0; i < resultCount; ++i)
                 {
                     SponsoredResult result = cxEvent.getSponsoredResults(i);
@@ -466,9 +466,9 @@ namespace Alrovia.Service.Addressing
         void ParseGeneralResult(PoiSearchResponse cxEvent)
         {
             int resultCount = cxEvent.resultsCount();
+            SearchResult = new List<POI>();
             if (resultCount > 0)
             {
-                SearchResult = new List<POI>();
                 for (int i = 0; i < resultCount; ++i)
                 {
                     var result = cxEvent.getResults(i);
