@@ -87,14 +87,14 @@ namespace Alrovia.UI
             for (int index = 0; index < this._airportList.Count; index++)
             {
                 POI poi = this._airportList[index];
-                
-                string name = poi.Name;
-                string address = poi.Address.FormatAddress(true);
 
                 if (poi == null)
                 {
                     continue;
                 }
+                
+                string name = poi.Name;
+                string address = poi.Address.FormatAddress(true);
 
                 if (filter.Length == 0 || name.ToUpper().Contains(filter.ToUpper()) || address.ToUpper().Contains(filter.ToUpper()))
                 {
