@@ -68,7 +68,6 @@ namespace Alrovia.UI.Navigation
         public DynamicNavigationPage()
         {
             InitializeComponent();
-            InitializeNavInfoColumnComponent();
             InitializeAppBarIcon();
             
             MainMapPanel = MapGrid;
@@ -81,6 +80,7 @@ namespace Alrovia.UI.Navigation
 
             _viewModel = new DynamicNavigationViewModel();
             DataContext = _viewModel;
+            InitializeNavInfoColumnComponent();
             _viewModel.LaneAssistInfoUpdated += OnLaneAssistInfoUpdated;
             _viewModel.CurrentNavigationStatusUpdated += OnCurrentNavigationStatusUpdated;
             _viewModel.NavigationDeviationUpdated += OnNavigationDeviationUpdated;
