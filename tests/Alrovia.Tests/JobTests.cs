@@ -841,6 +841,17 @@ namespace Alrovia.Tests
                 // nothing listens on port 1
                 Assert.Contains("message: Cannot connect to the service.", phone.Run("tap Coffee")["tap Coffee"]);
             }
+
+            // a server picked from the list is the next start's server too
+            using (var phone = new Phone())
+            {
+                string settings = Path.Combine(phone.StoreFolder, "AppSettings.xml");
+                File.WriteAllText(settings, File.ReadAllText(settings).Replace("</settings>", "<data name=\"ServerList.0.Name\"><value>spare</value></data>"
+                    + "<data name=\"ServerList.0.Address\"><value>127.0.0.1</value></data><data name=\"ServerList.0.Port\"><value>1</value></data></settings>"));
+                var seen = phone.Run(SignUp + "tap settings\ntap account\ntap account\ntap account\ntap account\ntap account\ntap spare 127.0.0.1:1\nback");
+                Assert.Contains("TextBlock txbAccessServer: spare 127.0.0.1:1\n", seen["tap spare 127.0.0.1:1"]);
+                Assert.Contains("message: Cannot connect to the service.", phone.Run("tap Coffee")["tap Coffee"]);
+            }
         }
     }
 }
