@@ -38,16 +38,24 @@ namespace Alrovia.UI.Settings.Secret
 
         private void OnSave_Tap(object sender, GestureEventArgs e)
         {
-            // a new server: the service keeps the one it started with until the next start, which syncs what it keeps
-            // from the new server afresh (their versions reset): the service locator and server-driven parameters too,
-            // whose URLs name the server, and which a start keeps from their files over what the server sends
-            AlroviaApplication.Current.Settings.AccessServer = new Server() { Name = txtName.Text, Address = txtAddress.Text, Port = txtPort.Text };
-            StorageFolders.CurrentLocale.RemoveStoragedFile(ServiceMapping.ServiceLocatorFile);
-            StorageFolders.CurrentLocale.RemoveStoragedFile(ServerDrivenParameter.ServerDrivenFile);
-            User.Current.ClearCachesAsync();
+            SetAccessServer(new Server() { Name = txtName.Text, Address = txtAddress.Text, Port = txtPort.Text });
             NavigationService.GoBack();
         }
 
         #endregion
+
+        /// <summary>
+        /// Makes the server the access server, here or picked from the main page's server list.
+        /// </summary>
+        internal static void SetAccessServer(Server server)
+        {
+            // a new server: the service keeps the one it started with until the next start, which syncs what it keeps
+            // from the new server afresh (their versions reset): the service locator and server-driven parameters too,
+            // whose URLs name the server, and which a start keeps from their files over what the server sends
+            AlroviaApplication.Current.Settings.AccessServer = server;
+            StorageFolders.CurrentLocale.RemoveStoragedFile(ServiceMapping.ServiceLocatorFile);
+            StorageFolders.CurrentLocale.RemoveStoragedFile(ServerDrivenParameter.ServerDrivenFile);
+            User.Current.ClearCachesAsync();
+        }
     }
 }

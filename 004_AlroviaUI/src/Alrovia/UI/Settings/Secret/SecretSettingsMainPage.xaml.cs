@@ -102,11 +102,7 @@ namespace Alrovia.UI.Settings.Secret
             if (ServerListBox.SelectedIndex >= 0)
             {
                 Server server = AlroviaApplication.Current.Settings.ServerList[ServerListBox.SelectedIndex];
-                // a new server, as the edit page saves one: what the next start would keep from the old one goes
-                AlroviaApplication.Current.Settings.AccessServer = new Server() { Name = server.Name, Address = server.Address, Port = server.Port };
-                StorageFolders.CurrentLocale.RemoveStoragedFile(ServiceMapping.ServiceLocatorFile);
-                StorageFolders.CurrentLocale.RemoveStoragedFile(ServerDrivenParameter.ServerDrivenFile);
-                User.Current.ClearCachesAsync();
+                SecretServerEditPage.SetAccessServer(new Server() { Name = server.Name, Address = server.Address, Port = server.Port });
                 txbAccessServer.Text = GetServerText(server);
             }
         }
